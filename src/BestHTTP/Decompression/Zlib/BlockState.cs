@@ -1,0 +1,10 @@
+namespace BestHTTP.Decompression.Zlib
+{
+    enum BlockState
+    {
+        NeedMore,  
+        BlockDone, 
+        FinishStarted, 
+        FinishDone 
+    }
+}

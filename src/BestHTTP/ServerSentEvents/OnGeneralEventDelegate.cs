@@ -1,0 +1,7 @@
+namespace BestHTTP.ServerSentEvents
+{
+    /// <summary>
+    /// Shared signature for events that need only the source.
+    /// </summary>
+    public delegate void OnGeneralEventDelegate(EventSource eventSource);
+}

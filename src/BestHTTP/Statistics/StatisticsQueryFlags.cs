@@ -1,0 +1,17 @@
+using System;
+
+namespace BestHTTP.Statistics
+{
+    /// <summary>
+    /// Bit flags, combined with |. All is 255, with every bit set.
+    /// </summary>
+    [Flags]
+    public enum StatisticsQueryFlags : byte
+    {
+        Connections = 1,
+        Cache = 2,
+        Cookies = 4,
+
+        All   = 255
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace BestHTTP.WebSocket
+{
+    /// <summary>
+    /// Errors arrive as an Exception.
+    /// </summary>
+    public delegate void OnWebSocketErrorDelegate(WebSocket webSocket, Exception ex);
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DebuggerConfig : ScriptableObject {
+
+	public bool IS_DEBUG;
+	
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+/// <summary>
+/// Holds no state at present.
+/// </summary>
+public class LocalGnagsterInfo
+{
+    
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Gangster variant with no behaviour of its own beyond GangsterBase.
+/// </summary>
+public class MaleBossGangster : GangsterBase {
+	
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour; it adds nothing to what it inherits.
+/// </summary>
+public class ShellController : MonoBehaviour
+{
+}

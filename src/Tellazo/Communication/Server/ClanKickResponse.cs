@@ -1,0 +1,7 @@
+using UnityEngine;
+using System;
+namespace Tellazo.Communication.Server {
+	[System.Serializable]
+	public class ClanKickResponse:AbstractServerResponse {
+	}
+}

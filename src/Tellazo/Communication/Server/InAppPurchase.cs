@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+
+namespace Tellazo.Communication.Server {
+	[System.Serializable]
+	public class InAppPurchase:AbstractServerResponse {
+		public int diamond;
+	}
+}

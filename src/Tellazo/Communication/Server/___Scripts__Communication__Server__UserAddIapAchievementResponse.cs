@@ -1,0 +1,8 @@
+using UnityEngine;
+using System;
+
+namespace Tellazo.Communication.Server {
+	[System.Serializable]
+	public class UserAddIapAchievementResponse:AbstractServerResponse {
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holder for shared game enums.
+/// </summary>
+public class TellazoEnums
+{
+    
+}

@@ -1,0 +1,85 @@
+using Tellazo.Analytic;
+using Tellazo.Communication.Server;
+using Tellazo.PlayerProfile;
+using Tellazo.UI;
+using VelvoMex;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
+using static Tellazo.Communication.Server.ServerCommunicator;
+
+public class WarningPopup : PopupBase
+{
+    [SerializeField] private Text _warningMsg;
+    [SerializeField] private Button btn;
+    [SerializeField] private Text changeableText;
+    [SerializeField] private Image BlurImage;
+
+    private bool _value;
+    public static WarningPopup _warning;
+    private static System.Action<GetConfigResponse> so;
+
+    private void Awake()
+    {
+        _warning = this;
+        btn.onClick.AddListener(() => { OnBtnClick(); });
+    }
+
+    void Destroy()
+    {
+        btn.onClick.RemoveAllListeners();
+    }
+
+    public override void Activate()
+    {
+        base.Activate();
+    }
+    public override void Deactivate()
+    {
+        base.Deactivate();
+    }
+
+
+    public override void OnBackKeyPressed()
+    {
+        PopupFactory.Instance.DeactivateTopPopup();
+
+    }
+
+
+    public void DisplayErrorMsg(string warningMsg, bool pValue)
+    {
+        _value = pValue;
+
+        if (pValue == true)
+        {
+            _warningMsg.text = warningMsg;
+            changeableText.text = "Okay";
+        }
+        else
+        {
+            _warningMsg.text = warningMsg;
+
+            changeableText.text = "Update";
+
+        }
+    }
+    void OnBtnClick()
+    {
+        if (_value == true)
+        {
+            FindObjectOfType<AudioManager>().PlaySound("PopupButton");
+            PopupFactory.Instance.Deactivate<WarningPopup>();
+        }
+        else
+        {
+            ServerCommunicator.Main.GetConfig(delegate (GetConfigResponse obj)
+            {
+                if (obj != null)
+                {
+                        Application.OpenURL(obj.config_list[1].config_value);
+                }
+            });
+        }
+    }
+}
