@@ -76,8 +76,8 @@ public class BaseRESTAPIClass
         www.DisableCache = true;
         // The fixed credential fields go in before the caller's fields.
         www.AddField("applicationKey", "applicationKey");
-        www.AddField("userId", PlayerPrefs.GetString("UserId").ToString());
-        www.AddField("accessToken", PlayerPrefs.GetString("AccessToken"));
+        www.AddField("userId", PlayerPrefs.GetInt("userId").ToString());
+        www.AddField("accessToken", PlayerPrefs.GetString("accessToken"));
 
         foreach (DictionaryEntry pair in data)
         {

@@ -6,10 +6,7 @@ using UnityEngine;
 /// </summary>
 public class EventController
 {
-    /// <summary>
-    /// Must be assigned before RegisterEvents, or the loop throws on null.
-    /// </summary>
-    public static List<IEventHandling> allEvents;
+    public static List<IEventHandling> allEvents = new List<IEventHandling>();
 
     /// <summary>
     ///     Tracking for event trigger 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using VelvoMex;
-using VelvoMex.UI;
 using UnityEngine.SceneManagement;
 using Tellazo.Session;
 using Tellazo.Communication.Server;
@@ -156,7 +155,7 @@ public class ExitConfirmationPopup : PopupBase
 
             PlayerPrefs.DeleteKey("fbAccessToken");
 
-            PlayerPrefs.DeleteKey("loginType");
+            PlayerPrefs.DeleteKey("LoginType");
 
             PlayerPrefs.DeleteKey("FCMToken");
 

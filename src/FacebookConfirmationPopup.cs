@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using VelvoMex;
-using VelvoMex.UI;
 using Tellazo.Communication.Server;
 using Tellazo.PlayerProfile;
 using Tellazo.UI;

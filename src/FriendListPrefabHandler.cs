@@ -2,10 +2,12 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Networking;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.UI;
 using System.Security.Policy;
 using Tellazo;
 using Tellazo.Communication.Server;
+using PlayerProfile = Tellazo.PlayerProfile;
 
 /// <summary>
 /// List row for one friend in the clan friend list; FriendList fills it and the invite button sends

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-public enum GameMode{ Online, Local}
-public enum GameType { MultiPlayer, BOT }
-public enum BattleType {PVP, withBot}
-public enum FriendlyBattleType {Public, Private}
+public enum BattleType {None, Clan, Friendly_battle, PVP, withBot}
 public class GameManager : MonoBehaviour {
 
 	private static GameManager _gameManager;

@@ -218,8 +218,8 @@ public abstract class GangsterBase : MonoBehaviour, IGangster
     public void MoveToTile(int pTargetTile, bool pIsMoveToCastle, bool pIsTeleport, Action<bool> pCallback)
     {
 
-        _boardSession = SessionsManager.Main.GetSessionType<BoardSession>();
-        _roomSesssion = SessionsManager.Main.GetSessionType<RoomSession>();
+        _boardSession = (BoardSession)SessionsManager.Main.GetSessionType<BoardSession>();
+        _roomSesssion = (RoomSession)SessionsManager.Main.GetSessionType<RoomSession>();
       
 
         int nextTileId = 0;

@@ -4,4 +4,5 @@
 public interface IModule
 {
     void Initialize(ModuleConfig config);
+    void Dispose();
 }

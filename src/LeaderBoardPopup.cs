@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.UI;
 using Tellazo.Communication.Server;
-using Tellazo.UserProfile;
 using VelvoMex;
-using Tellazo.Game;
 using Tellazo.UI;
 using Tellazo.Clan;
 using Tellazo;

@@ -1,12 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public interface IModule
-{
-	void Initialize(ModuleConfig config);
-	void Dispose();
-}
-
 public abstract class BaseModule<C> : IModule where C : ModuleConfig
 {
 

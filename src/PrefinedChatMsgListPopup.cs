@@ -1,6 +1,5 @@
 using Tellazo.Session;
 using VelvoMex;
-using VelvoMex.Net;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -55,7 +55,7 @@ public class RoomManager : MonoBehaviour
     /// roomName is stored as RoomType, so it carries the room label chosen on the room screen, such
     /// as "Novice".
     /// </summary>
-    public void GameDetails(GameType type, GameMode mode, string roomName)
+    public void GameDetails(GameType type, GameMode mode, string roomName = null)
     {
         _sessionInitData.GameMode = mode;
         _sessionInitData.GameType = type;

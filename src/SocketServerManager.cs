@@ -7,6 +7,7 @@ using BestHTTP;
 using BestHTTP.SocketIO;
 using BestHTTP.SocketIO.Events;
 using BestHTTP.SocketIO.Transports;
+using Tellazo.Communication.Server;
 
 /// <summary>
 /// SocketServerManager manages communication to server using Existing Best Http socket io dll.

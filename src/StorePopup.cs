@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using VelvoMex;
 using Tellazo;
 using Tellazo.UI;
-using Tellazo.Cast;
-using Tellazo.Communication.Data;
 using Tellazo.Communication.Server;
 using juego.inapp;
 using Singleton;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Tellazo.Utils;
 using Tellazo.Session;
 using System;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Tellazo.Utils;
 
 public class TileManager : MonoBehaviour
 {

@@ -6,6 +6,7 @@ using Tellazo.Communication.Server;
 using Tellazo.PlayerProfile;
 using Tellazo.UI;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using waqashaxhmi.AndroidNativePlugin;
 
 /// <summary>

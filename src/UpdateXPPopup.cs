@@ -1,5 +1,4 @@
 using System;
-using Tellazo.Analytic;
 using Tellazo.Communication.Server;
 using Tellazo.PlayerProfile;
 using Tellazo.UI;

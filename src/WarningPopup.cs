@@ -1,4 +1,3 @@
-using Tellazo.Analytic;
 using Tellazo.Communication.Server;
 using Tellazo.PlayerProfile;
 using Tellazo.UI;

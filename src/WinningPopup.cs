@@ -1,5 +1,4 @@
 using Tellazo;
-using Tellazo.Communication.Notification;
 using Tellazo.Communication.Server;
 using Tellazo.PlayerProfile;
 using Tellazo.Session;
@@ -8,6 +7,7 @@ using Facebook.Unity;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using waqashaxhmi.AndroidNativePlugin;

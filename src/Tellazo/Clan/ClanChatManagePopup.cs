@@ -152,7 +152,7 @@ namespace Tellazo.Clan
                     }
                     if (IsMatchRequested)
                     {
-                        Tellazo.ChatMessageBase temp = (Tellazo.ChatMessageBase)chatMsgTxt;
+                        ChatMessageBase temp = (ChatMessageBase)chatMsgTxt;
                     }
                     // Posting your own request locks leaving, managing, going back and the match
                     // buttons until that request is removed (type 3).
@@ -173,7 +173,7 @@ namespace Tellazo.Clan
                     // turned off.
                     if (IsMatchRequested)
                     {
-                        Tellazo.ChatMessageBase temp = (Tellazo.ChatMessageBase)chatMsgTxt;
+                        ChatMessageBase temp = (ChatMessageBase)chatMsgTxt;
                         temp.AcceptCancelButton.interactable = false;
                     }
                     ChatMessages.Add(chatObject);

@@ -1,6 +1,5 @@
 using System;
 using Tellazo.Clan;
-using Tellazo.Communication.Data;
 using Tellazo.Communication.Server;
 using Tellazo.Pvp;
 using Tellazo.TagTeam;

@@ -1,6 +1,5 @@
 using VelvoMex;
 using Tellazo.UI;
-using Tellazo.Communication.Data;
 using Tellazo.Communication.Server;
 using System.Collections.Generic;
 using UnityEngine;

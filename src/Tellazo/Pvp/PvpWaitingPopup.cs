@@ -110,7 +110,7 @@ namespace Tellazo.Pvp
             try
             {
                 datetime = DateTime.ParseExact(pTime, format, provider);
-                return datetime.Second;
+                return (int)datetime.TimeOfDay.TotalSeconds;
             }
             catch (FormatException)
             {

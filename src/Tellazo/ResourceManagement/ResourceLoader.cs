@@ -59,7 +59,7 @@ namespace Tellazo.ResourceManagement
                 keyList.Add(entry.Key);
                 valList.Add(entry.Value);
             }
-            Debug.Log(keyList.Count);
+            Debug.Log(keyList.Count.ToString());
 
             onFillDictionaryDone = callback;
             m_LoadResources();

@@ -557,8 +557,8 @@ namespace Tellazo.Session
                         tempOnBoardGangsters.Add(gangster);
                     }
                 }
-                IGangster gangster = tempOnBoardGangsters[UnityEngine.Random.Range(0, tempOnBoardGangsters.Count)];
-                gangster.PopMessage(pMessageresponse.msgIndex, bubbleSource);
+                IGangster onBoardGangster = tempOnBoardGangsters[UnityEngine.Random.Range(0, tempOnBoardGangsters.Count)];
+                onBoardGangster.PopMessage(pMessageresponse.msgIndex, bubbleSource);
             }
         }
 
@@ -580,6 +580,34 @@ namespace Tellazo.Session
             ShellMechanics.Main.OnShellRollComplete -= ShellMechanics_Main_OnShellRolled;
             m_UnloadItems();
 
+        }
+
+        public void PauseSession()
+        {
+        }
+
+        public void ResumeSession()
+        {
+        }
+
+        public void OnGameOver(SessionResult pSessionResult)
+        {
+        }
+
+        public void Hold()
+        {
+        }
+
+        public void TerminateSession()
+        {
+        }
+
+        public void OnSessionMessageRecieve(SessionMessage pSessionMsg)
+        {
+        }
+
+        public void OnNetworkMessageRecieve(NetworkMessage pNWMsg)
+        {
         }
 
         #endregion

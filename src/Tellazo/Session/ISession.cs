@@ -1,5 +1,3 @@
-using Tellazo.Protocol;
-using Tellazo.Protocol.Core;
 
 namespace Tellazo.Session
 {

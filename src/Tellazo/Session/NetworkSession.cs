@@ -138,6 +138,34 @@ namespace Tellazo.Session
             SocketServerManager.GetInstance.OnMessageResponse -= SocketServerManager_GetInstance_OnMessageResponse;
             ConnectivityChecker.ConnectionStatusChange -= HandleConnectionStatusChangeDelegate;
         }
+
+        public void PauseSession()
+        {
+        }
+
+        public void ResumeSession()
+        {
+        }
+
+        public void OnGameOver(SessionResult pSessionResult)
+        {
+        }
+
+        public void Hold()
+        {
+        }
+
+        public void TerminateSession()
+        {
+        }
+
+        public void OnSessionMessageRecieve(SessionMessage pSessionMsg)
+        {
+        }
+
+        public void OnNetworkMessageRecieve(NetworkMessage pNWMsg)
+        {
+        }
         #endregion
 
         #region HELPERS_METHODS

@@ -53,6 +53,34 @@ namespace Tellazo.Session
         {
 
         }
+
+        public void PauseSession()
+        {
+        }
+
+        public void ResumeSession()
+        {
+        }
+
+        public void OnGameOver(SessionResult pSessionResult)
+        {
+        }
+
+        public void Hold()
+        {
+        }
+
+        public void TerminateSession()
+        {
+        }
+
+        public void OnSessionMessageRecieve(SessionMessage pSessionMsg)
+        {
+        }
+
+        public void OnNetworkMessageRecieve(NetworkMessage pNWMsg)
+        {
+        }
         #endregion
     }
 

@@ -117,7 +117,7 @@ namespace Tellazo.TagTeam
             try
             {
                 datetime = DateTime.ParseExact(pTime, format, provider);
-                return datetime.Second;
+                return (int)datetime.TimeOfDay.TotalSeconds;
             }
             catch (FormatException)
             {

@@ -6,7 +6,6 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 
 using Tellazo.Communication.Server;
-using Tellazo.Achievement;
 using Tellazo.Clan;
 using Tellazo.Notification;
 using Tellazo.PlayerProfile;

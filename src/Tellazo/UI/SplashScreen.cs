@@ -1,13 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using Tellazo.Communication;
-using Tellazo.Communication.GlobalPlatform;
-using Tellazo.Communication.Notification;
 using Tellazo.Communication.Server;
 using Tellazo.PlayerProfile;
 using VelvoMex;
-using VelvoMex.Net;
-using VelvoMex.Net.Global;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -328,9 +324,9 @@ namespace Tellazo.UI
                                         PopupFactory.Instance.Activate<ClanInvitedPopup>();
                                         ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
                                         PlayerPrefs.DeleteKey("userId");
-                                        PlayerPrefs.DeleteKey("accesstoken");
+                                        PlayerPrefs.DeleteKey("accessToken");
                                         PlayerPrefs.DeleteKey("fbAccessToken");
-                                        PlayerPrefs.DeleteKey("loginType");
+                                        PlayerPrefs.DeleteKey("LoginType");
                                         PlayerPrefs.DeleteKey("FCMToken");
                                         PlayerPrefs.DeleteKey("isGuestUser");
                                         PlayerPrefs.DeleteKey("isFacebookUser");

@@ -42,6 +42,11 @@ public class ScreenFactory : UIAbstractFactory<ScreenBase> , IInputObserver
 
     }
 
+    protected override void OnTopPanelChanged(ScreenBase top)
+    {
+        currentScreen = top;
+    }
+
     public virtual ScreenBase Deactivate(ScreenBase panel)
     {
         panel.Deactivate();

@@ -1,0 +1,7 @@
+namespace InApp.Product {
+    public enum ProductType {
+        Consumable,
+        NonConsumable,
+        Subscription
+    }
+}

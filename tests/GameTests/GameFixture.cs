@@ -1,0 +1,77 @@
+// Starts the server stand-in once for all tests, points the game at it and drives the host's scenes.
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GameTests
+{
+    public class GameFixture : IDisposable
+    {
+        public static string RepoRoot;
+        public readonly string ServerUrl;
+        readonly Process server;
+
+        public GameFixture()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Game.sln"))) dir = Path.GetDirectoryName(dir);
+            RepoRoot = dir;
+            var start = new ProcessStartInfo("node", "stubs/GameServer/server.js --port 0 --room-wait 2 --ai-delay 0.1 --join-wait 10")
+            { WorkingDirectory = RepoRoot, RedirectStandardOutput = true, RedirectStandardError = true };
+            server = Process.Start(start);
+            string line;
+            while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening on ")) { }
+            if (line == null) throw new Exception("server stand-in did not start: " + server.StandardError.ReadToEnd());
+            new System.Threading.Thread(() => server.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+            server.BeginErrorReadLine();
+            ServerUrl = "http://127.0.0.1:" + line.Substring("listening on ".Length).Trim();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", ServerUrl);
+            Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+            Directory.CreateDirectory(Engine.PersistentDataPath);
+            Scenes.Register();
+        }
+
+        public void Dispose()
+        {
+            try { server.Kill(true); } catch (InvalidOperationException) { }
+        }
+    }
+
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+
+    /// <summary>Base of the tests: a fresh Splash scene with no saved login, and the host's commands.</summary>
+    [Collection("game")]
+    public abstract class GameTest
+    {
+        protected readonly GameFixture Fixture;
+        protected readonly Host Host = new Host();
+
+        protected GameTest(GameFixture fixture)
+        {
+            Fixture = fixture;
+            Engine.Reset();
+            PlayerPrefs.DeleteAll();
+            Time.timeScale = 1f;
+        }
+
+        protected void StartSplash() => Engine.LoadScene("Splash");
+
+        /// <summary>Runs frames (with short real pauses for the network) until the condition holds.</summary>
+        protected static void Until(Func<bool> condition, float seconds = 15f) =>
+            Assert.True(Engine.RunUntil(condition, seconds), "timed out");
+
+        protected string Do(string command)
+        {
+            string result = Host.Execute(command);
+            Assert.DoesNotContain("error:", result);
+            return result;
+        }
+
+        protected static bool Shows(string text) => Host.Show().Contains(text);
+    }
+}
