@@ -73,5 +73,25 @@ namespace GameTests
         }
 
         protected static bool Shows(string text) => Host.Show().Contains(text);
+
+        /// <summary>Starts the menus with no saved login and logs in as a guest, up to the main menu.</summary>
+        protected void LoginAsGuest()
+        {
+            StartSplash();
+            Until(() => Shows("screen LoginScreen"));
+            Do("click ScreenFactory/LoginScreen/guestLoginButton");
+            Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
+        }
+
+        static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+
+        /// <summary>A REST call to the server stand-in as another player would make it; the JSON answer.</summary>
+        protected string Rest(string method, params (string key, string value)[] fields)
+        {
+            var form = new System.Collections.Generic.Dictionary<string, string> { ["methodName"] = method };
+            foreach (var (key, value) in fields) form[key] = value;
+            var answer = http.PostAsync(Fixture.ServerUrl + "/rest.php?" + method, new System.Net.Http.FormUrlEncodedContent(form)).Result;
+            return answer.Content.ReadAsStringAsync().Result;
+        }
     }
 }
