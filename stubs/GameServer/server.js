@@ -241,8 +241,8 @@ function launchClan(a, b) {
 
 // ---------- REST ----------
 function authed(f) {
-  const u = users.get(Number(f.user_id));
-  if (!u || !u.token || u.token !== f.access_token) fail(401, 'bad access token');
+  const u = users.get(Number(f.user_id ?? f.userId)); // userId/accessToken: the names BaseRESTAPIClass sends
+  if (!u || !u.token || u.token !== (f.access_token ?? f.accessToken)) fail(401, 'bad access token');
   return u;
 }
 const num = (v, d = 0) => (v === undefined || v === '' || isNaN(Number(v)) ? d : Number(v));

@@ -76,6 +76,7 @@ namespace UnityEngine
 
             foreach (var mb in snap)
                 if (!mb.destroyed && mb.started && mb.onEnabled) Call(mb, "LateUpdate");
+            GUILayout.Labels.Clear();
             foreach (var mb in snap)
                 if (!mb.destroyed && mb.started && mb.onEnabled) Call(mb, "OnGUI");
 

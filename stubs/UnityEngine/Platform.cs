@@ -53,15 +53,17 @@ namespace UnityEngine
         public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
     }
 
-    // IMGUI (DebugGUI): layout calls draw nothing.
+    // IMGUI (DebugGUI): layout calls draw nothing; the labels' texts are kept for the frame.
     public sealed class GUILayoutOption { }
     public static class GUILayout
     {
+        /// <summary>The texts of the labels drawn by the last frame's OnGUI calls.</summary>
+        public static readonly List<string> Labels = new List<string>();
         public static GUILayoutOption Width(float w) => new GUILayoutOption();
         public static GUILayoutOption Height(float h) => new GUILayoutOption();
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) => Labels.Add(text);
     }
 
     public class AndroidJavaObject { }
