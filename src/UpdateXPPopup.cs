@@ -46,7 +46,7 @@ public class UpdateXPPopup : PopupBase
         var accessToken = PlayerPrefs.GetString("accessToken");
         string diamond = _xpValue.text;
         string level = _level.text;
-        if (diamond != null || level != null)
+        if (!string.IsNullOrEmpty(diamond) && !string.IsNullOrEmpty(level))
         {
 
             ServerCommunicator.Main.UserUpdate(userId, accessToken, diamond, level,ActivePlayerProfile.Main.iosPlayerToken, ActivePlayerProfile.Main.androidPlayerToken,delegate (UserUpdateResponse response) {

@@ -8,7 +8,12 @@ const { Server } = require('socket.io');
 const opt = (name, def) => { const i = process.argv.indexOf('--' + name); return i > 0 ? Number(process.argv[i + 1]) : def; };
 const PORT = opt('port', 8080), ROOM_WAIT = opt('room-wait', 20), TURN_TIME = opt('turn-time', 30);
 const AI_DELAY = opt('ai-delay', 1.5), JOIN_WAIT = opt('join-wait', 15);
+// The version config.get reports; the game wants "v0.0.2" and shows its update warning for any other.
+const CONFIG_VERSION = process.argv.includes('--config-version') ? process.argv[process.argv.indexOf('--config-version') + 1] : 'v0.0.2';
 const START_DIAMONDS = 500, DAILY_REWARD = 25, AD_REWARD = 50, AD_COOLDOWN = 60, AD_PER_DAY = 5;
+// The XP at which each level ends, as the main menu's level bar counts them (level 0 up to 300 XP).
+const LEVEL_XP = [300, 700, 1200, 3000, 5000, 7200, 10000, 13500, 16000, 19490];
+const levelOf = xp => LEVEL_XP.filter(t => xp >= t).length;
 
 // ---------- state ----------
 const users = new Map(), clans = new Map(), rooms = new Map(), clanRooms = new Map();
@@ -24,7 +29,7 @@ const picture = (host, id) => `http://${host}/profile_picture/${id}.png`;
 const PNG = Buffer.from('iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==', 'base64');
 
 function newUser(name) {
-  const u = { user_id: ids.user++, user_name: name || 'Player', level: 1, xp: 0, diamond: START_DIAMONDS, sfx: 0, music: 0,
+  const u = { user_id: ids.user++, user_name: name || 'Player', level: 0, xp: 0, diamond: START_DIAMONDS, sfx: 0, music: 0,
     tutorial_played: 0, clan_id: 0, friends: new Set(), stats: { win: 0, match: 0, lose: 0, days: {} }, ach: new Set(),
     achSent: new Set(), ads: { day: '', count: 0, last: 0 }, rewardDay: '', notes: [], picture: null };
   users.set(u.user_id, u);
@@ -186,7 +191,7 @@ function finish(room, winTeam) {
     for (const st of [u.stats, day]) { st.match++; st[win ? 'win' : 'lose']++; }
     u.xp += room.rewards[i].xp;
     u.diamond += room.rewards[i].diamond;
-    u.level = Math.max(u.level, 1 + Math.floor(u.xp / 100));
+    u.level = Math.max(u.level, levelOf(u.xp));
     u.ach.add('match');
     if (win) u.ach.add('win');
     if (room.type !== 1) notify(u, 5, `You finished rank ${rk[i].rank}`, { room_id: room.id, room_type: room.mode, game_type: room.type, rank: rk[i].rank });
@@ -247,7 +252,7 @@ function authed(f) {
 }
 const num = (v, d = 0) => (v === undefined || v === '' || isNaN(Number(v)) ? d : Number(v));
 const api = {
-  'config.get': (f, u, host) => ({ config_list: [{ config_name: 'version', config_value: 'v0.0.2' },
+  'config.get': (f, u, host) => ({ config_list: [{ config_name: 'version', config_value: CONFIG_VERSION },
     { config_name: 'store_url', config_value: `http://${host}/store` }] }),
   'user.login'(f) {
     const type = num(f.type), fbId = f.facebook_access_token && f.facebook_access_token.replace(/^fb-token-/, '');

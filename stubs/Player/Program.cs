@@ -157,7 +157,8 @@ public class Host
         return found.Length > 0 ? found[0] : null;
     }
 
-    /// <summary>The display: active screens and popups, with their texts, buttons, toggles, sliders and input fields.</summary>
+    /// <summary>The display: active screens and popups, with their texts, buttons, toggles, sliders, input fields and bare
+    /// objects (pictures, markers) shown; then the sounds that play.</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -172,6 +173,12 @@ public class Host
                 sb.AppendLine((factory == "ScreenFactory" ? "screen " : "popup ") + panel.name);
                 Describe(panel.transform, factory + "/" + panel.name, sb);
             }
+        }
+        GameObject audio = Engine.Find("AudioManager");
+        for (int i = 0; audio != null && i < audio.transform.childCount; i++)
+        {
+            AudioSource source = Get<AudioSource>(audio.transform.GetChild(i).gameObject);
+            if (source != null && source.isPlaying) sb.AppendLine("sound " + source.name + " [playing]");
         }
         return sb.Length == 0 ? "(nothing on screen)" : sb.ToString().TrimEnd();
     }
@@ -191,6 +198,7 @@ public class Host
         if (slider != null) sb.AppendLine("  " + path + " [slider " + slider.value.ToString(CultureInfo.InvariantCulture) + "]");
         InputField field = Get<InputField>(go);
         if (field != null) sb.AppendLine("  " + path + " [input \"" + field.text + "\"]");
+        if (go.GetComponents<Component>().Length == 1) sb.AppendLine("  " + path + " [shown]");
         for (int i = 0; i < t.childCount; i++)
         {
             Transform child = t.GetChild(i);

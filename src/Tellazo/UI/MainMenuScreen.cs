@@ -366,8 +366,7 @@ namespace Tellazo.UI
         }
 
         /// <summary>
-        /// The daily reward marker starts hidden and is shown only if the server reports a reward
-        /// in m_GetDailyRewards. Banner and interstitial ads are skipped during the tutorial.
+        /// Banner and interstitial ads are skipped during the tutorial.
         /// </summary>
         public override void OnShow()
         {
@@ -375,7 +374,6 @@ namespace Tellazo.UI
 
             isTutorial = GameManager.Main.IsTutorialMode;
 
-            rewards.gameObject.SetActive(false);
             if (isTutorial)
             {
                 Invoke("StartTutorial", 0.5f);
@@ -442,7 +440,7 @@ namespace Tellazo.UI
                 // The level-0 branch divides by the level-0 threshold alone because there is no
                 // lower bound to subtract. Example: 150 XP at level 0 gives 150 / 300 = 0.5.
                 if (currentLevel != 0)
-                    levelBar.value = ((previousXp - _getXpForNextLevelUp(currentLevel - 1)) / _getXpForNextLevelUp(currentLevel));
+                    levelBar.value = ((previousXp - _getXpForNextLevelUp(currentLevel - 1)) / (_getXpForNextLevelUp(currentLevel) - _getXpForNextLevelUp(currentLevel - 1)));
                 else
                     levelBar.value = currentXp / _getXpForNextLevelUp(currentLevel);
 
@@ -459,6 +457,9 @@ namespace Tellazo.UI
             }
 
             UpdateUserDetails();
+            // The daily reward marker is hidden here, before the request, and shown only if the
+            // server reports a reward in m_GetDailyRewards (the answer may come before OnShow).
+            rewards.gameObject.SetActive(false);
             m_GetDailyRewards();
  
             m_CheckForNewAchievement();
@@ -471,8 +472,9 @@ namespace Tellazo.UI
             entry.callback.AddListener((data) => { m_Trigger_OnPointerClick((PointerEventData)data); });
             gangwarClickTrigger.triggers.Add(entry);
             battle4WayClickTrigger.triggers.Add(entry);
-            // Ad and purchase handlers are added here and removed in OnDisable. If Activate runs
-            // again without OnDisable between, a handler is added twice.
+            // Ad and purchase handlers are added here and removed in OnDisable. Activate also runs
+            // on the open menu (a refresh), so the handlers already added are removed first.
+            OnDisable();
             InAppManager.IncreaseDiamond += InAppManager_IncreaseDiamond;
             AdManager.OnVideoAdRewarded += (AdManager_OnVideoAdRewarded);
             AdManager.OnVideoAdClosed += (AdManager_OnVideoAdClosed);
