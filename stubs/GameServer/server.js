@@ -60,14 +60,15 @@ const coinsOf = team => ['1', '2', '3', '4', 'K'].map(s => 'ABCD'[team] + s);
 const SHELLS = [1, 1, 1, 1, 1, 1, 1, 2, 2, 2, 2, 3, 3, 3, 3, 3, 4, 4, 4, 4, 10, 10, 10, 10]; // the client's weights (ShellRoll)
 
 // ---------- rooms ----------
-// type: 1 vs AI, 2 online, 3 clan. Gang Wars: 2 teams; online Gang Wars has 10 seats of one piece each. Battle 4 Way: 4 seats.
+// type: 1 vs AI, 2 online, 3 clan (Gang Wars) or tag team (Battle 4 Way). Gang Wars: 2 teams; online Gang Wars has 10 seats of one
+// piece each. Battle 4 Way: 4 seats, a team each, or in a tag team 2 teams of 2 that share their pieces.
 function makeRoom(mode, type, fee, tutorial, perSide) {
-  const id = ids.room++, n = type === 3 ? perSide * 2 : mode === B4W ? 4 : type === 2 ? 10 : 2, teams = mode === B4W ? 4 : 2;
+  const id = ids.room++, n = type === 3 ? perSide * 2 : mode === B4W ? 4 : type === 2 ? 10 : 2, teams = mode === B4W && type !== 3 ? 4 : 2;
   const seats = [...Array(n)].map((_, i) => ({ player_id: `${id}-${i + 1}`, team: i % teams, team_id: String(i % teams + 1),
     coins: type === 2 && mode === GW ? [coinsOf(i % 2)[Math.floor(i / 2)]] : coinsOf(i % teams), user_id: 0, user_name: '', kind: 0, misses: 0 }));
   const room = { id, mode, type, fee, tutorial, throws: 0, status: 6, seats, xp_reward: tutorial ? 0 : type === 1 ? 20 : 50, treasure: fee * n,
     deadline: Date.now() + ROOM_WAIT * 1000, sockets: new Map(), joined: new Set() };
-  if (type === 2) room.waitTimer = setTimeout(() => room.status === 6 && startRoom(room), ROOM_WAIT * 1000);
+  if (type !== 1) room.waitTimer = setTimeout(() => room.status === 6 && startRoom(room), ROOM_WAIT * 1000);
   rooms.set(id, room);
   return room;
 }
@@ -91,8 +92,8 @@ function startRoom(room) {
 }
 const roomPlayer = s => ({ user_id: s.user_id, user_name: s.user_name, status: 1, player_id: s.player_id, team_id: s.team_id,
   coin_control: s.coins, type: s.kind === 0 ? 2 : 1 });
-const boardTwo = room => room.mode !== B4W ? [] : room.seats.map(s => ({ player_id: s.player_id,
-  opponentList: [1, 2, 3].map(k => ({ player_id: room.seats[(s.team + k) % 4].player_id, position_index: k })) }));
+const boardTwo = room => room.mode !== B4W ? [] : room.seats.map(s => ({ player_id: s.player_id, opponentList: room.seats
+  .filter(o => o.team !== s.team).map(o => ({ player_id: o.player_id, position_index: (o.team - s.team + 4) % 4 })) }));
 
 // ---------- matches ----------
 const cur = room => room.seats[room.turn];
@@ -446,10 +447,10 @@ const api = {
   },
   // rooms
   'room.join'(f, u) {
-    const mode = num(f.mode) === B4W ? B4W : GW, type = num(f.type, 1) === 1 ? 1 : 2, fee = num(f.diamond);
+    const mode = num(f.mode) === B4W ? B4W : GW, type = [1, 2, 3].includes(num(f.type)) ? num(f.type) : 1, fee = num(f.diamond);
     let room = type !== 1 && find(rooms, r => r.status === 6 && r.type === type && r.mode === mode && r.fee === fee &&
       r.seats.some(s => !s.kind) && !r.seats.some(s => s.user_id === u.user_id));
-    if (!room) room = makeRoom(mode, type, fee, num(f.tutorial_mode) === 1);
+    if (!room) room = makeRoom(mode, type, fee, num(f.tutorial_mode) === 1, 2);
     const seat = seatUser(room, u);
     if (room.type === 1) startRoom(room);
     return { room_id: room.id, xp_reward: room.xp_reward, coin_control: seat.coins, team_id: seat.team_id,
