@@ -11,7 +11,7 @@ namespace GameTests
     /// <summary>Rooms: play vs AI, online rooms and their waiting popups, invites (jobs 8, 9, 10).</summary>
     public class RoomTests : GameTest, IDisposable
     {
-        static readonly string Device = SystemInfo.deviceUniqueIdentifier;
+        readonly string device = SystemInfo.deviceUniqueIdentifier;
         static readonly string[] Settings = { "GPG_USER", "GPG_USER_ID", "FB_USER", "FB_USER_ID", "FB_FRIENDS" };
 
         public RoomTests(GameFixture fixture) : base(fixture)
@@ -25,7 +25,7 @@ namespace GameTests
 
         public void Dispose()
         {
-            SystemInfo.deviceUniqueIdentifier = Device;
+            SystemInfo.deviceUniqueIdentifier = device;
             foreach (string name in Settings) Environment.SetEnvironmentVariable(name, null);
         }
 
