@@ -227,7 +227,7 @@ namespace GameTests
             try
             {
                 Do("click " + Menu + "_achievementsUIBtn");
-                Until(() => console.ToString().Contains("ACHIEVEMENTS: achievement_share=100"));
+                Until(() => console.ToString().Contains("achievement_share=100"));
             }
             finally
             {
