@@ -31,12 +31,13 @@ function newUser(name) {
   return u;
 }
 const detail = (u, host) => ({ user_id: u.user_id, user_name: u.user_name, level: u.level, diamond: u.diamond, xp: u.xp, sfx: u.sfx,
-  music: u.music, share_link: `http://${host}/share/${u.user_id}`, tutorial_played: u.tutorial_played, clan_id: u.clan_id });
+  music: u.music, share_link: `http://${host}/share/${u.user_id}`, tutorial_played: u.tutorial_played, clan_id: u.clan_id,
+  android_token: u.android_token || '' });
 
 const NOTE_DATA = { user_id: 0, room_id: 0, room_type: 0, game_type: 0, diamond: 0, team_id: '', clan_id: 0, clan_match_type: 0,
   friendly_battle_type: 0, player_count: 0, clan_room_id: 0, rank: 0 };
 function notify(u, type, message, data) {
-  const n = { notification_id: ids.note++, notification_type: type, sent_on: stamp(false), message, data: { ...NOTE_DATA, ...data } };
+  const n = { notification_id: ids.note++, notification_type: type, sent_on: stamp(true), message, data: { ...NOTE_DATA, ...data } };
   u.notes.push(n);
   return n.notification_id;
 }
@@ -327,11 +328,12 @@ const api = {
     u.diamond += AD_REWARD;
     return {};
   },
+  // scope 1: the player and friends, else everyone; type 1: today's matches (those who played today), else all time.
   'leaderboard.get'(f, u, host) {
     const daily = num(f.type) === 1, st = x => (daily ? x.stats.days[today()] : x.stats) || { win: 0, match: 0, lose: 0 };
     const pool = num(f.scope) === 1 ? [u, ...[...u.friends].map(id => users.get(id))] : [...users.values()];
     const ratio = x => st(x).match ? Math.round(st(x).win / st(x).match * 10000) / 100 : 0;
-    const rows = pool.filter(x => st(x).match > 0).sort((a, b) => st(b).win - st(a).win || ratio(b) - ratio(a) || a.user_id - b.user_id);
+    const rows = pool.filter(x => !daily || st(x).match > 0).sort((a, b) => st(b).win - st(a).win || ratio(b) - ratio(a) || a.user_id - b.user_id);
     return { leaderboard: rows.slice(0, num(f.limit, 10)).map((x, i) => ({ normal_rank: i + 1,
       smart_rank: rows.findIndex(y => st(y).win === st(x).win && ratio(y) === ratio(x)) + 1, user_id: x.user_id, total_win: st(x).win,
       total_match: st(x).match, total_lose: st(x).lose, win_ratio: ratio(x), level: x.level, name: x.user_name, profile_picture: picture(host, x.user_id) })) };

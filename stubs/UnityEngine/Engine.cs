@@ -188,8 +188,12 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> Roots => roots.Where(r => !r.destroyed).ToArray();
 
+        /// <summary>Raised by Reset, for the SDK stand-ins to forget what the previous run subscribed.</summary>
+        public static event Action Resetting;
+
         public static void Reset()
         {
+            Resetting?.Invoke();
             foreach (var r in roots.ToArray()) if (!r.destroyed) DestroyNow(r);
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear();
             pendingDestroy.Clear(); delayedDestroy.Clear();

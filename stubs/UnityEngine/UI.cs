@@ -114,13 +114,38 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
+        ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
-        /// <summary>Fires onValueChanged when the value changes (also on an inactive object).</summary>
+        public ToggleGroup group { get => m_Group; set { m_Group = value; if (value != null) value.Register(this); } }
+        /// <summary>
+        /// Fires onValueChanged when the value changes (also on an inactive object). In an active group, turning on turns
+        /// the others off (their events first), and the last one on stays on unless the group allows switching off.
+        /// </summary>
         public bool isOn
         {
             get => m_IsOn;
-            set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
+            set
+            {
+                bool was = m_IsOn;
+                m_IsOn = value;
+                if (m_Group != null && m_Group.isActiveAndEnabled && isActiveAndEnabled && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+                {
+                    m_IsOn = true;
+                    m_Group.NotifyToggleOn(this);
+                }
+                if (was != m_IsOn) onValueChanged.Invoke(m_IsOn);
+            }
         }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        [SerializeField] bool m_AllowSwitchOff;
+        readonly List<Toggle> m_Toggles = new List<Toggle>();
+        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
+        internal void Register(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
+        internal void NotifyToggleOn(Toggle toggle) { foreach (Toggle t in m_Toggles.ToArray()) if (t != toggle) t.isOn = false; }
+        public bool AnyTogglesOn() => m_Toggles.Exists(t => t.isOn);
     }
 
     public class Slider : Selectable

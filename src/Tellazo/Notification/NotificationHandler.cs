@@ -225,14 +225,12 @@ namespace Tellazo.Notification
         }
 
         /// <summary>
-        /// Turns a "yyyy-MM-dd hh:mm:ss" timestamp into a relative label. If it cannot be parsed,
+        /// Turns a "yyyy-MM-dd hh:mm:ss tt" timestamp into a relative label. If it cannot be parsed,
         /// the raw text is returned.
         /// </summary>
         string m_FormatTime(string pTime)
         {
-            // "hh" is a 12-hour clock with no AM/PM marker, so "13" and up fails to parse and
-            // falls back to the raw text.
-            string format = "yyyy-MM-dd hh:mm:ss";
+            string format = "yyyy-MM-dd hh:mm:ss tt";
             string Text = string.Empty;
             // The age is measured against the device clock, so it is only right if the device and
             // server clocks agree.

@@ -1,6 +1,7 @@
 // Stands in for the Firebase Unity SDK (Firebase app + Firebase.Messaging): dependencies are always available; a
 // subscriber to TokenReceived gets a token "fcm-token-<random>" on the main loop; the host's push command hands a
-// message in through FirebaseMessaging.Deliver, raised as MessageReceived on the main loop.
+// message in through FirebaseMessaging.Deliver, raised as MessageReceived on the main loop; Engine.Reset (a new
+// process) drops the message handlers.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -46,6 +47,9 @@ namespace Firebase.Messaging
     public static class FirebaseMessaging
     {
         static readonly string token = "fcm-token-" + Guid.NewGuid().ToString("N").Substring(0, 12);
+
+        // A new run (Engine.Reset) is a new app process: the handlers of the previous one are gone.
+        static FirebaseMessaging() { Engine.Resetting += () => MessageReceived = null; }
 
         public static event EventHandler<MessageReceivedEventArgs> MessageReceived;
 
