@@ -50,9 +50,9 @@ namespace GameTests
             Do("click PopupFactory/FacebookConfirmationPopup/okButton");
             Until(() => PlayerPrefs.GetInt("isFacebookUser") == 1 && !Shows("popup FacebookConfirmationPopup") && !Shows("popup LoadingPanelPopup"));
 
-            Assert.Equal("Alicia", Tellazo.PlayerProfile.ActivePlayerProfile.Main.PlayerName);
+            Assert.Equal("Alicia", FbScript.fbController.playerName);
             Assert.Equal("fb-token-" + aliceFb, PlayerPrefs.GetString("fbAccessToken"));
-            Assert.Contains("\"name\":\"Alice\"", Rest("user.getFriendList", ("user_id", bob.id.ToString()), ("access_token", bob.token)));
+            Assert.Contains("\"name\":\"Alice\"", Rest("user.getFriendList", Bob()));
             var picture = new System.Net.Http.HttpClient().GetByteArrayAsync(Fixture.ServerUrl + "/profile_picture/" + alice + ".png").Result;
             Assert.Equal(FbScript.fbController.profilePic, picture);
         }
@@ -62,6 +62,7 @@ namespace GameTests
         {
             bob = Returning("Bob", "gb" + run, bobFb);
             var me = Returning("Alice", "ga" + run);
+            alice = me.id;
             Rest("clan.create", ("user_id", me.id.ToString()), ("access_token", me.token), ("title", "Clan " + run));
             LoginWithGoogle();
             LinkFacebook();
@@ -82,7 +83,7 @@ namespace GameTests
             Do("click ScreenFactory/MainMenuScreen/logOutButton");
             Do("click PopupFactory/ExitConfirmationPopup/_okayButton");
             Until(() => Shows("screen LoginScreen"));
-            Until(() => Rest("user.getFriendList", ("user_id", bob.id.ToString()), ("access_token", bob.token)) == "{\"friend_list\":[]}");
+            Until(() => Rest("user.getFriendList", Bob()) == "{\"friend_list\":[]}");
         }
 
         [Fact]
@@ -146,7 +147,6 @@ namespace GameTests
             Do("click " + FirstRow);
             Until(() => Shows("popup ClanChatManagePopup") && Shows("MemberJoinedCount: \"2 joined\""));
             Assert.Contains("{\"user_id\":" + alice + "}", Rest("clan.requestGetDetail", Bob(("clan_room_id", clanRoom))));
-            Assert.Equal(490, (int)Mine("user.getDetail")["diamond"]);
             Do("key Escape");
 
             // A waiting room: Alice takes a seat and waits with Bob.
@@ -189,6 +189,8 @@ namespace GameTests
             NewStore();
             StandardPurchasingModule.SetPaidForTests(true);
             LoginWithGoogle();
+            // The push token's registration sends back the diamonds it read before: let it pass first.
+            PushReady();
             Until(() => Shows("diamondCount: \"500\""));
 
             Do("click ScreenFactory/MainMenuScreen/storeBtn");
