@@ -76,6 +76,8 @@ public class ClanPagePopup : PopupBase
         top5Button.isOn = true;
         SearchClanBtn.isOn = false;
         CreateClanBtn.isOn = false;
+        // The reset reopens the top list from the create or search tab; it closes with the hub.
+        PopupFactory.Instance.Deactivate<Tellazo.Clan.Top5ClanPopup>();
     }
 
     public override void OnBackKeyPressed()

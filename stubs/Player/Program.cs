@@ -104,8 +104,25 @@ public class Host
 
     static GameObject Target(string path, out string error)
     {
-        GameObject go = Engine.Find(path);
+        GameObject go = path.Contains('#') ? FindNth(path) : Engine.Find(path);
         error = go == null ? "error: no object at " + path : !go.activeInHierarchy ? "error: " + path + " is not active" : null;
+        return go;
+    }
+
+    /// <summary>A path whose parts may end in #N: the N-th (from 1) of the children with that name, e.g. a list's rows.</summary>
+    static GameObject FindNth(string path)
+    {
+        string[] parts = path.Split('/');
+        GameObject go = Engine.Find(parts[0]);
+        for (int i = 1; i < parts.Length && go != null; i++)
+        {
+            string[] name = parts[i].Split('#');
+            int n = name.Length > 1 ? int.Parse(name[1]) : 1;
+            GameObject next = null;
+            for (int c = 0; c < go.transform.childCount && next == null; c++)
+                if (go.transform.GetChild(c).name == name[0] && --n == 0) next = go.transform.GetChild(c).gameObject;
+            go = next;
+        }
         return go;
     }
 

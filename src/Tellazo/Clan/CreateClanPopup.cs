@@ -128,12 +128,8 @@ namespace Tellazo.Clan
                                     // response.
                                     ActivePlayerProfile.Main.IsClanAdmin = true;
                                     ActivePlayerProfile.Main.ClanId = response.clan_id;
-                                    PopupFactory.Instance.Activate<ClanChatManagePopup>();
-                                    PopupFactory.Instance.Activate<ChatClanPopup>();
-
-                                    PopupFactory.Instance.Deactivate<ClanCreatedPopup>();
-                                    PopupFactory.Instance.Deactivate<ClanPagePopup>();
-                                    PopupFactory.Instance.Deactivate<CreateClanPopup>();
+                                    // The notice opens the chat and closes the hub after two seconds.
+                                    PopupFactory.Instance.Activate<ClanCreatedPopup>();
                                 }
                             });
 
