@@ -138,6 +138,8 @@ public class ChatMessageBase : MonoBehaviour, IMessage
 
         if ((IsRequestAccepted || (UserId == PlayerPrefs.GetInt("userId") && MessageType == ClanChatMessageType.BattleRequest)))
         {
+            // As the cancel tap does: the row shows "Accept" again, and a tap then accepts.
+            IsRequestAccepted = false;
             ServerCommunicator.Main.ClanRoomCancel(userId, accessToken, MessageId, (ClanRoomCancelResponse response) =>
             {
                 if (response != null)

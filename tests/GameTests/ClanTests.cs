@@ -42,6 +42,7 @@ namespace GameTests
             Assert.False(Shows("popup ClanPagePopup"));
             Assert.False(Shows("popup Top5ClanPopup"));
             Assert.True(Shows(Chat + "manageButton [button]"));
+            Assert.False(Shows(Chat + "leaveClanButton"));
             JsonElement detail = Json(Rest("clan.getDetail", Auth(me, ("clan_id", ClanOf(me).ToString()))));
             Assert.Equal(me.Id, detail.GetProperty("clan_detail").GetProperty("owner_user_id").GetInt32());
         }
@@ -208,13 +209,16 @@ namespace GameTests
         }
 
         [Fact]
-        public void OwnRequestIsWithdrawnAndAStakeEqualToTheDiamondsIsRefused()
+        public void RequestsAreWithdrawnOrCancelledAndAStakeEqualToTheDiamondsIsRefused()
         {
             var alice = Player("Alice");
             var bob = Player("Bob");
-            NewClan(alice, bob);
+            var carol = Player("Carol");
+            NewClan(alice, bob, carol, Player("Dave"));
             SignIn(alice);
             OpenClanChat();
+
+            // Alice's own request: the chat locks until she withdraws it.
             Until(() => Shows("oneVsOneBtn [button]"));
             Do("click PopupFactory/ChatClanPopup/oneVsOneBtn");
             Until(() => Shows("screen RoomScreen"));
@@ -223,16 +227,35 @@ namespace GameTests
             InChatRoom();
             Assert.True(Shows(Chat + "backButton [button, not interactable]"));
             Assert.Equal(490, Diamonds(alice));
-
             Do("click " + Rows + "LocalUserMatchRequestPrefab(Clone)/AcceptCancelButton");
             Until(() => !Shows("LocalUserMatchRequestPrefab"));
             Assert.True(Shows(Chat + "backButton [button]"));
             Assert.Equal(500, Diamonds(alice));
 
-            // Bob asks for 500 diamonds, all that Alice has: the accept needs more than the stake.
-            Rest("clan.start", Auth(bob, ("type", "2"), ("battle_type", "1"), ("diamond", "500")));
-            Until(() => Shows("ClanMemberMatchRequestPrefab(Clone)/UserNameText: \"Bob\""));
-            Do("click " + Rows + "ClanMemberMatchRequestPrefab(Clone)/AcceptCancelButton");
+            // Bob's two-a-side request: Alice accepts, the app pausing gives her place back; she accepts and cancels again.
+            const string Bobs = Rows + "ClanMemberMatchRequestPrefab(Clone)";
+            int clanRoom = Json(Rest("clan.start", Auth(bob, ("type", "2"), ("battle_type", "2"), ("diamond", "10"))))
+                .GetProperty("clan_room_id").GetInt32();
+            Until(() => Shows(Bobs + "/UserNameText: \"Bob\""));
+            Do("click " + Bobs + "/AcceptCancelButton");
+            Until(() => Shows(Bobs + "/MemberJoinedCount: \"2 joined\"") && Shows(Bobs + "/ButtonText: \"Cancel\""));
+            Assert.Equal(490, Diamonds(alice));
+            Engine.ApplicationPause(true);
+            Until(() => Shows(Bobs + "/ButtonText: \"Accept\"") && Shows(Bobs + "/MemberJoinedCount: \"1 joined\""));
+            Assert.Equal(500, Diamonds(alice));
+            Do("click " + Bobs + "/AcceptCancelButton");
+            Until(() => Shows(Bobs + "/ButtonText: \"Cancel\"") && Shows(Bobs + "/MemberJoinedCount: \"2 joined\""));
+            Do("click " + Bobs + "/AcceptCancelButton");
+            Until(() => Shows(Bobs + "/ButtonText: \"Accept\"") && Shows(Bobs + "/MemberJoinedCount: \"1 joined\""));
+            JsonElement room = Json(Rest("clan.requestGetDetail", Auth(bob, ("clan_room_id", clanRoom.ToString()))));
+            Assert.Equal(6, room.GetProperty("status").GetInt32());
+            Assert.Equal(1, room.GetProperty("clan_room_player").GetArrayLength());
+
+            // Carol asks for 500 diamonds, all that Alice has: the accept needs more than the stake.
+            Rest("clan.start", Auth(carol, ("type", "2"), ("battle_type", "1"), ("diamond", "500")));
+            const string Carols = Rows + "ClanMemberMatchRequestPrefab(Clone)#2";
+            Until(() => Shows("UserNameText: \"Carol\""));
+            Do("click " + Carols + "/AcceptCancelButton");
             Until(() => Shows("_warningMsg: \"You don't have enough diamonds\""));
             Assert.Equal(500, Diamonds(alice));
         }
