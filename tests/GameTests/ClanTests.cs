@@ -228,8 +228,7 @@ namespace GameTests
             Assert.True(Shows(Chat + "backButton [button, not interactable]"));
             Assert.Equal(490, Diamonds(alice));
             Do("click " + Rows + "LocalUserMatchRequestPrefab(Clone)/AcceptCancelButton");
-            Until(() => !Shows("LocalUserMatchRequestPrefab"));
-            Assert.True(Shows(Chat + "backButton [button]"));
+            Until(() => !Shows("LocalUserMatchRequestPrefab") && Shows(Chat + "backButton [button]"));
             Assert.Equal(500, Diamonds(alice));
 
             // Bob's two-a-side request: Alice accepts, the app pausing gives her place back; she accepts and cancels again.
@@ -276,7 +275,7 @@ namespace GameTests
             Do("click PopupFactory/ManageClanPopup/inviteButton");
             Until(() => Shows("displayText: \"To invite your friends\""));
             Do("click PopupFactory/FacebookConfirmationPopup/okButton");
-            Until(() => !Shows("popup FacebookConfirmationPopup"));
+            Until(() => !Shows("popup FacebookConfirmationPopup") && Rest("user.getFriendList", Auth(alice)).Contains("Bob"));
             Do("click PopupFactory/ManageClanPopup/inviteButton");
             const string Friend = "PopupFactory/FriendsListPopup/ParentPanel/FriendsListPopup.friendlistPrefab(Clone)";
             Until(() => Shows(Friend + "/inviteBtn [button]"));
