@@ -21,6 +21,8 @@ public static class Program
             data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "player-data");
         Directory.CreateDirectory(data);
         Engine.PersistentDataPath = data;
+        // One data folder is one device: two hosts with two folders are two players.
+        SystemInfo.deviceUniqueIdentifier = "device-" + Path.GetFileName(Path.GetFullPath(data).TrimEnd('/'));
         Scenes.Register();
         Engine.LoadScene("Splash");
 
