@@ -100,7 +100,8 @@ public class ShellRoll : MonoBehaviour
         //Tutorial mode varibales
         if (GameManager.Main.IsTutorialMode)
         {
-            handGlow = _shellRollHand.gameObject.GetComponent<HandGlow>();
+            // The first enable comes before Start, which sets _shellRollHand (this object's renderer).
+            handGlow = gameObject.GetComponent<HandGlow>();
             handGlow.StartGlow();
             tutorialRoolTheDicePanel.SetActive(true);
         }

@@ -137,6 +137,7 @@ function begin(room) {
   clearTimeout(room.beginTimer);
   if (!room.sockets.size) return Object.assign(room, { over: true, status: 2 }); // nobody came to play
   room.begun = true;
+  if (room.tutorial) emitTurn(room, {}); // the tutorial's first turn comes when its rules popup is closed
   schedule(room);
 }
 function schedule(room) {
@@ -560,7 +561,7 @@ io.on('connection', socket => {
     socket.join('room' + r.id);
     r.sockets.set(socket.id, { socket, team: seat ? seat.team : 0 });
     r.joined.add(u.user_id);
-    socket.emit('turn', turnPayload(r, {}, seat ? seat.team : 0));
+    if (!r.tutorial || r.begun) socket.emit('turn', turnPayload(r, {}, seat ? seat.team : 0));
     if (!r.tutorial && r.seats.every(s => s.kind !== 1 || r.joined.has(s.user_id))) begin(r);
   });
   socket.on('player_decision', a => { const d = parse(a), [u, r] = roomOf(d); if (r) decide(u, r, d.playerId, d.coinId, d.diceValue); });

@@ -20,6 +20,8 @@ public static class Program
         if (string.IsNullOrEmpty(data))
             data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "player-data");
         Directory.CreateDirectory(data);
+        // Each data folder is a device of its own: two hosts with two folders are two players (two guests).
+        SystemInfo.deviceUniqueIdentifier = "standin-device-" + Path.GetFileName(Path.GetFullPath(data).TrimEnd('/'));
         Engine.PersistentDataPath = data;
         Scenes.Register();
         Engine.LoadScene("Splash");
@@ -174,6 +176,18 @@ public class Host
                 Describe(panel.transform, factory + "/" + panel.name, sb);
             }
         }
+        // The board of a match: each piece on its tile (0 home; a Gang Wars enemy counts its tiles from the far end),
+        // and the texts drawn in the world (the thrown value, chat bubbles, head counts).
+        foreach (GangsterBase piece in Resources.FindObjectsOfTypeAll<GangsterBase>())
+            if (piece.gameObject.activeInHierarchy && piece.transform.parent == null)
+                sb.AppendLine("piece " + piece.name + " tile " + piece.CurrentTileID + (piece.IsSelectable ? " [selectable]" : ""));
+        foreach (TextMesh mesh in Resources.FindObjectsOfTypeAll<TextMesh>())
+            if (mesh.gameObject.activeInHierarchy && !string.IsNullOrEmpty(mesh.text))
+            {
+                string path = mesh.name;
+                for (Transform t = mesh.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+                sb.AppendLine("text " + path + ": \"" + mesh.text + "\"");
+            }
         GameObject audio = Engine.Find("AudioManager");
         for (int i = 0; audio != null && i < audio.transform.childCount; i++)
         {

@@ -20,7 +20,7 @@ namespace GameTests
             string dir = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "Game.sln"))) dir = Path.GetDirectoryName(dir);
             RepoRoot = dir;
-            var start = new ProcessStartInfo("node", "stubs/GameServer/server.js --port 0 --room-wait 2 --ai-delay 0.1 --join-wait 10")
+            var start = new ProcessStartInfo("node", "stubs/GameServer/server.js --port 0 --room-wait 2 --ai-delay 0.1 --join-wait 10 --turn-time 8")
             { WorkingDirectory = RepoRoot, RedirectStandardOutput = true, RedirectStandardError = true };
             server = Process.Start(start);
             string line;

@@ -261,6 +261,8 @@ namespace Tellazo.Session
             }
             if (LiveStandingPopup.Instance != null && LiveStandingPopup.Instance.gameObject.activeInHierarchy)
             {
+                // Its rows are made by the first Init.
+                LiveStandingPopup.Instance.Init();
                 LiveStandingPopup.Instance.UpdateRank(pTurn.playerTotalPoint.OrderByDescending(p => p.Value).ToDictionary(p => p.Key, p => p.Value));
             }
 

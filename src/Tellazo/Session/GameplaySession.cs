@@ -194,11 +194,10 @@ namespace Tellazo.Session
         }
         /// <summary>
         /// A move is refused when it lands on any occupied safe zone or goes past the last tile.
-        /// When the occupied list is empty, this returns true without checking the overshoot.
         /// </summary>
         bool m_CanGangsterMove(IGangster pGangster, int pShellValue)
         {
-            bool isMovePossible = true;
+            bool isMovePossible = pGangster.CurrentTileID + pShellValue <= _boardSession.GetTotalTileCount();
             if (_turnResponse.occupiedSafeZoneList.Count != 0)
             {
                 foreach (int _occypiedTileId in _turnResponse.occupiedSafeZoneList)
