@@ -113,14 +113,15 @@ namespace GameTests
 
         Rival Ann => rivals[0];
 
-        /// <summary>The local player's next throw, ending with the value the shells show (1-4, or 10 for five up).</summary>
+        /// <summary>
+        /// The local player's next throw, with the value the shells show: the throw's animations end in
+        /// ShellMechanics.OnShellAnimationDone with it (1-4, or 10 for five shells up). A tap draws it at random.
+        /// </summary>
         static void Throw(int value)
         {
             Until(() => Offered);
             ShellMechanics.Main.OnShellAnimationDone(value);
         }
-
-        static void TimeScale(float scale) => Time.timeScale = scale;
 
         static string[] Selectable() =>
             Resources.FindObjectsOfTypeAll<GangsterBase>().Where(g => g.IsSelectable && g.gameObject.activeInHierarchy).Select(g => g.GangsterID).OrderBy(x => x).ToArray();
@@ -157,7 +158,7 @@ namespace GameTests
         public void ATapThrowsTheShellsShowsTheValueAndAOneLetsThePlayerPickThePieceThatLeavesHome()
         {
             EnterGangWarsVsAi();
-            TimeScale(3f);
+            Time.timeScale = 3f; // the animations run faster
             // Tap until a 1 comes up: anything else leaves every piece at home and passes the turn.
             for (int throws = 0; ; throws++)
             {
@@ -184,7 +185,7 @@ namespace GameTests
         public void OtherPlayersTurnsShowTheirThrowMoveAndKillAndTheMarkerTimerPointsAndStandingsFollow()
         {
             EnterTableOfFour();
-            TimeScale(4f);
+            Time.timeScale = 4f; // the animations run faster
             PopupFactory.Instance.Activate<LiveStandingPopup>(); // as the scene's standings button does
             Ann.Plays(("B1", 1), ("B1", 10), ("B1", 3));
             Throw(1);
@@ -228,7 +229,7 @@ namespace GameTests
         {
             EnterTableOfFour();
             Assert.True(Visible(Screens + "GamePlayScreen/_chat"));
-            Do("click ScreenFactory/GamePlayScreen/chatButton");
+            Do("click ScreenFactory/GamePlayScreen/_chat/chatButton");
             Until(() => Shows("popup PrefinedChatMsgListPopup"));
             Do("click PopupFactory/PrefinedChatMsgListPopup/msgButton1");
             Assert.False(Shows("PrefinedChatMsgListPopup"));
@@ -311,7 +312,7 @@ namespace GameTests
         public void ALostMatchShowsTheResultWithXpAndANewRoomLeadsBackToTheRoomScreen()
         {
             EnterTableOfFour();
-            TimeScale(10f);
+            Time.timeScale = 10f; // the animations run faster
             // Ann brings her five pieces home (1 out, then 10, 10, 4 to step 25); the local player only passes.
             foreach (string piece in new[] { "B1", "B2", "B3", "B4", "BK" }) Ann.Plays((piece, 1), (piece, 10), (piece, 10), (piece, 4));
             while (!Shows("popup WinningPopup"))
@@ -337,7 +338,7 @@ namespace GameTests
         public void AWinnerSharesTheResultOnFacebookAndTwitterAndGoesBackToTheMenu()
         {
             EnterTableOfFour(google: true);
-            TimeScale(10f);
+            Time.timeScale = 10f; // the animations run faster
             // Each piece in turn: a 1 brings it out (picked on the panel; the last one comes out by itself), then 10, 10
             // and 4 take it home by themselves.
             string[] pieces = { "A1", "A2", "A3", "A4", "AK" };
@@ -389,7 +390,7 @@ namespace GameTests
             {
                 Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
                 EnterTableOfFour(server: server.Url);
-                TimeScale(4f);
+                Time.timeScale = 4f; // the animations run faster
                 // After a round, Ben leaves: the server plays his seat, and the others are told on the next turns.
                 Throw(2);
                 Until(() => Offered);
@@ -434,7 +435,7 @@ namespace GameTests
         public void PiecesLeaveHomeOnlyOnAOneMoveByThemselvesWhenAloneShareTilesAndStopAtTheCastle()
         {
             EnterTableOfFour();
-            TimeScale(5f);
+            Time.timeScale = 5f; // the animations run faster
             string[] home = { "A1", "A2", "A3", "A4", "AK" };
             // A 2 with every piece at home: nothing can move, the turn passes.
             Throw(2);
@@ -497,7 +498,7 @@ namespace GameTests
         public void AnOpponentOnASafeTileBlocksItAndLandingOnOneElsewhereKillsItAndABossTakesItsTeamHome()
         {
             EnterTableOfFour();
-            TimeScale(5f);
+            Time.timeScale = 5f; // the animations run faster
             Ann.Plays(("B1", 1), ("B1", 2), ("", 2), ("B2", 1), ("BK", 1), ("BK", 10));
             Throw(1);
             Until(() => Selectable().Length == 5);
