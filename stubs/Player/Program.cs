@@ -23,8 +23,6 @@ public static class Program
         // Each data folder is a device of its own: two hosts with two folders are two players (two guests).
         SystemInfo.deviceUniqueIdentifier = "standin-device-" + Path.GetFileName(Path.GetFullPath(data).TrimEnd('/'));
         Engine.PersistentDataPath = data;
-        // One data folder is one device: two hosts with two folders are two players.
-        SystemInfo.deviceUniqueIdentifier = "device-" + Path.GetFileName(Path.GetFullPath(data).TrimEnd('/'));
         Scenes.Register();
         Engine.LoadScene("Splash");
 
