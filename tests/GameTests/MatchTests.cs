@@ -150,8 +150,10 @@ namespace GameTests
             // The local player sat first: the marker is on it and its shells are offered.
             Assert.True(Shows("Player Guest User/_indicator [shown]"));
             Assert.True(Offered);
+            int Timer() => int.Parse(System.Text.RegularExpressions.Regex.Match(Host.Show(), "_timmerText: \"(\\d+)\"").Groups[1].Value);
+            int shown = Timer();
             Engine.RunSeconds(2f);
-            Assert.Matches("_timmerText: \"[78]\"", Host.Show());
+            Assert.Equal(shown - 2, Timer());
         }
 
         [Fact]
