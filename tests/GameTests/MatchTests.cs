@@ -150,10 +150,11 @@ namespace GameTests
             // The local player sat first: the marker is on it and its shells are offered.
             Assert.True(Shows("Player Guest User/_indicator [shown]"));
             Assert.True(Offered);
-            int Timer() => int.Parse(System.Text.RegularExpressions.Regex.Match(Host.Show(), "_timmerText: \"(\\d+)\"").Groups[1].Value);
-            int shown = Timer();
+            string Timer() => System.Text.RegularExpressions.Regex.Match(Host.Show(), "_timmerText: \"(\\d+)\"").Groups[1].Value;
+            Until(() => Timer() != "");
+            int shown = int.Parse(Timer());
             Engine.RunSeconds(2f);
-            Assert.Equal(shown - 2, Timer());
+            Assert.Equal((shown - 2).ToString(), Timer());
         }
 
         [Fact]
