@@ -2,6 +2,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -83,14 +84,36 @@ namespace GameTests
             Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
         }
 
+        /// <summary>Logs in (guest or Google), has the server count the first-run tutorial as played, and starts again to the menu.</summary>
+        protected void LoginPastTheTutorial(bool google = false)
+        {
+            StartSplash();
+            Until(() => Shows("screen LoginScreen"));
+            Do(google ? "click ScreenFactory/LoginScreen/googleLoginButton" : "click ScreenFactory/LoginScreen/guestLoginButton");
+            Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
+            Rest("user.update", Me(("tutorial_played", "1")));
+            Engine.Reset();
+            StartSplash();
+            Until(() => Shows("screen MainMenuScreen") && !GameManager.Main.IsTutorialMode);
+            Engine.RunFrames(2); // the menu takes the tutorial flag when it is shown, a frame after it opens
+        }
+
+        /// <summary>The game's own credentials, followed by these fields.</summary>
+        protected static (string, string)[] Me(params (string, string)[] fields) =>
+            new[] { ("user_id", PlayerPrefs.GetInt("userId").ToString()), ("access_token", PlayerPrefs.GetString("accessToken")) }.Concat(fields).ToArray();
+
         static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
 
-        /// <summary>A REST call to the server stand-in as another player would make it; the JSON answer.</summary>
-        protected string Rest(string method, params (string key, string value)[] fields)
+        /// <summary>A REST call, as another player would make it, to the server the game talks to; the JSON answer.</summary>
+        protected static string Rest(string method, params (string key, string value)[] fields) =>
+            Post(Environment.GetEnvironmentVariable("GAME_SERVER_URL"), method, fields);
+
+        /// <summary>A REST call to the given server; the JSON answer.</summary>
+        protected static string Post(string server, string method, params (string key, string value)[] fields)
         {
             var form = new System.Collections.Generic.Dictionary<string, string> { ["methodName"] = method };
             foreach (var (key, value) in fields) form[key] = value;
-            var answer = http.PostAsync(Fixture.ServerUrl + "/rest.php?" + method, new System.Net.Http.FormUrlEncodedContent(form)).Result;
+            var answer = http.PostAsync(server + "/rest.php?" + method, new System.Net.Http.FormUrlEncodedContent(form)).Result;
             return answer.Content.ReadAsStringAsync().Result;
         }
     }

@@ -57,35 +57,6 @@ namespace GameTests
 
         static string Text(string path) => Engine.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
-        /// <summary>A REST call to the server the game talks to (the test's own one, when it runs one).</summary>
-        static string Call(string method, params (string, string)[] fields) =>
-            Post(Environment.GetEnvironmentVariable("GAME_SERVER_URL"), method, fields);
-
-        static string Post(string server, string method, params (string, string)[] fields)
-        {
-            var form = new Dictionary<string, string> { ["methodName"] = method };
-            foreach (var (k, v) in fields) form[k] = v;
-            using var http = new System.Net.Http.HttpClient();
-            return http.PostAsync(server + "/rest.php?" + method, new System.Net.Http.FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
-        }
-
-        (string, string)[] Me(params (string, string)[] fields) =>
-            new[] { ("user_id", PlayerPrefs.GetInt("userId").ToString()), ("access_token", PlayerPrefs.GetString("accessToken")) }.Concat(fields).ToArray();
-
-        /// <summary>Logs in (guest or Google), has the server count the first-run tutorial as played, and starts again to the menu.</summary>
-        void LoginPastTheTutorial(bool google = false)
-        {
-            StartSplash();
-            Until(() => Shows("screen LoginScreen"));
-            Do(google ? "click ScreenFactory/LoginScreen/googleLoginButton" : "click ScreenFactory/LoginScreen/guestLoginButton");
-            Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
-            Call("user.update", Me(("tutorial_played", "1")));
-            Engine.Reset();
-            StartSplash();
-            Until(() => Shows("screen MainMenuScreen") && !GameManager.Main.IsTutorialMode);
-            Engine.RunFrames(2);
-        }
-
         /// <summary>A Gang Wars match against the AI, up to its first turn on the screen.</summary>
         void EnterGangWarsVsAi()
         {
@@ -308,7 +279,7 @@ namespace GameTests
             Until(() => Shows("Well Done !!"));
             Until(() => Piece("A2").CurrentTileID == 1);
             Assert.False(GameManager.Main.IsTutorialMode);
-            Assert.Equal(1, (int)JObject.Parse(Call("user.getDetail", Me()))["tutorial_played"]);
+            Assert.Equal(1, (int)JObject.Parse(Rest("user.getDetail", Me()))["tutorial_played"]);
         }
 
         [Fact]
@@ -328,7 +299,7 @@ namespace GameTests
             Assert.True(Shows("_diamondHolder/_diamondScore: \"0\""));
             Assert.False(Visible(Popups + "WinningPopup/_pointsHolder"));
             Assert.False(Visible(Popups + "WinningPopup/_fbShareButton"));
-            var detail = JObject.Parse(Call("user.getDetail", Me()));
+            var detail = JObject.Parse(Rest("user.getDetail", Me()));
             Assert.Equal(10, (int)detail["xp"]);
             Assert.Equal(400, (int)detail["diamond"]);
 
@@ -362,7 +333,7 @@ namespace GameTests
             Assert.True(Shows("WinningPopup/_xpScore: \"50\""));
             Assert.True(Shows("_diamondHolder/_diamondScore: \"400\""));
             Assert.True(Shows("_totalPoints: \"Total Points : 70\""));
-            var detail = JObject.Parse(Call("user.getDetail", Me()));
+            var detail = JObject.Parse(Rest("user.getDetail", Me()));
             Assert.Equal(50, (int)detail["xp"]);
             Assert.Equal(500 - 100 + 400, (int)detail["diamond"]);
 
@@ -373,7 +344,7 @@ namespace GameTests
             {
                 Do("click PopupFactory/WinningPopup/_fbShareButton");
                 Until(() => console.ToString().Contains("TOAST: Shared in facebook successfully"));
-                Until(() => Call("user.getAchievement", Me(("type", "1"))).Contains("Show Off"));
+                Until(() => Rest("user.getAchievement", Me(("type", "1"))).Contains("Show Off"));
                 Do("click PopupFactory/WinningPopup/_twitterShareButton");
                 Assert.Contains("OpenURL http://twitter.com/intent/tweet?text=", console.ToString());
             }

@@ -35,9 +35,6 @@ namespace GameTests
 
         static List<TeamInitInfo> Opponents => Session.opponentTeam.Cast<TeamInitInfo>().ToList();
 
-        (string, string)[] Me(params (string, string)[] fields) =>
-            new[] { ("user_id", PlayerPrefs.GetInt("userId").ToString()), ("access_token", PlayerPrefs.GetString("accessToken")) }.Concat(fields).ToArray();
-
         /// <summary>Another player, logged in as a guest on a device of their own: their REST credentials.</summary>
         (string, string)[] Other(string name, params (string, string)[] fields)
         {
@@ -46,20 +43,6 @@ namespace GameTests
         }
 
         static (string, string)[] With((string, string)[] who, params (string, string)[] fields) => who.Concat(fields).ToArray();
-
-        /// <summary>Logs in (guest or Google), has the server count the first-run tutorial as played, and starts again to the menu.</summary>
-        void LoginPastTheTutorial(bool google = false)
-        {
-            StartSplash();
-            Until(() => Shows("screen LoginScreen"));
-            Do(google ? "click ScreenFactory/LoginScreen/googleLoginButton" : "click ScreenFactory/LoginScreen/guestLoginButton");
-            Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
-            Rest("user.update", Me(("tutorial_played", "1")));
-            Engine.Reset();
-            StartSplash();
-            Until(() => Shows("screen MainMenuScreen") && !GameManager.Main.IsTutorialMode);
-            Engine.RunFrames(2); // the menu takes the tutorial flag when it is shown, a frame after it opens
-        }
 
         void OpenTier(string modeButton, string tierButton)
         {

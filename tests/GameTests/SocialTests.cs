@@ -346,9 +346,6 @@ namespace GameTests
         (string, string)[] Bob(params (string, string)[] fields) =>
             new[] { ("user_id", bob.id.ToString()), ("access_token", bob.token) }.Concat(fields).ToArray();
 
-        static (string, string)[] Me() =>
-            new[] { ("user_id", PlayerPrefs.GetInt("userId").ToString()), ("access_token", PlayerPrefs.GetString("accessToken")) };
-
         /// <summary>The server's answer to the local player's own call (read back, not shown).</summary>
         JObject Mine(string method) => Json(Rest(method, Me()));
 
