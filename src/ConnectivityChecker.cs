@@ -5,7 +5,8 @@ using UnityEngine.Networking;
 /// <summary>
 /// Probes the server URL every few seconds and raises ConnectionStatusChange whenever the status
 /// differs from ePreviousReachabilty. InternetDisconnected is raised when a connection that was
-/// up is lost. Lives in the scene that first asks for Main.
+/// up is lost. Made by the first that asks for Main, it lives across scenes, as the game's other
+/// "~" singletons do.
 /// </summary>
 public class ConnectivityChecker : MonoBehaviour
 {
@@ -25,6 +26,7 @@ public class ConnectivityChecker : MonoBehaviour
             if (_main == null)
             {
                 _main = new GameObject("~ConnectivityChecker").AddComponent<ConnectivityChecker>();
+                DontDestroyOnLoad(_main);
             }
             return _main;
         }
@@ -53,12 +55,17 @@ public class ConnectivityChecker : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts probing; later calls do nothing.
+    /// Starts probing. Later calls (each scene makes one) only have a lost connection raised
+    /// again for the new scene's listeners; "connected" is not raised again.
     /// </summary>
     public void Initialize()
     {
         if (_isInitialized)
+        {
+            if (ePreviousReachabilty == eInternetConnectionStatus.kDisconnected)
+                ePreviousReachabilty = eInternetConnectionStatus.kNone;
             return;
+        }
         _isInitialized = true;
         StartCoroutine(m_Probe());
     }

@@ -25,6 +25,6 @@ public class FriendsOverallPopup : PopupBase
 
     public override void OnBackKeyPressed()
     {
-        base.OnBackKeyPressed();
+        LeaderBoardPopup._instance.OnBackKeyPressed();
     }
 }

@@ -141,6 +141,10 @@ public class LeaderBoardPopup : PopupBase
     public override void Deactivate()
     {
         base.Deactivate();
+        PopupFactory.Instance.Deactivate<FriendsDailyPopup>();
+        PopupFactory.Instance.Deactivate<FriendsOverallPopup>();
+        PopupFactory.Instance.Deactivate<GlobalDailyPopup>();
+        PopupFactory.Instance.Deactivate<GlobalOverallPopup>();
         // Clearing the cached lists forces a fresh server fetch the next time each tab opens.
         bgClickTrigger.triggers.Remove(entry);
         if (friendsDailyList != null)

@@ -230,9 +230,16 @@ public class UIController : MonoBehaviour
 	{
 		PopupFactory.Instance.Deactivate<UpdateXPPopup>();
 		PopupFactory.Instance.Deactivate<SettingScreenPopup>();
+		PopupFactory.Instance.Deactivate<HelpPanelPopup>();
 		PopupFactory.Instance.Deactivate<LeaderBoardPopup>();
+		PopupFactory.Instance.Deactivate<FriendsDailyPopup>();
+		PopupFactory.Instance.Deactivate<FriendsOverallPopup>();
+		PopupFactory.Instance.Deactivate<GlobalDailyPopup>();
+		PopupFactory.Instance.Deactivate<GlobalOverallPopup>();
 		PopupFactory.Instance.Deactivate<ClanPagePopup>();
 		PopupFactory.Instance.Deactivate<Tellazo.Clan.ClanChatManagePopup>();
+		PopupFactory.Instance.Deactivate<Tellazo.Clan.ChatClanPopup>();
+		PopupFactory.Instance.Deactivate<Tellazo.Clan.ManageClanPopup>();
 		PopupFactory.Instance.Deactivate<StorePopup>();
 		PopupFactory.Instance.Deactivate<DailyRewardsPopup>();
 		PopupFactory.Instance.Deactivate<Tellazo.Pvp.PvpWaitingPopup>();
@@ -246,6 +253,7 @@ public class UIController : MonoBehaviour
 		PopupFactory.Instance.Deactivate<CommonPopup>();
 		PopupFactory.Instance.Deactivate<ExitConfirmationPopup>();
 		PopupFactory.Instance.Deactivate<InternetDisconnectionPopupMain>();
+		PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
 	}
 
 	/// <summary>

@@ -287,7 +287,8 @@ const api = {
     return {};
   },
   'user.getAchievement'(f, u) {
-    const fresh = ACH.filter(a => u.ach.has(a.key) && !u.achSent.has(a.key));
+    // One fresh achievement an answer (the menu unlocks only the first); the next one at the next call.
+    const fresh = ACH.filter(a => u.ach.has(a.key) && !u.achSent.has(a.key)).slice(0, 1);
     fresh.forEach(a => u.achSent.add(a.key));
     return { achievement: fresh.map(({ key, ...a }) => a) };
   },

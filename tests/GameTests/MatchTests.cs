@@ -352,9 +352,12 @@ namespace GameTests
             {
                 Console.SetOut(old);
             }
+            Time.timeScale = 1f;
             Do("click PopupFactory/WinningPopup/_mainMenuButton");
             Until(() => Shows("screen MainMenuScreen"));
             Assert.Null(GameObject.Find("~RoomManager"));
+            // The level bar moves up to the 50 XP the server holds, of 300 at level 0.
+            Until(() => Shows("levelBar [slider 0.16666667]"));
         }
 
         [Fact]

@@ -110,6 +110,7 @@ namespace GameTests
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", Fixture.ServerUrl);
             Until(() => Shows("screen LoginScreen") && !Shows("InternetDisconnectionPopupMain"));
 
+            PopupFactory.Instance.Activate<HelpPanelPopup>(); // as the settings' help button does
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", nowhere);
             Until(() => AndroidNativeController.Dialog != null);
             Assert.Equal("RETRY LOGIN", AndroidNativeController.Dialog[2]);
@@ -118,7 +119,7 @@ namespace GameTests
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", Fixture.ServerUrl);
             Do("dialog yes");
             Until(() => Shows("screen SplashScreen"));
-            Assert.False(Shows("LoginScreen"));
+            Assert.False(Shows("LoginScreen") || Shows("HelpPanelPopup"));
             Until(() => Shows("screen LoginScreen") && !Shows("InternetDisconnectionPopupMain"));
         }
 
@@ -152,13 +153,18 @@ namespace GameTests
             Assert.True(Shows("levelBar [slider 0]"));
             Assert.True(Shows("logoutText: \"Login\""));
             Assert.False(Visible(Menu + "notificationCountPanel"));
+            // The daily reward's OK refreshes the open menu twice.
+            Do("click " + Menu + "dailyGiftBtn");
+            Until(() => Shows("popup DailyRewardsPopup"));
+            Do("click PopupFactory/DailyRewardsPopup/okayBtn");
 
-            // Another player invites this one into a clan: the badge polling counts it.
+            // Another player invites this one into a clan: the badge polling counts it, once.
             var other = Newtonsoft.Json.Linq.JObject.Parse(Rest("user.login", ("type", "3"), ("device_token", "menu-other-" + Guid.NewGuid()), ("name", "Bob")));
             (string id, string token) = ((string)other["user_id"], (string)other["access_token"]);
             Rest("clan.create", ("user_id", id), ("access_token", token), ("title", "Badge " + id));
             Rest("clan.invite", ("user_id", id), ("access_token", token), ("invite_user_id", PlayerPrefs.GetInt("userId").ToString()));
             Until(() => Shows("notificationCountPanel/notificationCountText: \"1\""));
+            Assert.False(Engine.RunUntil(() => !Shows("notificationCountPanel/notificationCountText: \"1\""), 3f));
         }
 
         [Fact]
@@ -215,8 +221,10 @@ namespace GameTests
         public void AchievementsEarnedOnTheServerAreUnlockedAndShownForAGooglePlayer()
         {
             LoginWithGoogle();
-            Rest("user.share", ("user_id", PlayerPrefs.GetInt("userId").ToString()), ("access_token", PlayerPrefs.GetString("accessToken")));
-            Until(() => PlayGamesPlatform.Instance.Achievements.ContainsKey("achievement_share"));
+            // Two earned at once: the server answers one a call, and both are unlocked.
+            Rest("user.share", Me());
+            Rest("user.addIapAchievement", Me());
+            Until(() => PlayGamesPlatform.Instance.Achievements.ContainsKey("achievement_share") && PlayGamesPlatform.Instance.Achievements.ContainsKey("achievement_iap"));
             Assert.Equal(100.0, PlayGamesPlatform.Instance.Achievements["achievement_share"]);
             Assert.Contains("\"achievement\":[]", Rest("user.getAchievement", ("user_id", PlayerPrefs.GetInt("userId").ToString()),
                 ("access_token", PlayerPrefs.GetString("accessToken")), ("type", "1")));

@@ -109,7 +109,15 @@ namespace GameTests
             Until(() => Shows("popup GlobalDailyPopup") && !Shows("popup GlobalOverallPopup"));
 
             Do("click PopupFactory/LeaderBoardPopup/btnBack");
-            Assert.False(Shows("popup LeaderBoardPopup"));
+            Assert.False(Shows("popup"));
+            // One back key closes the leaderboard with its tab; the next one asks to quit.
+            Do("click ScreenFactory/MainMenuScreen/leaderBoardBtn");
+            Until(() => Shows("popup FriendsDailyPopup"));
+            Do("key Escape");
+            Engine.RunFrames(2);
+            Assert.False(Shows("popup"));
+            Do("key Escape");
+            Until(() => Shows("popup ExitConfirmationPopup"));
         }
 
         [Fact]

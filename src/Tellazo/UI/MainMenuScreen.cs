@@ -235,14 +235,15 @@ namespace Tellazo.UI
         }
 
         /// <summary>
-        /// Announces a fixed 50-diamond reward and then reloads the profile from the server to
-        /// refresh the shown diamond count. The reward time is saved in PlayerPrefs as DateTime
+        /// Announces a fixed 50-diamond reward; once the server has taken the view, reloads the
+        /// profile to refresh the shown diamond count. The reward time is saved in PlayerPrefs as DateTime
         /// binary text.
         /// </summary>
         void AdManager_OnVideoAdRewarded()
         {
             ServerCommunicator.Main.AdView(PlayerPrefs.GetInt("userId"), PlayerPrefs.GetString("accessToken"), (_response) =>
             {
+                UpdateUserDetails();
             });
             PopupFactory.Instance.Activate<CommonPopup>();
             CommonPopup.Instance.OnPopupShown("Reward", "You are rewarded with 50 diamonds", 0f, true);
@@ -250,7 +251,6 @@ namespace Tellazo.UI
             int userId = PlayerPrefs.GetInt("userId");
             string accessToken = PlayerPrefs.GetString("accessToken");
             int diamonds = ActivePlayerProfile.Main.PlayerDiamond + 50;
-            UpdateUserDetails();
             PlayerPrefs.SetString("LastOpenedTime", System.DateTime.Now.ToBinary().ToString());
         }
 
@@ -383,7 +383,14 @@ namespace Tellazo.UI
                 AdManager.Instance.ShowBanner();
                 AdManager.Instance.RequestInterstitial();
             }
-            // Starts the notification poll, which repeats itself through m_CheckNotification.
+        }
+
+        /// <summary>
+        /// Starts the notification poll (it repeats itself through m_CheckNotification) when the
+        /// menu is switched on, so a refresh of the open menu starts no second poll.
+        /// </summary>
+        void OnEnable()
+        {
             StartCoroutine(m_GetNotificationCount());
         }
 
