@@ -152,7 +152,7 @@ public class UIController : MonoBehaviour
 	/// Loads the profile, then the clan, which needs the clan id from the profile. The friend list
 	/// request runs alongside, without waiting for either.
 	/// </summary>
-	private void UserDetails()
+	public void UserDetails()
 	{
 		int userId = PlayerPrefs.GetInt("userId");
 		string accessToken = PlayerPrefs.GetString("accessToken");

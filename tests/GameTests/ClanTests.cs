@@ -169,6 +169,10 @@ namespace GameTests
             SignIn(me);
             Do("click ScreenFactory/MainMenuScreen/ClanButton");
             Until(() => Shows("popup Top5ClanPopup"));
+            Assert.True(Shows("top5Button [toggle on]"));
+            // The hub's tabs switch as tabs: create, search, then create again leaves create open alone.
+            foreach (string tab in new[] { "CreateClanBtn", "SearchClanBtn", "CreateClanBtn" }) Do("click PopupFactory/ClanPagePopup/" + tab);
+            Assert.True(Shows("popup CreateClanPopup") && !Shows("popup SearchClanPopup") && Shows("top5Button [toggle off]"));
             Do("click PopupFactory/ClanPagePopup/SearchClanBtn");
             Do("type PopupFactory/SearchClanPopup/_clanName nothing-" + tag);
             Until(() => Shows("_messageText: \"No result found!!\""));
@@ -230,6 +234,7 @@ namespace GameTests
             Do("click " + Rows + "LocalUserMatchRequestPrefab(Clone)/AcceptCancelButton");
             Until(() => !Shows("LocalUserMatchRequestPrefab") && Shows(Chat + "backButton [button]"));
             Assert.Equal(500, Diamonds(alice));
+            FourMembersGetNoFourASide();
 
             // Bob's two-a-side request: Alice accepts, the app pausing gives her place back; she accepts and cancels again.
             const string Bobs = Rows + "ClanMemberMatchRequestPrefab(Clone)";
@@ -246,6 +251,7 @@ namespace GameTests
             Until(() => Shows(Bobs + "/ButtonText: \"Cancel\"") && Shows(Bobs + "/MemberJoinedCount: \"2 joined\""));
             Do("click " + Bobs + "/AcceptCancelButton");
             Until(() => Shows(Bobs + "/ButtonText: \"Accept\"") && Shows(Bobs + "/MemberJoinedCount: \"1 joined\""));
+            FourMembersGetNoFourASide();
             JsonElement room = Json(Rest("clan.requestGetDetail", Auth(bob, ("clan_room_id", clanRoom.ToString()))));
             Assert.Equal(6, room.GetProperty("status").GetInt32());
             Assert.Equal(1, room.GetProperty("clan_room_player").GetArrayLength());
@@ -257,6 +263,13 @@ namespace GameTests
             Do("click " + Carols + "/AcceptCancelButton");
             Until(() => Shows("_warningMsg: \"You don't have enough diamonds\""));
             Assert.Equal(500, Diamonds(alice));
+        }
+
+        /// <summary>The battle sizes come back after a withdraw or a cancel as a clan of four may play: no four-a-side.</summary>
+        static void FourMembersGetNoFourASide()
+        {
+            Until(() => Shows("twoVsTwoBtn [button]"));
+            Assert.True(Shows("fourVsFourBtn [button, not interactable]"));
         }
 
         [Fact]

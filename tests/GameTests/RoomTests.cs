@@ -169,20 +169,26 @@ namespace GameTests
             Assert.Single(Session.opponentTeamPositionIndex.Values.Distinct());
         }
 
-        [Fact]
-        public void InviteAFriendIntoTheWaitingRoom()
+        /// <summary>Logs in past the tutorial and links Facebook, with a friend "Pal" who plays: Pal's REST credentials.</summary>
+        (string, string)[] LinkFacebookWithAFriend(bool google = false)
         {
             string id = SystemInfo.deviceUniqueIdentifier;
             var pal = Other("Pal");
             Rest("user.update", With(pal, ("facebook_access_token", "fb-token-pal-" + id)));
             Environment.SetEnvironmentVariable("FB_USER_ID", "fb-" + id);
             Environment.SetEnvironmentVariable("FB_FRIENDS", "pal-" + id + ":Pal");
-            LoginPastTheTutorial();
+            LoginPastTheTutorial(google);
             Do("click ScreenFactory/MainMenuScreen/friendListBtn");
             Until(() => Shows("popup FacebookConfirmationPopup"));
             Do("click PopupFactory/FacebookConfirmationPopup/okButton");
             Until(() => PlayerPrefs.GetInt("isFacebookUser") == 1 && !Shows("popup FacebookConfirmationPopup"));
+            return pal;
+        }
 
+        [Fact]
+        public void InviteAFriendIntoTheWaitingRoom()
+        {
+            var pal = LinkFacebookWithAFriend();
             OpenTier("gw_PlayerVsPlayerBtn", "noviceRoomBtn");
             const string row = "PopupFactory/PvpWaitingPopup/ParentPanel/PvpWaitingPopup.friendlistPrefab(Clone)";
             Until(() => Shows(row + "/_name: \"Pal\""));
@@ -202,6 +208,36 @@ namespace GameTests
             Assert.False(Shows(row + "/_name"));
             Until(() => Shows("screen GamePlayScreen"));
             Assert.Contains(MyTeam, p => p.playerName == "Pal");
+        }
+
+        /// <summary>Leaves a waiting room with friend rows, then waits in a new one that a rival joins.</summary>
+        void LeaveThenWaitWithARival(string popup, string modeButton, string mode, string nextModeButton)
+        {
+            OpenTier(modeButton, "noviceRoomBtn");
+            Until(() => Shows(popup + ".friendlistPrefab(Clone)/_name: \"Pal\""));
+            Do("click PopupFactory/" + popup + "/leaveGame");
+            Until(() => !Shows("WaitingPopup") && Shows("screen MainMenuScreen"));
+            Rest("room.join", With(Other("Rival"), ("mode", mode), ("type", "2"), ("diamond", "10"), ("room_id", "0")));
+            OpenTier(nextModeButton, "noviceRoomBtn");
+            Until(() => Shows("WaitingPopup") && Shows("]: \"Rival\""));
+        }
+
+        [Fact]
+        public void AFacebookPlayerWhoLeftAWaitingRoomReachesTheNextMatch()
+        {
+            LinkFacebookWithAFriend(google: true);
+            LeaveThenWaitWithARival("PvpWaitingPopup", "gw_PlayerVsPlayerBtn", "1", "gw_PlayerVsPlayerBtn");
+            Until(() => Shows("screen GamePlayScreen"));
+
+            // After a tag-team wait, a Battle 4 Way wait shows its team 3 and 4 labels again.
+            Engine.Reset();
+            StartSplash();
+            Until(() => Shows("screen MainMenuScreen") && !GameManager.Main.IsTutorialMode);
+            Engine.RunFrames(2);
+            LeaveThenWaitWithARival("TagTeamWaitingPopup", "_tagTeam", "2", "bw_PlayerVsPlayerBtn");
+            Assert.True(Engine.Find("PopupFactory/TagTeamWaitingPopup/team3Text").activeSelf);
+            Assert.True(Engine.Find("PopupFactory/TagTeamWaitingPopup/team4Text").activeSelf);
+            Until(() => Shows("screen GamePlayScreen"));
         }
 
         [Fact]

@@ -596,9 +596,7 @@ namespace Tellazo.Clan
             leaveClanButton.interactable = true;
             manageButton.interactable = true;
             backButton.interactable = true;
-            OnevsOne.interactable = true;
-            TwovsTwo.interactable = true;
-            FourvsFour.interactable = true;
+            m_clanDetails();
             foreach (var item in ChatMessages)
             {
                 ChatMessageBase msg = item.GetComponent<ChatMessageBase>();

@@ -51,6 +51,8 @@ namespace Tellazo.Pvp
             {
                 Destroy(gameObject1);
             }
+            FriendGOList.Clear();
+            _playerUserId.Clear();
         }
 
         public override void OnBackKeyPressed()

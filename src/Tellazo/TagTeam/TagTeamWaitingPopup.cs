@@ -38,11 +38,8 @@ namespace Tellazo.TagTeam
             m_GetDetail();
             _timerShown = true;
             _scrollBar.value = 1;
-            if (GameManager.Main.gameType == GameType.Clan_Tag)
-            {
-                team3Text.gameObject.SetActive(false);
-                team4Text.gameObject.SetActive(false);
-            }
+            team3Text.gameObject.SetActive(GameManager.Main.gameType != GameType.Clan_Tag);
+            team4Text.gameObject.SetActive(GameManager.Main.gameType != GameType.Clan_Tag);
 
             FriendListDisplay();
         }
@@ -55,6 +52,8 @@ namespace Tellazo.TagTeam
             {
                 Destroy(gameObject1);
             }
+            FriendGOList.Clear();
+            _playerUserId.Clear();
         }
 
         public override void OnBackKeyPressed()
