@@ -11,9 +11,8 @@ public class DigitalDirectionControl : IDirectionControl
 
 	public Vector2 Value {
 		get {
-			// Right maps to x = 1 and Down to y = 1. Left, Up and no input all leave their axis at
-			// 0.
-			return new Vector2(Right == true ? 1 : 0, Down == true ? 1 : 0);
+			// Right maps to x = 1 and Down to y = 1, Left and Up to -1.
+			return new Vector2((Right == true ? 1 : 0) - (Left == true ? 1 : 0), (Down == true ? 1 : 0) - (Up == true ? 1 : 0));
 		}
 	}
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using System.Collections.Generic;
 
 public class FbFriendList : MonoBehaviour
@@ -20,11 +21,12 @@ public class FbFriendList : MonoBehaviour
     }
 
     /// <summary>
-    /// Spawns one row per friend and appends to any rows already there, so calling it twice gives
-    /// duplicates.
+    /// Spawns one row per friend, with the friend's name, in place of the rows of the last call.
     /// </summary>
     public void FriendListDisplay()
     {
+        foreach (GameObject row in FriendGOList) Destroy(row);
+        FriendGOList.Clear();
         List<FBFriend> fbFriends = FbScript.fbController.fbFriendsData.FriendData;
         for (int i = 0; i < fbFriends.Count; i++)
         {
@@ -32,6 +34,7 @@ public class FbFriendList : MonoBehaviour
             FriendList.transform.SetParent(ParentPanel.transform, false);
             // Resets scale after reparenting so rows keep the prefab's size.
             FriendList.transform.localScale = new Vector3(1, 1, 1);
+            FriendList.GetComponentInChildren<Text>().text = fbFriends[i].FBFriendName;
             FriendGOList.Add(FriendList);
         }
     }

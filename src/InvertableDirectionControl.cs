@@ -16,15 +16,14 @@ public class InvertableDirectionControl : IDirectionControl
 
 	public bool Up {
 		get {
-			// With inversion on, idle input (both flags false) reads as both directions true.
-			return invertY ? !control.Up : control.Up;
+			return invertY ? control.Down : control.Up;
 		}
 	}
 	//-------------------------------------------------------------------
 
 	public bool Down {
 		get {
-			return invertY ? !control.Down : control.Down;
+			return invertY ? control.Up : control.Down;
 		}
 	}
 
@@ -32,23 +31,21 @@ public class InvertableDirectionControl : IDirectionControl
 	//-------------------------------------------------------------------
 	public bool Left {
 		get {
-			return invertX ? !control.Left : control.Left;
+			return invertX ? control.Right : control.Left;
 		}
 	}
 
 	//-------------------------------------------------------------------
 	public bool Right {
 		get {
-			return invertX ? !control.Right : control.Right;
+			return invertX ? control.Left : control.Right;
 		}
 	}
 
 	//-------------------------------------------------------------------
 	public Vector2 Value {
 		get {
-			// Inverts as 1 - v, which mirrors values inside 0..1. For example, x = 0.25 becomes
-			// 0.75, and 1 becomes 0.
-			return new Vector2(invertX ? 1 - control.Value.x : control.Value.x, invertY ? 1 - control.Value.y : control.Value.y);
+			return new Vector2(invertX ? -control.Value.x : control.Value.x, invertY ? -control.Value.y : control.Value.y);
 		}
 	}
 }

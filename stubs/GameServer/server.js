@@ -91,7 +91,7 @@ function startRoom(room) {
   if (!room.seats.some(s => s.kind === 1)) { room.status = 0; return; }
   let bot = 1;
   for (const s of room.seats) if (!s.kind) Object.assign(s, { user_name: `Bot ${bot++}`, kind: 2 });
-  Object.assign(room, { status: 1, pieces: {}, turn: 0, arrivals: 0, over: false, begun: false, winners: [], rewards: [],
+  Object.assign(room, { status: 1, pieces: {}, turn: 0, arrivals: 0, over: false, begun: false, winners: [], rewards: [], shown: 0,
     pts: room.seats.map(() => ({ home: 0, kill: 0 })) });
   for (const s of room.seats) for (const c of s.coins) room.pieces[c] = { team: s.team, step: 0 };
   if (!room.tutorial) room.beginTimer = setTimeout(() => begin(room), JOIN_WAIT * 1000);
@@ -145,7 +145,7 @@ function schedule(room) {
   clearTimeout(room.timer);
   if (room.over || !room.begun) return;
   if (cur(room).kind === 2) room.timer = setTimeout(() => aiPlay(room), AI_DELAY * 1000);
-  else if (!room.tutorial) room.timer = setTimeout(() => play(room, null, '', 0), TURN_TIME * 1000);
+  else if (!room.tutorial) room.timer = setTimeout(() => play(room, null, '', 0), Math.max(0, room.shown - Date.now()) + TURN_TIME * 1000);
 }
 function aiPlay(room) {
   const s = cur(room), dice = room.tutorial ? 2 + Math.floor(Math.random() * 3) : SHELLS[Math.floor(Math.random() * SHELLS.length)];
@@ -154,11 +154,13 @@ function aiPlay(room) {
 // One turn of the current seat: seat null means the turn was missed (diceValue 0, movedCoinId "", lastTurn = that seat).
 function play(room, seat, coin, dice) {
   const s = cur(room), i = room.turn, last = LAST(room.mode), killed = [];
+  let walked = 0;
   if (seat) s.misses = 0;
   else if (++s.misses >= 3 && room.type !== 1) s.kind = 2; // three missed turns online: the seat goes to AI
   if (seat && coin && canMove(room, s, coin, dice)) {
     const p = room.pieces[coin];
-    p.step = p.step === 0 ? 1 : p.step + dice;
+    walked = p.step === 0 ? 1 : dice;
+    p.step += walked;
     const c = cell(room.mode, p.team, p.step);
     if (p.step === last) room.pts[i].home += [30, 20, 10][room.arrivals++] || 5;
     else if (!SAFE[room.mode].has(c)) {
@@ -177,6 +179,9 @@ function play(room, seat, coin, dice) {
   if (winTeam === undefined && seat && s.kind === 1 && room.tutorial && room.mode === GW && ++room.throws >= 5) winTeam = s.team;
   if (winTeam !== undefined) finish(room, winTeam);
   else do room.turn = (room.turn + 1) % room.seats.length; while (room.seats[room.turn].coins.every(c => room.pieces[c].step === last));
+  // When the game can have shown this turn (a human's time runs from then): after playing back the turns before it,
+  // about a second for the throw and 0.85 s a tile walked.
+  room.shown = Math.max(room.shown, Date.now()) + (dice ? 1000 : 0) + 850 * walked;
   emitTurn(room, { player: s.player_id, dice: seat ? dice : 0, coin, killed: [...new Set(killed)] });
   schedule(room);
 }

@@ -160,7 +160,7 @@ namespace GameTests
         {
             EnterTableOfFour();
             Time.timeScale = 4f; // the animations run faster
-            PopupFactory.Instance.Activate<LiveStandingPopup>(); // as the scene's standings button does
+            Do("click ScreenFactory/GamePlayScreen/standingsButton");
             Ann.Plays(("B1", 1), ("B1", 10), ("B1", 3));
             Throw(1);
             Do("click GansterA1");
@@ -190,12 +190,17 @@ namespace GameTests
             Assert.EndsWith("_playerPoints: \"10\"", lines[row + 1]);
             Assert.True(Shows("GamePlayScreen/_points: \"0\""));
             // The timer runs down; without a throw the server passes the turn when its time is up, and the player is told.
+            // Its time runs from when the game could have shown it (the turns before played back at normal speed, not 4x).
             Engine.RunSeconds(8f);
             Assert.Matches("_timmerText: \"[0-2]\"", Host.Show());
-            Until(() => Shows("popup TurnMissWarningPopup"), 20f);
+            Assert.False(Engine.RunUntil(() => Shows("popup TurnMissWarningPopup"), 8f));
+            Until(() => Shows("popup TurnMissWarningPopup"), 40f);
             Assert.False(Offered);
             Do("click PopupFactory/TurnMissWarningPopup/okayButton");
             Assert.False(Shows("TurnMissWarningPopup"));
+            // With the standings open, the back key asks to leave the match.
+            Do("key Escape");
+            Until(() => Shows("popup ExitConfirmationPopup"));
         }
 
         [Fact]

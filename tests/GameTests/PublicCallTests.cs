@@ -235,8 +235,11 @@ namespace GameTests
                 FbScript.fbController.FbFriendList(ok => loaded = ok);
                 Until(() => loaded);
                 var list = Engine.AddFilled<FbFriendList>(new GameObject("FbFriendList"));
+                Engine.AddFilled<UnityEngine.UI.Text>(list.friendlistPrefab).text = "Name";
                 list.FriendListDisplay();
-                Assert.Equal(2, list.ParentPanel.transform.childCount);
+                list.FriendListDisplay(); // a new call replaces the rows
+                Engine.Frame();
+                Assert.Equal(new[] { "Ann", "Bob" }, Array.ConvertAll(list.ParentPanel.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text));
             }
             finally
             {
@@ -270,11 +273,18 @@ namespace GameTests
             Assert.True(pad.Right && pad.Down && !pad.Left && !pad.Up);
             Assert.Equal(new Vector2(1, 1), pad.Value);
             Assert.True(inverted.Left && !inverted.Right && inverted.Down);
-            Assert.Equal(new Vector2(0, 1), inverted.Value);
+            Assert.Equal(new Vector2(-1, 1), inverted.Value);
 
             Engine.Frame();
             Assert.False(pad.Right || pad.Down);
             Assert.Equal(new Vector2(0, 0), pad.Value);
+            Assert.False(inverted.Up || inverted.Down || inverted.Left || inverted.Right); // at rest, inverted too
+            Assert.Equal(new Vector2(0, 0), inverted.Value);
+
+            Input.SimulateKeyDown(KeyCode.LeftArrow);
+            Input.SimulateKeyDown(KeyCode.UpArrow);
+            Engine.Frame();
+            Assert.Equal(new Vector2(-1, -1), pad.Value);
         }
 
         [Fact]
@@ -309,7 +319,7 @@ namespace GameTests
             var inverted = new InvertableDirectionControl(direction, false, true);
             stick.Value = new Vector2(0.3f, 0.25f);
             Assert.True(inverted.Up && !inverted.Down && inverted.Right);
-            Assert.Equal(new Vector2(0.3f, 0.75f), inverted.Value);
+            Assert.Equal(new Vector2(0.3f, -0.25f), inverted.Value);
         }
     }
 }

@@ -57,7 +57,7 @@ namespace BestHTTP.SocketIO
         readonly Dictionary<string, List<SocketIOCallback>> callbacks = new Dictionary<string, List<SocketIOCallback>>();
         readonly SocketIOClient.SocketIO client;
         Task sending;
-        bool isOpen;
+        bool isOpen, closed;
 
         internal Socket(SocketManager manager, string nsp)
         {
@@ -65,9 +65,11 @@ namespace BestHTTP.SocketIO
             {
                 Path = manager.Path,
                 EIO = EngineIO.V4,
+                ReconnectionAttempts = int.MaxValue, // BestHTTP's manager reconnects until the socket is closed
                 Transport = manager.Options.ConnectWith == TransportTypes.WebSocket ? TransportProtocol.WebSocket : TransportProtocol.Polling
             }, services => { });
-            client.OnConnected += (s, e) => Engine.Post(() => { isOpen = true; Fire("connect", new Packet()); });
+            // A reconnection under way when the game closed the socket still ends in a connection: it is closed at once.
+            client.OnConnected += (s, e) => { if (closed) client.DisconnectAsync(); else Engine.Post(() => { isOpen = true; Fire("connect", new Packet()); }); };
             client.OnDisconnected += (s, reason) => Engine.Post(() => { if (isOpen) { isOpen = false; Fire("disconnect", new Packet(), reason); } });
             client.OnAny((name, ctx) =>
             {
@@ -104,6 +106,7 @@ namespace BestHTTP.SocketIO
                 Fire("disconnect", new Packet());
             }
             callbacks.Clear();
+            closed = true;
             sending = sending.ContinueWith(_ => client.DisconnectAsync()).Unwrap();
         }
 
