@@ -353,14 +353,11 @@ namespace GameTests
         {
             Environment.SetEnvironmentVariable("GPG_USER", u.Name);
             Environment.SetEnvironmentVariable("GPG_USER_ID", u.GoogleId);
-            PlayerPrefs.DeleteKey("FCMToken");
             StartSplash();
             Until(() => Shows("screen LoginScreen"));
-            // The push token comes before the sign-in: its registration, which writes back the diamonds it has just
-            // read, would otherwise undo a stake taken in between.
-            Until(() => PlayerPrefs.GetString("FCMToken") != "");
             Do("click ScreenFactory/LoginScreen/googleLoginButton");
             Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") == u.Id);
+            PushTokenRegistered();
             u.Token = PlayerPrefs.GetString("accessToken");
         }
 

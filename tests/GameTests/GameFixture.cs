@@ -60,7 +60,16 @@ namespace GameTests
             Time.timeScale = 1f;
         }
 
-        protected void StartSplash() => Engine.LoadScene("Splash");
+        /// <summary>Starts the menus. The push token's registration, 3 s later, writes back the diamonds it has just read.</summary>
+        protected void StartSplash()
+        {
+            Tellazo.PlayerProfile.ActivePlayerProfile.Main.androidPlayerToken = null;
+            Engine.LoadScene("Splash");
+        }
+
+        /// <summary>Runs until that registration is over, so that it undoes no change to the diamonds that follows.</summary>
+        protected static void PushTokenRegistered() =>
+            Until(() => Tellazo.PlayerProfile.ActivePlayerProfile.Main.androidPlayerToken == PlayerPrefs.GetString("FCMToken"));
 
         /// <summary>Runs frames (with short real pauses for the network) until the condition holds.</summary>
         protected static void Until(Func<bool> condition, float seconds = 15f) =>
@@ -82,6 +91,7 @@ namespace GameTests
             Until(() => Shows("screen LoginScreen"));
             Do("click ScreenFactory/LoginScreen/guestLoginButton");
             Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
+            PushTokenRegistered();
         }
 
         /// <summary>Logs in (guest or Google), has the server count the first-run tutorial as played, and starts again to the menu.</summary>
@@ -96,6 +106,7 @@ namespace GameTests
             StartSplash();
             Until(() => Shows("screen MainMenuScreen") && !GameManager.Main.IsTutorialMode);
             Engine.RunFrames(2); // the menu takes the tutorial flag when it is shown, a frame after it opens
+            PushTokenRegistered();
         }
 
         /// <summary>The game's own credentials, followed by these fields.</summary>

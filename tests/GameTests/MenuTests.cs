@@ -45,6 +45,7 @@ namespace GameTests
             Until(() => Shows("screen LoginScreen"));
             Do("click ScreenFactory/LoginScreen/googleLoginButton");
             Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
+            PushTokenRegistered();
         }
 
         /// <summary>This device's guest player, logged in on the server before the game starts; its id and token.</summary>
