@@ -149,10 +149,33 @@ public class UIController : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Loads the clan of ActivePlayerProfile.Main.ClanId and works out whether the player owns it.
+	/// </summary>
+	public void ClanAdminDetails()
+	{
+		ServerCommunicator.Main.ClanGetDetail(PlayerPrefs.GetInt("userId"), PlayerPrefs.GetString("accessToken"), ActivePlayerProfile.Main.ClanId, delegate(ClanGetDetailResponse response)
+		{
+			if (response != null)
+			{
+				// The player counts as clan admin only if they own the clan. A null response
+				// leaves the earlier flag unchanged.
+				if (response.clan_detail.owner_user_id == PlayerPrefs.GetInt("userId"))
+				{
+					ActivePlayerProfile.Main.IsClanAdmin = true;
+				}
+				else
+				{
+					ActivePlayerProfile.Main.IsClanAdmin = false;
+				}
+			}
+		});
+	}
+
+	/// <summary>
 	/// Loads the profile, then the clan, which needs the clan id from the profile. The friend list
 	/// request runs alongside, without waiting for either.
 	/// </summary>
-	public void UserDetails()
+	private void UserDetails()
 	{
 		int userId = PlayerPrefs.GetInt("userId");
 		string accessToken = PlayerPrefs.GetString("accessToken");
@@ -179,22 +202,7 @@ public class UIController : MonoBehaviour
 			{
 				GameManager.Main.IsTutorialMode = true;
 			}
-			ServerCommunicator.Main.ClanGetDetail(PlayerPrefs.GetInt("userId"), PlayerPrefs.GetString("accessToken"), ActivePlayerProfile.Main.ClanId, delegate(ClanGetDetailResponse response)
-			{
-				if (response != null)
-				{
-					// The player counts as clan admin only if they own the clan. A null response
-					// leaves the earlier flag unchanged.
-					if (response.clan_detail.owner_user_id == PlayerPrefs.GetInt("userId"))
-					{
-						ActivePlayerProfile.Main.IsClanAdmin = true;
-					}
-					else
-					{
-						ActivePlayerProfile.Main.IsClanAdmin = false;
-					}
-				}
-			});
+			this.ClanAdminDetails();
 		});
 		FbScript.fbController.FbFriendList(delegate(bool isFbFriendCallDone)
 		{

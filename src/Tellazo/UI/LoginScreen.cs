@@ -92,7 +92,7 @@ namespace Tellazo.UI
                     FindObjectOfType<AudioManager>().PlaySound("MainAudio");
                     PlayerPrefs.SetInt("PreviousLoginType", 2);
                     ActivePlayerProfile.Main.ClanId = detailResponse.clan_id;
-                    UIController.controller.UserDetails();
+                    UIController.controller.ClanAdminDetails();
                     ActivePlayerProfile.Main.PlayerDiamond = detailResponse.diamond;
                     // PreviousXp and PreviousLevel are set to the same values as the profile, so
                     // progress starts with no difference.
@@ -176,7 +176,7 @@ namespace Tellazo.UI
                                     FindObjectOfType<AudioManager>().PlaySound("MainAudio");
                                     PlayerPrefs.SetInt("PreviousLoginType", 2);
                                     ActivePlayerProfile.Main.ClanId = detailResponse.clan_id;
-                                    UIController.controller.UserDetails();
+                                    UIController.controller.ClanAdminDetails();
                                     ActivePlayerProfile.Main.PlayerDiamond = detailResponse.diamond;
                                     GameManager.Main.PreviousXp = ActivePlayerProfile.Main.PlayerXP = detailResponse.xp;
                                     GameManager.Main.PreviousLevel = ActivePlayerProfile.Main.PlayerLevel = detailResponse.level;
@@ -247,7 +247,7 @@ namespace Tellazo.UI
                     FindObjectOfType<AudioManager>().PlaySound("MainAudio");
                     PlayerPrefs.SetInt("PreviousLoginType", 3);
                     ActivePlayerProfile.Main.ClanId = detailResponse.clan_id;
-                    UIController.controller.UserDetails();
+                    UIController.controller.ClanAdminDetails();
                     ActivePlayerProfile.Main.PlayerDiamond = detailResponse.diamond;
                     GameManager.Main.PreviousXp = ActivePlayerProfile.Main.PlayerXP = detailResponse.xp;
                     GameManager.Main.PreviousLevel = ActivePlayerProfile.Main.PlayerLevel = detailResponse.level;
