@@ -239,11 +239,8 @@ public class UIController : MonoBehaviour
 		PopupFactory.Instance.Deactivate<UpdateXPPopup>();
 		PopupFactory.Instance.Deactivate<SettingScreenPopup>();
 		PopupFactory.Instance.Deactivate<HelpPanelPopup>();
+		// The leaderboard closes its four tab popups itself.
 		PopupFactory.Instance.Deactivate<LeaderBoardPopup>();
-		PopupFactory.Instance.Deactivate<FriendsDailyPopup>();
-		PopupFactory.Instance.Deactivate<FriendsOverallPopup>();
-		PopupFactory.Instance.Deactivate<GlobalDailyPopup>();
-		PopupFactory.Instance.Deactivate<GlobalOverallPopup>();
 		PopupFactory.Instance.Deactivate<ClanPagePopup>();
 		PopupFactory.Instance.Deactivate<Tellazo.Clan.ClanChatManagePopup>();
 		PopupFactory.Instance.Deactivate<Tellazo.Clan.ChatClanPopup>();
