@@ -84,23 +84,26 @@ namespace GameTests
 
         protected static bool Shows(string text) => Host.Show().Contains(text);
 
-        /// <summary>Starts the menus with no saved login and logs in as a guest, up to the main menu.</summary>
-        protected void LoginAsGuest()
+        /// <summary>Starts the menus with no saved login and logs in (as a guest, or with Google), up to the main menu.</summary>
+        protected void LogIn(bool google = false)
         {
             StartSplash();
             Until(() => Shows("screen LoginScreen"));
-            Do("click ScreenFactory/LoginScreen/guestLoginButton");
+            Do(google ? "click ScreenFactory/LoginScreen/googleLoginButton" : "click ScreenFactory/LoginScreen/guestLoginButton");
             Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
+        }
+
+        /// <summary>Logs in as a guest, up to the main menu, once the push token is registered.</summary>
+        protected void LoginAsGuest()
+        {
+            LogIn();
             PushTokenRegistered();
         }
 
         /// <summary>Logs in (guest or Google), has the server count the first-run tutorial as played, and starts again to the menu.</summary>
         protected void LoginPastTheTutorial(bool google = false)
         {
-            StartSplash();
-            Until(() => Shows("screen LoginScreen"));
-            Do(google ? "click ScreenFactory/LoginScreen/googleLoginButton" : "click ScreenFactory/LoginScreen/guestLoginButton");
-            Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
+            LogIn(google);
             Rest("user.update", Me(("tutorial_played", "1")));
             Engine.Reset();
             StartSplash();

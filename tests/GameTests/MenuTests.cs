@@ -41,10 +41,7 @@ namespace GameTests
 
         void LoginWithGoogle()
         {
-            StartSplash();
-            Until(() => Shows("screen LoginScreen"));
-            Do("click ScreenFactory/LoginScreen/googleLoginButton");
-            Until(() => Shows("screen MainMenuScreen") && PlayerPrefs.GetInt("userId") != 0);
+            LogIn(google: true);
             PushTokenRegistered();
         }
 
