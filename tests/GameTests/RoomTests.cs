@@ -197,7 +197,7 @@ namespace GameTests
             Assert.False(Shows(row + "/inviteBtn"));
 
             // The friend finds the invite among their notifications and accepts it.
-            var invite = JObject.Parse(Rest("notification.get", With(pal, ("last_notification_id", "0"), ("comtent_type", "0"))))["content"]
+            var invite = JObject.Parse(Rest("notification.get", With(pal, ("last_notification_id", "0"), ("content_type", "0"))))["content"]
                 .Single(n => (int)n["notification_type"] == 1);
             Assert.Equal(Session.RoomId, (int)invite["data"]["room_id"]);
             var answer = JObject.Parse(Rest("room.respond", With(pal, ("room_id", (string)invite["data"]["room_id"]),

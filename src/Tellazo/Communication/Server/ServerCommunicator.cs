@@ -47,7 +47,7 @@ namespace Tellazo.Communication.Server
             formData.Add("user_id", _userId.ToString());
             formData.Add("access_token", accessToken);
             formData.Add("last_notification_id", notificationId.ToString());                      
-            formData.Add("comtent_type", contentType.ToString());
+            formData.Add("content_type", contentType.ToString());
             formData.Add("limit", 10.ToString());
             formData.Add("methodName", "notification.get");
 

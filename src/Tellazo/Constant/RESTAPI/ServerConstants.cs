@@ -120,7 +120,7 @@ namespace Tellazo.Constant.RESTAPI
         /// CLAN_TYPE is sent as "battle_type", not as "type".
         /// </summary>
         public const string CLAN_TYPE = "battle_type";
-        public const string CONTENT_TYPE = "comtent_type";
+        public const string CONTENT_TYPE = "content_type";
         public const string LAST_NOTIFICATION_ID = "last_notification_id";
         public const string CLAN_ROOMID = "clan_room_id";
         public const string CLAN_ID = "clan_id";
