@@ -25,6 +25,7 @@ public class BaseRESTAPIClass
             MakePostCall(resolve, reject, data);
         }).Catch((System.Exception ExceptionMsg) => {
             Debug.Log("RESTAPI ERROR: Request to server Failed: " + ExceptionMsg);
+            throw ExceptionMsg;
         });
     }
 

@@ -22,12 +22,15 @@ namespace GameTests
             return go;
         }
 
+        /// <summary>The JSON answer; a rejection is thrown.</summary>
         static JSONNode Post(Hashtable data)
         {
             JSONNode answer = null;
+            Exception failure = null;
             bool settled = false;
-            new BaseRESTAPIClass().PostRequest(data).Then(node => { answer = node; settled = true; });
+            new BaseRESTAPIClass().PostRequest(data).Then(node => { answer = node; settled = true; }).Catch(e => { failure = e; settled = true; });
             Until(() => settled);
+            if (failure != null) throw failure;
             return answer;
         }
 
@@ -44,7 +47,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void PostRequestFailuresAreLoggedByItsCatchAndResolveWithNothing()
+        public void PostRequestFailuresAreLoggedByItsCatchAndReachTheCallerAsRejections()
         {
             var logs = new List<string>();
             Application.LogCallback listen = (text, stack, type) => { lock (logs) logs.Add(text); };
@@ -52,12 +55,12 @@ namespace GameTests
             try
             {
                 // An HTTP error: no saved login, so the server refuses the credentials.
-                Assert.Null(Post(new Hashtable { { "methodName", "user.getDetail" } }));
+                Assert.Contains("Status Code: 401", Assert.Throws<Exception>(() => Post(new Hashtable { { "methodName", "user.getDetail" } })).Message);
                 Assert.Contains(logs, l => l.StartsWith("RESTAPI ERROR") && l.Contains("Status Code: 401"));
 
                 // No server at all: the request ends in the error state.
                 Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1");
-                Assert.Null(Post(new Hashtable { { "methodName", "config.get" } }));
+                Assert.StartsWith("HTTPRequestStates.Error --", Assert.Throws<Exception>(() => Post(new Hashtable { { "methodName", "config.get" } })).Message);
                 Assert.Contains(logs, l => l.StartsWith("RESTAPI ERROR") && l.Contains("HTTPRequestStates.Error --"));
             }
             finally
