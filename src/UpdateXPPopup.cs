@@ -46,7 +46,7 @@ public class UpdateXPPopup : PopupBase
         var accessToken = PlayerPrefs.GetString("accessToken");
         string diamond = _xpValue.text;
         string level = _level.text;
-        if (!string.IsNullOrEmpty(diamond) && !string.IsNullOrEmpty(level))
+        if (int.TryParse(diamond, out _) && int.TryParse(level, out _))
         {
 
             ServerCommunicator.Main.UserUpdate(userId, accessToken, diamond, level,ActivePlayerProfile.Main.iosPlayerToken, ActivePlayerProfile.Main.androidPlayerToken,delegate (UserUpdateResponse response) {

@@ -290,7 +290,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void TheXpPopupSetsDiamondsAndLevelAndIgnoresAnEmptyField()
+        public void TheXpPopupSetsDiamondsAndLevelAndIgnoresAnEmptyOrNonNumericField()
         {
             LoginAsGuest();
             Do("click " + Menu + "addXPBtn");
@@ -302,6 +302,11 @@ namespace GameTests
             Engine.RunSeconds(1f);
             Assert.True(Shows("popup UpdateXPPopup"));
             Assert.Contains("\"diamond\":500", Detail());
+            // Another: a level that is not a number.
+            Do("type PopupFactory/UpdateXPPopup/_level abc");
+            Do("click PopupFactory/UpdateXPPopup/_updateBtn");
+            Assert.False(Engine.RunUntil(() => Detail().Contains("\"diamond\":900"), 1f));
+            Assert.True(Shows("popup UpdateXPPopup"));
 
             Do("type PopupFactory/UpdateXPPopup/_level 3");
             Do("click PopupFactory/UpdateXPPopup/_updateBtn");
