@@ -20,5 +20,23 @@ namespace GameTests
             Until(() => Shows("screen MainMenuScreen"));
             Assert.False(Shows("LoginScreen"));
         }
+
+        [Fact]
+        public void AGuestLoginWithNoAnswerClosesTheLoadingPopupAndSaysSo()
+        {
+            StartSplash();
+            Until(() => Shows("screen LoginScreen"));
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1");
+            try
+            {
+                Do("click ScreenFactory/LoginScreen/guestLoginButton");
+                Until(() => Shows("You have already logged in on other device"));
+                Assert.False(Shows("LoadingPanelPopup"));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", Fixture.ServerUrl);
+            }
+        }
     }
 }

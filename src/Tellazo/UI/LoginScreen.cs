@@ -39,6 +39,7 @@ namespace Tellazo.UI
         {
             googleLoginButton.onClick.RemoveAllListeners();
             guestLoginButton.onClick.RemoveAllListeners();
+            googleEventListner.LoginCallback -= new GoogleEventListener.LoginCallbackDelegate(c_OnSignInCallback_GoogleEventListener);
         }
 
         #endregion
@@ -48,15 +49,16 @@ namespace Tellazo.UI
         public override void Activate()
         {
             base.Activate();
-            // The handler is added on every Activate and never removed, so activating the screen
-            // twice runs the login twice per event.
+            // The handler is taken off before it is added, so activating the screen again adds it
+            // once; OnDestroy takes it off.
+            googleEventListner.LoginCallback -= new GoogleEventListener.LoginCallbackDelegate(c_OnSignInCallback_GoogleEventListener);
             googleEventListner.LoginCallback += new GoogleEventListener.LoginCallbackDelegate(c_OnSignInCallback_GoogleEventListener);
 
         }
 
         /// <summary>
-        /// Same flow as GoogleSigin, started by the listener's event; unlike GoogleSigin, neither
-        /// response is checked for null here.
+        /// Same flow as GoogleSigin, started by the listener's event; a null response is shown as a
+        /// login already active on another device.
         /// </summary>
         private void c_OnSignInCallback_GoogleEventListener(string userName, string userId)
         {
@@ -77,12 +79,24 @@ namespace Tellazo.UI
             // kept as "LoginType" and "PreviousLoginType".
             ServerCommunicator.Main.GoogleLogin(2, userId, deviceToken, _forceLogin, userName, PlayerPrefs.GetString("FCMToken"), (UserLoginResponse loginResponse) =>
             {
+                if (loginResponse == null)
+                {
+                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
+                    ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+                    return;
+                }
                 LoginManager.Main.OnLogin(loginResponse.user_id, loginResponse.access_token);
 
                 // Details are requested only after OnLogin has stored the id and token from the
                 // login response.
                 ServerCommunicator.Main.LoginGetDetails(loginResponse.user_id, loginResponse.access_token, (UserDetailResponse detailResponse) =>
                 {
+                    if (detailResponse == null)
+                    {
+                        PopupFactory.Instance.Activate<ClanInvitedPopup>();
+                        ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+                        return;
+                    }
                     //detail get success
                     PlayerPrefs.SetInt("LoginType", 2);
                     PlayerPrefs.SetInt("Sfx", detailResponse.sfx);
@@ -165,8 +179,8 @@ namespace Tellazo.UI
 
                             ServerCommunicator.Main.LoginGetDetails(loginResponse.user_id, loginResponse.access_token, (UserDetailResponse detailResponse) =>
                             {
-                                // With a null detail response nothing happens, and the loading
-                                // popup stays on screen.
+                                // A null detail response is shown as the null login response
+                                // below.
                                 if (detailResponse != null)
                                 {
                                     //detail get success
@@ -193,6 +207,12 @@ namespace Tellazo.UI
                                     PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
                                     ScreenFactory.Instance.Deactivate<LoginScreen>();
                                     ScreenFactory.Instance.Activate<MainMenuScreen>();
+                                }
+                                else
+                                {
+                                    PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
+                                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
+                                    ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
                                 }
 
                             });
@@ -236,10 +256,24 @@ namespace Tellazo.UI
             string userName = "Guest User";
             ServerCommunicator.Main.GuestLogin(3, deviceToken, userName, PlayerPrefs.GetString("FCMToken"), (UserLoginResponse loginResponse) =>
             {
-                // The response is used without a null check.
+                // A null response (here or for the details) is shown as in GoogleSigin.
+                if (loginResponse == null)
+                {
+                    PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
+                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
+                    ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+                    return;
+                }
                 LoginManager.Main.OnLogin(loginResponse.user_id, loginResponse.access_token);
                 ServerCommunicator.Main.LoginGetDetails(loginResponse.user_id, loginResponse.access_token, (UserDetailResponse detailResponse) =>
                 {
+                    if (detailResponse == null)
+                    {
+                        PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
+                        PopupFactory.Instance.Activate<ClanInvitedPopup>();
+                        ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+                        return;
+                    }
                     //detail get success
                     PlayerPrefs.SetInt("LoginType", 3);
                     PlayerPrefs.SetInt("Sfx", detailResponse.sfx);
