@@ -289,15 +289,14 @@ namespace Tellazo.UI
 
         /// <summary>
         /// Counts the remaining seconds down, one per second, by starting a new coroutine for each
-        /// tick. Ptime is compared with 0 only after the decrement, so a starting value of 0 or
-        /// less never reaches 0 and never triggers a request.
+        /// tick. A starting value of 0 or less requests the video after the first second.
         /// </summary>
         IEnumerator CheckForTimeRemaining(int ptime)
         {
             yield return new WaitForSeconds(1);
             ptime--;
 
-            if (ptime == 0)
+            if (ptime <= 0)
                 AdManager.Instance.RequestRewardBasedVideo();
             else
                 StartCoroutine(CheckForTimeRemaining(ptime));
@@ -545,8 +544,8 @@ namespace Tellazo.UI
 
         /// <summary>
         /// Animates the XP bar from the stored previous XP toward the current XP at 20 XP per
-        /// second, playing the level-up sound and updating the label once the bar fills on a
-        /// single-level step. It waits one second first so the screen is visible before the
+        /// second, playing the level-up sound and updating the label each time the bar fills for
+        /// a level gained. It waits one second first so the screen is visible before the
         /// animation starts.
         /// </summary>
         IEnumerator c_UpdateLevelBar()
@@ -587,20 +586,20 @@ namespace Tellazo.UI
                         else
                             levelBar.value = ((int)previousXp) / _getXpForNextLevelUp(previousLevel);
 
-                        // The level rolls over only when the gain is exactly one level; a jump of
-                        // two or more levels keeps measuring against the old level's span.
-                        if (levelBar.value >= 1 && level == (previousLevel + 1))
+                        // The level rolls over one level at a time, so a jump of two or more
+                        // levels fills the bar once for each.
+                        if (levelBar.value >= 1 && level > previousLevel)
                         {
                             FindObjectOfType<AudioManager>().PlaySound("LevelUp");
-                            previousLevel = level;
+                            previousLevel++;
 
-                            if (level < 10)
+                            if (previousLevel < 10)
                             {
-                              LevelText.text = "0" + level.ToString();
+                              LevelText.text = "0" + previousLevel.ToString();
                             }
                             else
                             {
-                                LevelText.text = level.ToString();
+                                LevelText.text = previousLevel.ToString();
                             }
                         }
                     }
@@ -617,9 +616,10 @@ namespace Tellazo.UI
 
         /// <summary>
         /// Returns the cumulative XP threshold for finishing a level; levels 0 to 9 are tabulated
-        /// and any other level returns 1. Because the result is a float, callers divide in floating
-        /// point even when the numerator is an int. Example: level 1 spans 300 to 700, so 500 XP
-        /// gives (500 - 300) / (700 - 300) = 0.5.
+        /// and a higher level has none (float.MaxValue), so its bar stays empty and never fills.
+        /// Because the result is a float, callers divide in floating point even when the numerator
+        /// is an int. Example: level 1 spans 300 to 700, so 500 XP gives (500 - 300) / (700 - 300)
+        /// = 0.5.
         /// </summary>
         private float _getXpForNextLevelUp(int pLevel)
         {
@@ -646,7 +646,7 @@ namespace Tellazo.UI
                 case 9:
                     return 19490;
                 default:
-                    return 1;
+                    return float.MaxValue;
             }
         }
 
@@ -872,7 +872,16 @@ namespace Tellazo.UI
 
             ServerCommunicator.Main.JoinRoom(userId, accessToken, roomId, (int)GameManager.Main.gameMode, (int)GameManager.Main.gameType, 0,SingleMultiple, response =>
             {
-
+                // A null response is treated as a login from another device, as in OnClanBtnClick.
+                if (response == null)
+                {
+                    ScreenFactory.Instance.Deactivate<LoadingScreen>();
+                    ScreenFactory.Instance.Activate<LoginScreen>();
+                    ScreenFactory.Instance.Deactivate<MainMenuScreen>();
+                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
+                    ClanInvitedPopup._instance.DisplayMsg("Another login detected, please try to login via different account", false);
+                    return;
+                }
                 RoomManager.Main.OnJoinRoom(response.room_id, response.room_team_player_id.ToString(), response.team_id);
                 RoomManager.Main.SessionInitData.xp_reward = response.xp_reward;
                 int status = 6;
@@ -1014,6 +1023,14 @@ namespace Tellazo.UI
                     int status = 6;
                     StartCoroutine(m_CheckRoomStatus(userId, accessToken, response.room_id, status));
                 }
+                else
+                {
+                    ScreenFactory.Instance.Deactivate<LoadingScreen>();
+                    ScreenFactory.Instance.Activate<LoginScreen>();
+                    ScreenFactory.Instance.Deactivate<MainMenuScreen>();
+                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
+                    ClanInvitedPopup._instance.DisplayMsg("Another login detected, please try to login via different account", false);
+                }
 
             });
         }
@@ -1075,6 +1092,15 @@ namespace Tellazo.UI
             {
                 ServerCommunicator.Main.RoomGetDetails(userId, accessToken, roomId, getRoomDetailResponse =>
                 {
+                    if (getRoomDetailResponse == null)
+                    {
+                        ScreenFactory.Instance.Deactivate<LoadingScreen>();
+                        ScreenFactory.Instance.Activate<LoginScreen>();
+                        ScreenFactory.Instance.Deactivate<MainMenuScreen>();
+                        PopupFactory.Instance.Activate<ClanInvitedPopup>();
+                        ClanInvitedPopup._instance.DisplayMsg("Another login detected, please try to login via different account", false);
+                        return;
+                    }
                     roomDetailResponse = getRoomDetailResponse;
                     StartCoroutine(m_CheckRoomStatus(userId, accessToken, roomId, getRoomDetailResponse.room_detail.room_status));
                 });
@@ -1213,6 +1239,15 @@ namespace Tellazo.UI
             string accessToken = PlayerPrefs.GetString("accessToken");
 
             ServerCommunicator.Main.LoginGetDetails(userId, accessToken, detailResponse => {
+                // A null response is treated as a login from another device, as in m_GetDailyRewards.
+                if (detailResponse == null)
+                {
+                    ScreenFactory.Instance.Activate<LoginScreen>();
+                    ScreenFactory.Instance.Deactivate<MainMenuScreen>();
+                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
+                    ClanInvitedPopup._instance.DisplayMsg("Another login detected, please try to login via different account", false);
+                    return;
+                }
                 GameManager.Main.shareLink = detailResponse.share_link;
 
                 ActivePlayerProfile.Main.ClanId = detailResponse.clan_id;
