@@ -61,6 +61,8 @@ public class ClanInvitedPopup : PopupBase
     /// </summary>
     public void DisplayMsg(string msg, bool value)
     {
+        // A close still scheduled for an earlier message is cancelled, so it can't close this one.
+        CancelInvoke("WaitForSec");
         if (value)
         {
             inviteMsg.text = msg + "\nDo you want to continue? ";

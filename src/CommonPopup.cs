@@ -70,11 +70,11 @@ public class CommonPopup : PopupBase
 
         _headerText.text = pHeaderText;
         _contentMessageText.text = pContentText;
+        // A close still scheduled for an earlier message is cancelled, so it can't close this one.
+        CancelInvoke("DismissPopup");
         if (!pShowOkButton)
         {
             _okayButton.gameObject.SetActive(false);
-            // The scheduled close is not cancelled if the popup is shown again, so an earlier
-            // timer can close a later message.
             Invoke("DismissPopup", pTimeToWait);
         }
         else

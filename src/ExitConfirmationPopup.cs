@@ -140,7 +140,8 @@ public class ExitConfirmationPopup : PopupBase
             // read here before the keys below are deleted.
             ServerCommunicator.Main.UserRemoveFriend(PlayerPrefs.GetInt("userId"), PlayerPrefs.GetString("accessToken"), (_response =>
             {
-                Debug.Log("Removed friend list succesfully");
+                if (_response != null)
+                    Debug.Log("Removed friend list succesfully");
 
             }));
 

@@ -345,6 +345,12 @@ namespace Tellazo.UI
                         WarningPopup._warning.DisplayErrorMsg("New update available, \nPlease update to continue!!", false);
                     }
                 }
+                else if (IsInternetConnected)
+                {
+                    // A failed request while connected is asked again a second later; without a
+                    // connection the next kConnected asks again.
+                    Invoke("WaitForSec", 1f);
+                }
             });
         }
     }
