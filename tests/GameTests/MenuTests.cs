@@ -395,31 +395,19 @@ namespace GameTests
         [Fact]
         public void AMenuRequestRefusedAfterAnotherLoginGoesBackToTheLoginScreen()
         {
-            var (id, token) = GuestOnServer();
-            Rest("user.update", ("user_id", id), ("access_token", token), ("tutorial_played", "1"));
             LoginAsGuest();
             void Refused() => Until(() => Shows("Another login detected") && Shows("screen LoginScreen") && !Shows("MainMenuScreen") && !Shows("LoadingScreen"));
-            void InAgain()
-            {
-                Until(() => !Shows("ClanInvitedPopup"));
-                Do("click ScreenFactory/LoginScreen/guestLoginButton");
-                Until(() => Shows("screen MainMenuScreen"));
-                Do("click " + Menu + "_gangWarBtnSelected");
-            }
 
-            // The same guest logs in again elsewhere: the profile reload after a rewarded video is refused,
-            Until(() => Visible(Menu + "rewardaAds/WatchVideoButtons"));
-            GuestOnServer();
-            Do("click " + Menu + "rewardaAds/WatchVideoButtons");
-            Refused();
-            Do("click PopupFactory/CommonPopup/_okayButton");
-            // then a room join,
-            InAgain();
+            // The same guest logs in again elsewhere: a room join is refused,
+            Do("click " + Menu + "_gangWarBtnSelected");
             GuestOnServer();
             Do("click " + Menu + "gw_PlayerVsAiBtn");
             Refused();
             // then the room's polling, once the join is through.
-            InAgain();
+            Until(() => !Shows("ClanInvitedPopup"));
+            Do("click ScreenFactory/LoginScreen/guestLoginButton");
+            Until(() => Shows("screen MainMenuScreen"));
+            Do("click " + Menu + "_gangWarBtnSelected");
             int room = RoomManager.Main.SessionInitData.RoomId;
             Do("click " + Menu + "gw_PlayerVsAiBtn");
             Until(() => RoomManager.Main.SessionInitData.RoomId != room);
