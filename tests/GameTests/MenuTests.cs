@@ -290,7 +290,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void TheXpPopupSetsDiamondsAndLevelAndIgnoresAnEmptyField()
+        public void TheXpPopupSetsDiamondsAndLevelAndIgnoresAnEmptyOrNonNumericField()
         {
             LoginAsGuest();
             Do("click " + Menu + "addXPBtn");
@@ -302,6 +302,11 @@ namespace GameTests
             Engine.RunSeconds(1f);
             Assert.True(Shows("popup UpdateXPPopup"));
             Assert.Contains("\"diamond\":500", Detail());
+            // Another: a level that is not a number.
+            Do("type PopupFactory/UpdateXPPopup/_level abc");
+            Do("click PopupFactory/UpdateXPPopup/_updateBtn");
+            Assert.False(Engine.RunUntil(() => Detail().Contains("\"diamond\":900"), 1f));
+            Assert.True(Shows("popup UpdateXPPopup"));
 
             Do("type PopupFactory/UpdateXPPopup/_level 3");
             Do("click PopupFactory/UpdateXPPopup/_updateBtn");
@@ -385,6 +390,29 @@ namespace GameTests
             Engine.RunSeconds(2f);
             Assert.True(Shows("diamondCount: \"575\""));
             Assert.Contains("\"diamond\":575", Detail());
+        }
+
+        [Fact]
+        public void AMenuRequestRefusedAfterAnotherLoginGoesBackToTheLoginScreen()
+        {
+            LoginAsGuest();
+            void Refused() => Until(() => Shows("Another login detected") && Shows("screen LoginScreen") && !Shows("MainMenuScreen") && !Shows("LoadingScreen"));
+
+            // The same guest logs in again elsewhere: a room join is refused,
+            Do("click " + Menu + "_gangWarBtnSelected");
+            GuestOnServer();
+            Do("click " + Menu + "gw_PlayerVsAiBtn");
+            Refused();
+            // then the room's polling, once the join is through.
+            Until(() => !Shows("ClanInvitedPopup"));
+            Do("click ScreenFactory/LoginScreen/guestLoginButton");
+            Until(() => Shows("screen MainMenuScreen"));
+            Do("click " + Menu + "_gangWarBtnSelected");
+            int room = RoomManager.Main.SessionInitData.RoomId;
+            Do("click " + Menu + "gw_PlayerVsAiBtn");
+            Until(() => RoomManager.Main.SessionInitData.RoomId != room);
+            GuestOnServer();
+            Refused();
         }
 
         [Fact]
