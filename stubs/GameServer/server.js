@@ -324,8 +324,7 @@ const api = {
     return { status: 1, message: `You have received ${DAILY_REWARD} diamonds!!` };
   },
   'notification.get'(f, u) {
-    // content_type 0 (what the menus send) asks for every type, another value for that notification_type alone.
-    const since = num(f.last_notification_id), type = num(f.content_type), list = u.notes.filter(n => !n.done && (!type || n.notification_type === type));
+    const since = num(f.last_notification_id), list = u.notes.filter(n => !n.done);
     return { last_notification_id: u.notes.length ? u.notes[u.notes.length - 1].notification_id : since, inviteNotificationResponseType: 0,
       content: list.filter(n => n.notification_id > since).slice(-num(f.limit, 10)).reverse().map(({ done, ...n }) => n) };
   },
