@@ -157,6 +157,16 @@ namespace GameTests
             Do("type PopupFactory/CreateClanPopup/_clanName Clan " + tag);
             Do("click PopupFactory/CreateClanPopup/createButton");
             Until(() => Shows("_warningMsg: \"Clan Creation failed!! Clan name already exists\""));
+            Do("click PopupFactory/WarningPopup/btn");
+
+            // The server refuses the taken name typed with a leading space; after a sign-in on another device the
+            // top list fails. Each time the loading ends and the button works again.
+            Do("type PopupFactory/CreateClanPopup/_clanName  Clan " + tag);
+            Do("click PopupFactory/CreateClanPopup/createButton");
+            Until(() => Shows("createButton [button]") && !Shows("LoadingPanelPopup"));
+            me.Token = Json(Rest("user.login", ("type", "2"), ("google_id", me.GoogleId))).GetProperty("access_token").GetString();
+            Do("click PopupFactory/CreateClanPopup/createButton");
+            Until(() => Shows("createButton [button]") && !Shows("LoadingPanelPopup"));
             Assert.Equal(0, ClanOf(me));
         }
 

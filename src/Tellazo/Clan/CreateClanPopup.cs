@@ -96,8 +96,13 @@ namespace Tellazo.Clan
                     // list with the same name passes this check.
                     ServerCommunicator.Main.ClanTopList(userId, accToken, (ClanTopListResponse _response) =>
                     {
-                        // An empty list leaves isNameExists at its previous value, which may still
-                        // be true from an earlier attempt.
+                        if (_response == null)
+                        {
+                            PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
+                            createButton.interactable = true;
+                            return;
+                        }
+                        isNameExists = false;
                         for (int i = 0; i < _response.clan_list.Count; i++)
                         {
                             // An exact, case-sensitive match: "Wolves" and "wolves" count as
@@ -130,6 +135,11 @@ namespace Tellazo.Clan
                                     ActivePlayerProfile.Main.ClanId = response.clan_id;
                                     // The notice opens the chat and closes the hub after two seconds.
                                     PopupFactory.Instance.Activate<ClanCreatedPopup>();
+                                }
+                                else
+                                {
+                                    PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
+                                    createButton.interactable = true;
                                 }
                             });
 
