@@ -186,9 +186,11 @@ namespace GameTests
             Do("click PopupFactory/ClanPagePopup/SearchClanBtn");
             Do("type PopupFactory/SearchClanPopup/_clanName nothing-" + tag);
             Until(() => Shows("_messageText: \"No result found!!\""));
-            Do("type PopupFactory/SearchClanPopup/_clanName n " + tag.ToUpperInvariant());
+            // Typed fast, three texts before any answer: the clan is listed once.
+            foreach (int n in new[] { 6, 7, 8 }) Do("type PopupFactory/SearchClanPopup/_clanName n " + tag.Substring(0, n).ToUpperInvariant());
             const string Row = "PopupFactory/SearchClanPopup/ParentPanel/SearchClanPopup.ClanSearchListPrefab(Clone)";
             Until(() => Shows(Row + "/_clanName: \"Clan " + tag + "\""));
+            Assert.False(Engine.RunUntil(() => Host.Show().Split("_clanName: \"Clan " + tag).Length > 2, 1f));
             Assert.True(Shows(Row + "/_PlayerCount: \"1\""));
 
             Do("click " + Row + "/_joinButton");

@@ -75,7 +75,7 @@ namespace Tellazo.Clan
             int id = ActivePlayerProfile.Main.ClanId;
             ServerCommunicator.Main.ClanGetDetail(userId, accessToken, id, (ClanGetDetailResponse response) =>
             {
-                if (!spawnOnce)
+                if (!spawnOnce && response != null)
                 {
                     // An empty member list leaves spawnOnce false, so a later response may still
                     // fill the list.

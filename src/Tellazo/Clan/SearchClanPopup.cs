@@ -57,8 +57,7 @@ namespace Tellazo.Clan
 
         private void Awake()
         {
-            // Fires on every character typed, so each keystroke destroys the old rows and sends a
-            // new request.
+            // Fires on every character typed, so each keystroke sends a new request.
             _clanName.onValueChange.AddListener((string a) =>
             {
                 OnSearchBtnCLick(_clanName.text);
@@ -111,25 +110,25 @@ namespace Tellazo.Clan
             // Empty input leaves the current results and message as they are.
             if (pClanName.Length > 0)
             {
-                foreach (GameObject clanSearchGO in TopClanSearchGOList)
-                {
-                    // Rows are destroyed but stay in TopClanSearchGOList, so the list keeps
-                    // growing with destroyed entries.
-                    Destroy(clanSearchGO);
-                }
                 string clanName = pClanName;
                 int userId = PlayerPrefs.GetInt("userId");
                 string accessToken = PlayerPrefs.GetString("accessToken");
-                // Responses can arrive out of order when typing fast, so rows from an older query
-                // may be added after a newer one's.
+                // Responses can arrive out of order when typing fast: only the answer for the text
+                // now in the field replaces the rows.
                 ServerCommunicator.Main.ClanSearch(userId, accessToken, clanName, (ClanSearchListSearchResponse _response) =>
                 {
-                    if (_response != null)
+                    if (clanName != _clanName.text)
+                        return;
+                    foreach (GameObject clanSearchGO in TopClanSearchGOList)
+                    {
+                        Destroy(clanSearchGO);
+                    }
+                    TopClanSearchGOList.Clear();
+                    if (_response != null && _response.clan_list.Count > 0)
                     {
                         for (int i = 0; i < _response.clan_list.Count; i++)
                         {
-                            // Clears the message only when at least one result exists; an empty
-                            // non-null list leaves the previous text.
+                            // Clears the message when at least one result exists.
                             _messageText.text = string.Empty;
                             GameObject TopClanSearchList = Instantiate(ClanSearchListPrefab);
                             TopClanSearchList.transform.SetParent(ParentPanel.transform, false);
@@ -140,7 +139,7 @@ namespace Tellazo.Clan
                     }
                     else
                     {
-                        // Only a null response shows the no result message.
+                        // A failed search or an empty list shows the no result message.
                         _messageText.text = "No result found!!";
                     }
                 });
