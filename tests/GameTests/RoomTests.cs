@@ -27,6 +27,7 @@ namespace GameTests
         {
             SystemInfo.deviceUniqueIdentifier = device;
             foreach (string name in Settings) Environment.SetEnvironmentVariable(name, null);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", Fixture.ServerUrl);
         }
 
         static SessionInitData Session => RoomManager.Main.SessionInitData;
@@ -238,6 +239,34 @@ namespace GameTests
             Assert.True(Engine.Find("PopupFactory/TagTeamWaitingPopup/team3Text").activeSelf);
             Assert.True(Engine.Find("PopupFactory/TagTeamWaitingPopup/team4Text").activeSelf);
             Until(() => Shows("screen GamePlayScreen"));
+        }
+
+        /// <summary>Waits with the friend's row shown, loses the connection, retries the login and waits again: the row is back.</summary>
+        void RetryTheLoginWhileWaiting(string popup, string modeButton)
+        {
+            string row = popup + ".friendlistPrefab(Clone)/_name: \"Pal\"";
+            OpenTier(modeButton, "noviceRoomBtn");
+            Until(() => Shows(row));
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9");
+            Until(() => Shows("popup InternetDisconnectionPopupMain"));
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", Fixture.ServerUrl);
+            Do("dialog yes");
+            Until(() => Shows("screen MainMenuScreen") && !GameManager.Main.IsTutorialMode);
+            Engine.RunFrames(2);
+            OpenTier(modeButton, "noviceRoomBtn");
+            Until(() => Shows(row));
+        }
+
+        [Fact]
+        public void AfterARetriedLoginTheWaitingRoomsListTheFriendAgain()
+        {
+            LinkFacebookWithAFriend();
+            RetryTheLoginWhileWaiting("PvpWaitingPopup", "gw_PlayerVsPlayerBtn");
+            Engine.Reset();
+            StartSplash();
+            Until(() => Shows("screen MainMenuScreen") && !GameManager.Main.IsTutorialMode);
+            Engine.RunFrames(2);
+            RetryTheLoginWhileWaiting("TagTeamWaitingPopup", "bw_PlayerVsPlayerBtn");
         }
 
         [Fact]

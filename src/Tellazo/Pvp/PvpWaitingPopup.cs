@@ -18,6 +18,7 @@ namespace Tellazo.Pvp
         [SerializeField] private Text _messageText;
         [SerializeField] private Button leaveGame;
         bool shownOnce = false;
+        bool _leaving;
         private bool _timerShown;
 
         [SerializeField] public GameObject friendlistPrefab;
@@ -37,6 +38,7 @@ namespace Tellazo.Pvp
         {
             AdManager.Instance.DestroyBanner();
             base.Activate();
+            _leaving = false;
             m_GetDetail();
             _timerShown = true;
             _scrollBar.value = 1f;
@@ -53,6 +55,7 @@ namespace Tellazo.Pvp
             }
             FriendGOList.Clear();
             _playerUserId.Clear();
+            shownOnce = false;
         }
 
         public override void OnBackKeyPressed()
@@ -105,7 +108,7 @@ namespace Tellazo.Pvp
 
         int ParseTime(string pTime)
         {
-            string format = "hh:mm:ss";
+            string format = "HH:mm:ss";
             DateTime datetime = DateTime.Now;
             System.Globalization.CultureInfo provider = System.Globalization.CultureInfo.InvariantCulture;
 
@@ -184,7 +187,7 @@ namespace Tellazo.Pvp
                         }
                     }
 
-                    if (!IsActive)
+                    if (!IsActive || _leaving)
                         return;
 
                     StartCoroutine(m_RoomGetDetails(userId, accessToken, roomId, getRoomDetailResponse.room_detail.room_status));
@@ -212,7 +215,7 @@ namespace Tellazo.Pvp
 
         private void OnLeaveGame()
         {
-            StopCoroutine("m_RoomGetDetails");
+            _leaving = true;
             FindObjectOfType<AudioManager>().PlaySound("PopupButton");
             AdManager.Instance.ShowBanner();
             int userId = PlayerPrefs.GetInt("userId");
@@ -256,6 +259,7 @@ namespace Tellazo.Pvp
                                     shownOnce = true;
                                     lastPosition = roomInviteFriendListObject.transform.position;
                                 }
+                                _playerUserId.ForEach(GetFriendList);
                             }
                         }
                     }

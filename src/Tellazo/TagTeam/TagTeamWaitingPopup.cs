@@ -18,6 +18,7 @@ namespace Tellazo.TagTeam
         [SerializeField] private Button leaveGame;
         private bool _timerShown;
         bool shownOnce = false;
+        bool _leaving;
         [SerializeField] public GameObject friendlistPrefab;
         [SerializeField] public GameObject ParentPanel;
         [SerializeField] private Scrollbar _scrollBar;
@@ -35,6 +36,7 @@ namespace Tellazo.TagTeam
         {
             AdManager.Instance.DestroyBanner();
             base.Activate();
+            _leaving = false;
             m_GetDetail();
             _timerShown = true;
             _scrollBar.value = 1;
@@ -54,6 +56,7 @@ namespace Tellazo.TagTeam
             }
             FriendGOList.Clear();
             _playerUserId.Clear();
+            shownOnce = false;
         }
 
         public override void OnBackKeyPressed()
@@ -109,7 +112,7 @@ namespace Tellazo.TagTeam
 
         int ParseTime(string pTime)
         {
-            string format = "hh:mm:ss";
+            string format = "HH:mm:ss";
             DateTime datetime = DateTime.Now;
             System.Globalization.CultureInfo provider = System.Globalization.CultureInfo.InvariantCulture;
 
@@ -189,7 +192,7 @@ namespace Tellazo.TagTeam
                         }
                     }
 
-                    if (!IsActive)
+                    if (!IsActive || _leaving)
                         return;
 
                     StartCoroutine(m_RoomGetDetails(userId, accessToken, roomId, getRoomDetailResponse.room_detail.room_status));
@@ -230,7 +233,7 @@ namespace Tellazo.TagTeam
 
         private void OnLeaveGame()
         {
-            StopCoroutine("m_RoomGetDetails");
+            _leaving = true;
             FindObjectOfType<AudioManager>().PlaySound("PopupButton");
             AdManager.Instance.ShowBanner();
             int userId = PlayerPrefs.GetInt("userId");
@@ -274,6 +277,7 @@ namespace Tellazo.TagTeam
                                     shownOnce = true;
                                     lastPosition = roomInviteFriendListObject.transform.position;
                                 }
+                                _playerUserId.ForEach(GetFriendList);
                             }
                         }
                     }
