@@ -107,13 +107,13 @@ public class ChatMessageBase : MonoBehaviour, IMessage
             }
             else
             {
-                // Cleared before the server replies, so a failed cancel still leaves the row
-                // showing as not accepted.
-                IsRequestAccepted = false;
+                // Cleared only once the server has cancelled, so a failed cancel leaves the row
+                // accepted and the next tap cancels again.
                 ServerCommunicator.Main.ClanRoomCancel(userId, accessToken, MessageId, (ClanRoomCancelResponse response) =>
                 {
                     if (response != null)
                     {
+                        IsRequestAccepted = false;
                         Debug.Log("Room cancelled");
                         if (ButtonText != null)
                         {
@@ -128,7 +128,7 @@ public class ChatMessageBase : MonoBehaviour, IMessage
 
 
     /// <summary>
-    /// Runs on both pause and resume, cancelling the room held as acceptor or as sender of a battle
+    /// Runs on pause (not on resume), cancelling the room held as acceptor or as sender of a battle
     /// request.
     /// </summary>
     private void OnApplicationPause(bool isPaused)
@@ -136,14 +136,14 @@ public class ChatMessageBase : MonoBehaviour, IMessage
         int userId = PlayerPrefs.GetInt("userId");
         string accessToken = PlayerPrefs.GetString("accessToken");
 
-        if ((IsRequestAccepted || (UserId == PlayerPrefs.GetInt("userId") && MessageType == ClanChatMessageType.BattleRequest)))
+        if (isPaused && (IsRequestAccepted || (UserId == PlayerPrefs.GetInt("userId") && MessageType == ClanChatMessageType.BattleRequest)))
         {
-            // As the cancel tap does: the row shows "Accept" again, and a tap then accepts.
-            IsRequestAccepted = false;
             ServerCommunicator.Main.ClanRoomCancel(userId, accessToken, MessageId, (ClanRoomCancelResponse response) =>
             {
                 if (response != null)
                 {
+                    // As the cancel tap does: the row shows "Accept" again, and a tap then accepts.
+                    IsRequestAccepted = false;
                     if (ButtonText != null)
                     {
                         ButtonText.text = "Accept";

@@ -645,13 +645,13 @@ namespace Tellazo.Clan
                 TimeSpan Diff = currentDate.Subtract(serverTime);
                 if (Diff.Days == 0)
                 {
-                    // TimeOfDay is 24-hour, and the AM/PM mark is rebuilt from the second-to-last
+                    // The 12-hour clock, and the AM/PM mark rebuilt from the second-to-last
                     // character of pTime.
-                    outputTime = "Today " + serverTime.TimeOfDay + " " + pTime[pTime.Length - 2] + "M";
+                    outputTime = "Today " + serverTime.ToString("hh:mm:ss", provider) + " " + pTime[pTime.Length - 2] + "M";
                 }
                 else if (Diff.Days == 1)
                 {
-                    outputTime = "Yesterday " + serverTime.TimeOfDay + " " + pTime[pTime.Length - 2] + "M";
+                    outputTime = "Yesterday " + serverTime.ToString("hh:mm:ss", provider) + " " + pTime[pTime.Length - 2] + "M";
                 }
                 else if (Diff.Days >= 2 && Diff.Days < 30)
                 {

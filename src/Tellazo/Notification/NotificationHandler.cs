@@ -246,11 +246,11 @@ namespace Tellazo.Notification
                 if (t.Days == 0)
                 {
                     // The suffix takes the second-to-last character of the input and appends "M".
-                    Text = "Today " + parseTime.TimeOfDay + " " + pTime[pTime.Length - 2]+"M";
+                    Text = "Today " + parseTime.ToString("hh:mm:ss", provider) + " " + pTime[pTime.Length - 2]+"M";
                 }
                 else if(t.Days==1)
                 {
-                    Text = "Yesterday " + parseTime.TimeOfDay + " " + pTime[pTime.Length - 2] + "M";
+                    Text = "Yesterday " + parseTime.ToString("hh:mm:ss", provider) + " " + pTime[pTime.Length - 2] + "M";
                 }
                 else if(t.Days>=2 && t.Days<30)
                 {
