@@ -157,6 +157,16 @@ namespace GameTests
             Do("type PopupFactory/CreateClanPopup/_clanName Clan " + tag);
             Do("click PopupFactory/CreateClanPopup/createButton");
             Until(() => Shows("_warningMsg: \"Clan Creation failed!! Clan name already exists\""));
+            Do("click PopupFactory/WarningPopup/btn");
+
+            // The server refuses the taken name typed with a leading space; after a sign-in on another device the
+            // top list fails. Each time the loading ends and the button works again.
+            Do("type PopupFactory/CreateClanPopup/_clanName  Clan " + tag);
+            Do("click PopupFactory/CreateClanPopup/createButton");
+            Until(() => Shows("createButton [button]") && !Shows("LoadingPanelPopup"));
+            me.Token = Json(Rest("user.login", ("type", "2"), ("google_id", me.GoogleId))).GetProperty("access_token").GetString();
+            Do("click PopupFactory/CreateClanPopup/createButton");
+            Until(() => Shows("createButton [button]") && !Shows("LoadingPanelPopup"));
             Assert.Equal(0, ClanOf(me));
         }
 
@@ -176,9 +186,11 @@ namespace GameTests
             Do("click PopupFactory/ClanPagePopup/SearchClanBtn");
             Do("type PopupFactory/SearchClanPopup/_clanName nothing-" + tag);
             Until(() => Shows("_messageText: \"No result found!!\""));
-            Do("type PopupFactory/SearchClanPopup/_clanName n " + tag.ToUpperInvariant());
+            // Typed fast, three texts before any answer: the clan is listed once.
+            foreach (int n in new[] { 6, 7, 8 }) Do("type PopupFactory/SearchClanPopup/_clanName n " + tag.Substring(0, n).ToUpperInvariant());
             const string Row = "PopupFactory/SearchClanPopup/ParentPanel/SearchClanPopup.ClanSearchListPrefab(Clone)";
             Until(() => Shows(Row + "/_clanName: \"Clan " + tag + "\""));
+            Assert.False(Engine.RunUntil(() => Host.Show().Split("_clanName: \"Clan " + tag).Length > 2, 1f));
             Assert.True(Shows(Row + "/_PlayerCount: \"1\""));
 
             Do("click " + Row + "/_joinButton");
