@@ -215,6 +215,8 @@ namespace Tellazo.Pvp
 
         private void OnLeaveGame()
         {
+            StopCoroutine("m_RoomGetDetails");
+            // The poll's request is out before its coroutine yields, so its answer checks this.
             _leaving = true;
             FindObjectOfType<AudioManager>().PlaySound("PopupButton");
             AdManager.Instance.ShowBanner();

@@ -233,6 +233,8 @@ namespace Tellazo.TagTeam
 
         private void OnLeaveGame()
         {
+            StopCoroutine("m_RoomGetDetails");
+            // The poll's request is out before its coroutine yields, so its answer checks this.
             _leaving = true;
             FindObjectOfType<AudioManager>().PlaySound("PopupButton");
             AdManager.Instance.ShowBanner();
