@@ -129,6 +129,17 @@ namespace GameTests
         }
 
         [Fact]
+        public void SessionsRestartedInOneFrameJoinAgainAndPlayTheTurns()
+        {
+            EnterGangWarsVsAi();
+            SessionsManager.Main.RestartSessions();
+            // The new sessions play on: a 2 moves no piece, the AI plays, and the shells come back.
+            Throw(2);
+            Until(() => !Offered);
+            Until(() => Offered);
+        }
+
+        [Fact]
         public void ATapThrowsTheShellsShowsTheValueAndAOneLetsThePlayerPickThePieceThatLeavesHome()
         {
             EnterGangWarsVsAi();

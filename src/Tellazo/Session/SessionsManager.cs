@@ -148,12 +148,15 @@ namespace Tellazo.Session
 
             // The dictionary entry is removed at once, but Destroy only takes effect at the end of
             // the frame. A restart in the same frame therefore adds a second component next to the
-            // one being destroyed.
+            // one being destroyed, and registers that new one.
             m_RemoveSessionInstance<RoomSession>(_roomSessionHolder);
             m_RemoveSessionInstance<TeamSession>(_teamSessionHolder);
             m_RemoveSessionInstance<NetworkSession>(_networkSessionHolder);
             m_RemoveSessionInstance<BoardSession>(_boardSessionHolder);
             m_RemoveSessionInstance<GameplaySession>(_gamePlaySessionHolder);
+            // Emptied anew, so that the sessions added next run in the order they are added, as
+            // the first time (removed entries would otherwise be refilled last first).
+            sessionControllersDict.Clear();
 
             m_DestructHierarchy();
         }
@@ -188,9 +191,9 @@ namespace Tellazo.Session
                 sessionControllersDict = new Dictionary<string, ISession>();
             }
 
-            pAttachTransform.gameObject.AddComponent(typeof(T));
+            Component component = pAttachTransform.gameObject.AddComponent(typeof(T));
             // Throws InvalidCastException if T does not implement ISession.
-            sessionControllersDict.Add(typeof(T).Name, (ISession)pAttachTransform.gameObject.GetComponent(typeof(T)));
+            sessionControllersDict.Add(typeof(T).Name, (ISession)component);
         }
 
         private void m_RemoveSessionInstance<T>(Transform pAttachTransform) where T : MonoBehaviour
