@@ -14,7 +14,7 @@ public static class SocketServerConstants
 
     public const string RECONNECTING = "reconnecting";
 
-    public const string RECONNECTION_FAILED = "reconnecting_failed";
+    public const string RECONNECTION_FAILED = "reconnect_failed";
 
     public const string RECONNECT = "reconnect";
     

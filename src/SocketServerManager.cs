@@ -55,6 +55,11 @@ public class SocketServerManager : MonoBehaviour
     /// <param name="pSocketType">Socket type.</param>
     public void ConnectToSocket(ConnectSocketType pSocketType)
     {
+        // A connection made before is closed first, so that one socket stays open.
+        if (socketManager != null)
+        {
+            DisconnectSocket();
+        }
         socketType = pSocketType;
 
         SocketOptions socketOption = new SocketOptions();
@@ -68,7 +73,7 @@ public class SocketServerManager : MonoBehaviour
             socketManager.Socket.On("disconnect", m_OnDisconnectGamePlay);
 
             socketManager.Socket.On("reconnecting", m_OnReconnecting);
-            socketManager.Socket.On("reconnecting_failed", m_OnReconnectionFailed);
+            socketManager.Socket.On("reconnect_failed", m_OnReconnectionFailed);
             socketManager.Socket.On("reconnect", m_OnReconnect);
 
 
@@ -97,8 +102,10 @@ public class SocketServerManager : MonoBehaviour
     private void m_OnConnected(Socket socket, Packet packet, params object[] args)
     {
         Debug.Log("Connected to socket");
-        // Invoked without a null check, so a connect with no subscribers throws.
-        OnConnectedToSocketServer();
+        if (OnConnectedToSocketServer != null)
+        {
+            OnConnectedToSocketServer();
+        }
     }
 
     /// <summary>

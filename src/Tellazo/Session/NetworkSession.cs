@@ -128,14 +128,12 @@ namespace Tellazo.Session
 
         }
 
-        /// <summary>
-        /// The disconnect handler is not removed here, so it stays attached after unload.
-        /// </summary>
         public void UnloadSession()
         {
             SocketServerManager.GetInstance.OnConnectedToSocketServer -= SocketServerManager_GetInstance_OnConnectedToSocketServer;
             SocketServerManager.GetInstance.OnTurnResponse -= SocketServerManager_GetInstance_OnTurnResponse;
             SocketServerManager.GetInstance.OnMessageResponse -= SocketServerManager_GetInstance_OnMessageResponse;
+            SocketServerManager.GetInstance.OnDisconnectedToSocketServer -= SocketServerManager_GetInstance_OnDisconnectedToSocketServer;
             ConnectivityChecker.ConnectionStatusChange -= HandleConnectionStatusChangeDelegate;
         }
 
