@@ -128,9 +128,7 @@ public abstract class GangsterBase : MonoBehaviour, IGangster
 
     public float GetDieAnimationLength(float pDirX, float pDirY)
     {
-        // Uses "Die" and Walk uses "Walk" while Awake only fills Idle and Shoot entries, so these
-        // two lookups return 0 unless other entries are added.
-        string key = "Die" + GetDirection(pDirX, pDirY);
+        string key = DIE_KEY + GetDirection(pDirX, pDirY);
 
 
         return _AnimLengthMappingDict.ContainsKey(key) ? _AnimLengthMappingDict[key] : 0;
@@ -138,7 +136,7 @@ public abstract class GangsterBase : MonoBehaviour, IGangster
 
     public float GetWalkAnimationLength(float pDirX, float pDirY)
     {
-        string key = "Walk" + GetDirection(pDirX, pDirY);
+        string key = WALK_KEY + GetDirection(pDirX, pDirY);
 
         return _AnimLengthMappingDict.ContainsKey(key) ? _AnimLengthMappingDict[key] : 0;
     }
@@ -201,6 +199,16 @@ public abstract class GangsterBase : MonoBehaviour, IGangster
         {
 
             _AnimLengthMappingDict.Add(SHOOT_KEY + _Smap.direction, _Smap.AnimLegth);
+        }
+
+        foreach (AnimLengthMap _Wmap in walkAnims)
+        {
+            _AnimLengthMappingDict.Add(WALK_KEY + _Wmap.direction, _Wmap.AnimLegth);
+        }
+
+        foreach (AnimLengthMap _Dmap in dieAnims)
+        {
+            _AnimLengthMappingDict.Add(DIE_KEY + _Dmap.direction, _Dmap.AnimLegth);
         }
 
 

@@ -510,7 +510,12 @@ namespace GameTests
             Until(() => Piece("A1").CurrentTileID == 3);
             Throw(4);
             Until(() => Piece("A1").CurrentTileID == 7);
+            // It lies shot for its death animation (0.8 s) before it goes home.
+            Animator b1 = Piece("B1").transform.GetChild(0).GetComponent<Animator>();
+            Until(() => b1.GetBool("Die"));
+            float shot = Time.time;
             Until(() => Piece("B1").CurrentTileID == 0);
+            Assert.True(Time.time - shot >= 0.79f, "sent home after " + (Time.time - shot) + " s");
             Until(() => Shows("GamePlayScreen/_points: \"10\""));
             // Ann brings out B2 and her boss; the boss walks to the local step 15, A1 kills it, and B2 goes home with it.
             Throw(2);
