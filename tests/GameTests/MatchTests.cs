@@ -318,6 +318,15 @@ namespace GameTests
             var detail = JObject.Parse(Rest("user.getDetail", Me()));
             Assert.Equal(10, (int)detail["xp"]);
             Assert.Equal(400, (int)detail["diamond"]);
+            // Ann's pieces are all home: a message from her shows on none of them, and breaks nothing.
+            var errors = new ConcurrentBag<string>();
+            Application.LogCallback listen = (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += listen;
+            Ann.Says(1);
+            Until(() => rivals[1].Heard.Contains(1));
+            Engine.RunSeconds(1f);
+            Application.logMessageReceived -= listen;
+            Assert.Empty(errors);
 
             Do("click PopupFactory/WinningPopup/_newRoomButtonHolder/_newRoomButton");
             Until(() => Shows("screen RoomScreen"));
@@ -469,17 +478,22 @@ namespace GameTests
             Throw(2);
             Until(() => Piece("A2").CurrentTileID == 3);
             Assert.Equal(24, Piece("A1").CurrentTileID);
+            Throw(10);
+            Until(() => Piece("A2").CurrentTileID == 13);
+            Throw(10);
+            Until(() => Piece("A2").CurrentTileID == 23);
+            // A 4 would take both past the castle: the player is told, the turn passes.
+            Throw(4);
+            Until(() => Warning() != null);
+            Assert.Contains("Cannot make a move -  Number exceeded", Warning());
+            Until(() => Offered);
             // A 1 takes A1 exactly to the castle: it leaves the board, and the first home is worth 30.
             Throw(1);
             Until(() => Selectable().Length == 5);
             Do("click GansterA1");
             Until(() => !Piece("A1").gameObject.activeSelf);
             Until(() => Shows("GamePlayScreen/_points: \"30\""));
-            // Alone on the board, A2 moves by itself, but not past the castle: the player is told, the turn passes.
-            Throw(10);
-            Until(() => Piece("A2").CurrentTileID == 13);
-            Throw(10);
-            Until(() => Piece("A2").CurrentTileID == 23);
+            // Alone on the board, A2 may not move past the castle either.
             Throw(4);
             Until(() => Warning() != null);
             Assert.Contains("Cannot make a move - Number exceeded", Warning());

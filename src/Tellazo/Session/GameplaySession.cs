@@ -15,8 +15,7 @@ namespace Tellazo.Session
 
         /// <summary>
         /// Last known type per player id, from the turn response. A change in a value marks a
-        /// player replaced by a computer player. It is set to null on unload, and the Count check
-        /// in the replacement test needs it non-null.
+        /// player replaced by a computer player. It is emptied on unload.
         /// </summary>
         Dictionary<string,int> _allPlayerType = new Dictionary<string, int>();
         RoomSession _roomSession;
@@ -287,9 +286,8 @@ namespace Tellazo.Session
                 }  
             }
 
-            // The counts tally piece and occupied-tile pairs, not pieces. For example, 2 pieces on
-            // board and 3 safe zones give up to 6 increments, so comparing them with the piece
-            // count picks the warning only in simple cases.
+            // The counts tally the pieces on the board that land on an occupied safe zone, and
+            // those that would pass the castle, and are compared with the number of those pieces.
             if (movableControllableGangsters.Count == 0)
             {
                 int IncreasedHeadCount = 0;
@@ -303,10 +301,10 @@ namespace Tellazo.Session
                         {
                             IncreasedHeadCount++;
                         }
-                        else if (gangster.CurrentTileID + pShellValue > _boardSession.GetTotalTileCount())
-                        {
-                            IncreasedHeadCountFlag++;
-                        }
+                    }
+                    if (gangster.CurrentTileID + pShellValue > _boardSession.GetTotalTileCount())
+                    {
+                        IncreasedHeadCountFlag++;
                     }
                 }
 
@@ -547,8 +545,8 @@ namespace Tellazo.Session
             if (_roomSession.GameMode == GameMode.Battle4Way)
             {
                 List<IGangster> tempOnBoardGangsters = new List<IGangster>();
-                // This picks a random piece of the sending team that has not reached the castle.
-                // If all have, Random.Range(0, 0) returns 0 and indexing the empty list throws.
+                // This picks a random piece of the sending team that has not reached the castle;
+                // when all have, no bubble is shown.
                 foreach (IGangster gangster in _teamSession.AllTeamsGangster[pMessageresponse.teamId])
                 {
                     if (gangster.CurrentTileID < _boardSession.GetTotalTileCount())
@@ -556,8 +554,11 @@ namespace Tellazo.Session
                         tempOnBoardGangsters.Add(gangster);
                     }
                 }
-                IGangster onBoardGangster = tempOnBoardGangsters[UnityEngine.Random.Range(0, tempOnBoardGangsters.Count)];
-                onBoardGangster.PopMessage(pMessageresponse.msgIndex, bubbleSource);
+                if (tempOnBoardGangsters.Count > 0)
+                {
+                    IGangster onBoardGangster = tempOnBoardGangsters[UnityEngine.Random.Range(0, tempOnBoardGangsters.Count)];
+                    onBoardGangster.PopMessage(pMessageresponse.msgIndex, bubbleSource);
+                }
             }
         }
 
@@ -615,7 +616,7 @@ namespace Tellazo.Session
         {
             if (_allPlayerType != null)
             {
-                _allPlayerType = null;
+                _allPlayerType = new Dictionary<string, int>();
             }
             IsFirstTime = true;
         }
