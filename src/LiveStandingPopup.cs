@@ -97,11 +97,12 @@ public class LiveStandingPopup : PopupBase {
     public void UpdateRank(Dictionary<string,double> pPlayerRank)
     {
 
-        // Needs at least as many entries as rows, or ElementAt throws; entries rank in dictionary
-        // enumeration order, which holds no sort.
+        // Needs at least as many entries as rows, or ElementAt throws; entries rank by points,
+        // highest first.
+        List<KeyValuePair<string, double>> ranked = pPlayerRank.OrderByDescending(p => p.Value).ToList();
         for(int i = 0; i < _playerGOList.Count; i++)
         {
-            _playerGOList[i].GetComponent<RankListHandler>().UpdatePosition(i + 1, pPlayerRank.ElementAt(i).Key, pPlayerRank.ElementAt(i).Value);
+            _playerGOList[i].GetComponent<RankListHandler>().UpdatePosition(i + 1, ranked[i].Key, ranked[i].Value);
         }
 
     }

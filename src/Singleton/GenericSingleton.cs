@@ -21,7 +21,7 @@ namespace Singleton {
         }
 
         protected virtual void Awake () {
-            if (GenericSingleton<T>.instance == null) {
+            if (GenericSingleton<T>.instance == null || GenericSingleton<T>.instance == this as T) {
                 GenericSingleton<T>.instance = this as T;
                 DontDestroyOnLoad (base.gameObject);
             } else {

@@ -4,8 +4,8 @@ using Tellazo.Session;
 namespace Tellazo.Demo
 {
 	/// <summary>
-	/// GetInstance creates a new GameObject with a new TeamController on every read, and _instance
-	/// keeps only the latest one.
+	/// GetInstance creates a GameObject with a TeamController on the first read and returns it
+	/// on the later ones.
 	/// </summary>
 	public class TeamController : MonoBehaviour {
 	
@@ -19,9 +19,12 @@ namespace Tellazo.Demo
 	public static TeamController GetInstance  
 	{	
 		get {
-			GameObject temp = new GameObject("TeamController");
-			temp.AddComponent<TeamController>();
-			_instance=temp.GetComponent<TeamController>();
+			if (_instance == null)
+			{
+				GameObject temp = new GameObject("TeamController");
+				temp.AddComponent<TeamController>();
+				_instance=temp.GetComponent<TeamController>();
+			}
 			return _instance;
 		}
 	}
