@@ -74,10 +74,11 @@ public class FbScript : MonoBehaviour
     void AuthCallBack(IResult result)
     {
         int callBackCounts = 0;
-        // On an SDK error only a log line is written; the stored callback is never called.
+        // On an SDK error the stored callback is told that the login failed.
         if (result.Error != null)
         {
             Debug.Log(result.Error);
+            _localCallBack.Invoke(false);
         }
         else
         {
@@ -110,17 +111,16 @@ public class FbScript : MonoBehaviour
 
                 FB.API("/me/picture?type=square&width=128&height=128", HttpMethod.GET, (IGraphResult dpResult) =>
                 {
-                    // A missing texture never raises the count, so the caller is not called back
-                    // at all in that case.
+                    // A missing texture keeps the earlier picture but still counts as an answer.
                     if (dpResult.Texture != null)
                     {
                         profilePic = dpResult.Texture.EncodeToPNG();
                         // The picture is stored as PNG bytes, not as a texture.
-                        callBackCounts++;
-                        if (callBackCounts == 2)
-                        {
-                            _localCallBack.Invoke(true);
-                        }
+                    }
+                    callBackCounts++;
+                    if (callBackCounts == 2)
+                    {
+                        _localCallBack.Invoke(true);
                     }
                 });
             }
@@ -157,6 +157,13 @@ public class FbScript : MonoBehaviour
     {
         FB.API("/me/friends", HttpMethod.GET, (IGraphResult friendResult) =>
          {
+             // A failed request (or one with no answer) is reported as false.
+             if (friendResult.Error != null || string.IsNullOrEmpty(friendResult.RawResult))
+             {
+                 Debug.Log(friendResult.Error);
+                 fbFriendCall.Invoke(false);
+                 return;
+             }
              var json = (Dictionary<string, object>)Facebook.MiniJSON.Json.Deserialize(friendResult.RawResult);
              Debug.Log(JsonUtility.ToJson(friendResult.RawResult));
              var friends_list = (List<object>)json["data"];

@@ -232,7 +232,7 @@ namespace GameTests
                 Assert.Equal(50.0, PlayGamesPlatform.Instance.Achievements[GPGSIds.achievement_goon]);
 
                 bool loaded = false;
-                FbScript.fbController.FbFriendList(ok => loaded = ok);
+                FbScript.fbController.FbLogin(_ => FbScript.fbController.FbFriendList(ok => loaded = ok));
                 Until(() => loaded);
                 var list = Engine.AddFilled<FbFriendList>(new GameObject("FbFriendList"));
                 Engine.AddFilled<UnityEngine.UI.Text>(list.friendlistPrefab).text = "Name";

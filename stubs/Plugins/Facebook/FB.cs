@@ -1,6 +1,8 @@
-// Stands in for the Facebook SDK for Unity (Facebook.Unity): sign-in always succeeds with the user from env FB_USER
+// Stands in for the Facebook SDK for Unity (Facebook.Unity): sign-in succeeds with the user from env FB_USER
 // (default "Test User", id "1000"; FB_USER_ID sets the id), friends from env FB_FRIENDS ("id:name,id:name"), blank pictures;
-// the Graph API calls the game makes are answered locally and every callback runs on the main loop.
+// the Graph API calls the game makes are answered locally and every callback runs on the main loop. A "/me" query
+// with no one signed in answers with the Graph error, as Facebook does; env FB_FAIL ("login", "picture", or both,
+// comma-separated) makes that call answer with an SDK error.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,6 +70,12 @@ namespace Facebook.Unity
 
         static string UserName { get { return Environment.GetEnvironmentVariable("FB_USER") ?? "Test User"; } }
         static string UserId { get { return Environment.GetEnvironmentVariable("FB_USER_ID") ?? "1000"; } }
+        static bool Fails(string call) { return (Environment.GetEnvironmentVariable("FB_FAIL") ?? "").Split(',').Contains(call); }
+
+        static FacebookResult Failed(string message)
+        {
+            return new FacebookResult(new Dictionary<string, object> { { "error", new Dictionary<string, object> { { "message", message } } } }) { Error = message };
+        }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
         {
@@ -79,6 +87,12 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
+            if (Fails("login"))
+            {
+                var failed = Failed("Login failed: network error");
+                Engine.Post(() => { if (callback != null) callback(failed); });
+                return;
+            }
             var token = new AccessToken { TokenString = "fb-token-" + UserId, UserId = UserId };
             AccessToken.CurrentAccessToken = token;
             var result = new FacebookResult(new Dictionary<string, object>
@@ -98,7 +112,15 @@ namespace Facebook.Unity
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
             FacebookResult result;
-            if (query.Contains("/picture"))
+            if (query.StartsWith("/me") && !IsLoggedIn)
+            {
+                result = Failed("An active access token must be used to query information about the current user.");
+            }
+            else if (query.Contains("/picture") && Fails("picture"))
+            {
+                result = Failed("Picture request failed: network error");
+            }
+            else if (query.Contains("/picture"))
             {
                 result = new FacebookResult(null) { Texture = new Texture2D(128, 128) };
             }
