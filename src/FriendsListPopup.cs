@@ -127,7 +127,7 @@ public class FriendsListPopup : PopupBase
                             // and the next Activate fetches again.
                             shownOnce = true;
 
-                            lastPosition = scrollBar.transform.position; // for spawning next buttons at diff location other wise all will be ontop of one another but we have not use layout groups
+                            lastPosition = scrollBar.transform.localPosition; // for spawning next buttons at diff location other wise all will be ontop of one another but we have not use layout groups
 
 
                         }

@@ -75,7 +75,7 @@ namespace Tellazo.Notification
             closeBtn.onClick.AddListener(() => OnCloseBtnClick());
         }
 
-        void Destroy()
+        void OnDestroy()
         {
             closeBtn.onClick.RemoveAllListeners();
         }
@@ -105,6 +105,13 @@ namespace Tellazo.Notification
             ServerCommunicator.Main.GetNotification(userId, accessToken, notificationId, 0, (InviteNotificationResponse _response) => {
                 if (_response!=null)
                 {
+                    // An answer that comes after the screen closed, or after a later request,
+                    // replaces the rows instead of adding to them.
+                    foreach (GameObject go in _notificationGOList)
+                    {
+                        Destroy(go);
+                    }
+                    _notificationGOList.Clear();
                     // The empty message appears only when the server sends no items; if every item
                     // is filtered out, the text is cleared and the list stays empty.
                     if(_response.content.Count==0)
@@ -213,7 +220,7 @@ namespace Tellazo.Notification
                                     _notificationHandler.diamond = _notification.data.diamond;
                                     _notificationHandler.ShowMessage();
                                     _notificationGOList.Add(_notificationGO);
-                                    lastPosition = _notificationGO.transform.position;
+                                    lastPosition = _notificationGO.transform.localPosition;
 
                                 }
                             }
@@ -239,7 +246,7 @@ namespace Tellazo.Notification
 
                                     _notificationHandler.ShowMessage();
                                     _notificationGOList.Add(_notificationGO);
-                                    lastPosition = _notificationGO.transform.position;
+                                    lastPosition = _notificationGO.transform.localPosition;
                                 
                                 
                             }
