@@ -130,6 +130,12 @@ public class LeaderBoardPopup : PopupBase
             LoadLeaderBoard(1, 1, friendsDailyList);
         }
 
+        // Friends and daily left on fire no event below, so their tab is opened here.
+        if (friends.isOn && daily.isOn)
+        {
+            PopupFactory.Instance.Activate<FriendsDailyPopup>();
+        }
+
         // Setting isOn fires the toggle listeners, which activate the matching tab popup and play
         // the button sound.
         friends.isOn = true;
@@ -289,6 +295,11 @@ public class LeaderBoardPopup : PopupBase
         {
             ServerCommunicator.Main.GetLeaderBoard(userId, accessToken, pMainCategory, pSubCategory, (LeaderBoardResponse detailResponse) =>
             {
+                // A late answer for a tab that is no longer chosen leaves the rows to the chosen one.
+                if (friends.isOn != (pMainCategory == 1) || daily.isOn != (pSubCategory == 1))
+                {
+                    return;
+                }
 
                 if (detailResponse != null)
                 {
