@@ -153,15 +153,14 @@ public class PushNotificationController : MonoBehaviour
 
         Debug.Log("Received a new message from: " + e.Message.From);
 
-        if (e.Message.NotificationOpened == true)
+        if (e.Message.NotificationOpened == true && e.Message.Data.ContainsKey("notification_type"))
         {
-            // Keeps a running record of how many data fields each opened message held, and it
+            // Keeps a running record of how many data fields each opened typed message held, and it
             // grows with every opened notification.
             data = data + " " + e.Message.Data.Count;
 
 
 
-            // Indexing the data by "notification_type" throws if a message lacks that key, and
             // Convert.ToInt32 below throws on values that are not numbers.
             if (e.Message.Data["notification_type"] == "1")
             {
@@ -354,7 +353,7 @@ public class PushNotificationController : MonoBehaviour
 
 
         // Type 6 closes the clan chat popups even if the user never opened the notification.
-        if (e.Message.Data["notification_type"] == "6")
+        if (e.Message.Data.ContainsKey("notification_type") && e.Message.Data["notification_type"] == "6")
         {
             PopupFactory.Instance.Deactivate<ClanChatManagePopup>();
             PopupFactory.Instance.Deactivate<ChatClanPopup>();
