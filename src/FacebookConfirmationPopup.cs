@@ -285,6 +285,7 @@ public class FacebookConfirmationPopup : PopupBase
             print("Finished Uploading dp");
             callBack();
         }
+        w.Dispose();
     }
 
     /// <summary>

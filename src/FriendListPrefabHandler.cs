@@ -166,6 +166,7 @@ public class friendListPrefabHandler : MonoBehaviour
             // becomes a 2x2 unit sprite.
             _profilePic.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0), 128);
         }
+        www.Dispose();
     }
 
 

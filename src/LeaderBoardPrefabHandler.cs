@@ -54,6 +54,7 @@ public class LeaderBoardPrefabHandler : MonoBehaviour
 
     private bool IsCoroutineRunnning;
     private Coroutine _cInstance;
+    private Sprite _loadedPic;
 
 
 
@@ -81,6 +82,7 @@ public class LeaderBoardPrefabHandler : MonoBehaviour
         if (pRank<=3)
         {
             _cup.sprite = _cupSprite[pRank-1];
+            _cup.color = Color.white;
         }
         else
         {
@@ -97,6 +99,12 @@ public class LeaderBoardPrefabHandler : MonoBehaviour
         UnityWebRequest www = UnityWebRequestTexture.GetTexture(pProfilePicUrl);
         yield return www.SendWebRequest();
 
+        // The picture loaded for this row before, with its texture, is released.
+        if (_loadedPic != null)
+        {
+            Destroy(_loadedPic.texture);
+            Destroy(_loadedPic);
+        }
         if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error);
@@ -106,9 +114,10 @@ public class LeaderBoardPrefabHandler : MonoBehaviour
         {
             Texture2D _temp = ((DownloadHandlerTexture)www.downloadHandler).texture;
 
-            _profilePic.sprite = Sprite.Create(_temp, new Rect(0, 0, _temp.width, _temp.height), new Vector2(0, 0), 128.0f);
+            _profilePic.sprite = _loadedPic = Sprite.Create(_temp, new Rect(0, 0, _temp.width, _temp.height), new Vector2(0, 0), 128.0f);
 
             IsCoroutineRunnning = false;
         }
+        www.Dispose();
     }
 }

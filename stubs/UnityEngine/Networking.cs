@@ -57,7 +57,7 @@ namespace UnityEngine.Networking
         public UnityWebRequest webRequest { get; internal set; }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
@@ -90,6 +90,8 @@ namespace UnityEngine.Networking
         }
 
         public void SetRequestHeader(string name, string value) => headers[name] = value;
+        /// <summary>Lets go of the body and, with its download handler, of the answer.</summary>
+        public void Dispose() { body = null; downloadHandler?.Dispose(); }
 
         /// <summary>Real HTTP on a worker (URL through Engine.Redirect); the result lands inside a frame.</summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -108,9 +110,10 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class DownloadHandler
+    public class DownloadHandler : IDisposable
     {
         byte[] bytes = new byte[0];
+        public void Dispose() { bytes = new byte[0]; }
         public byte[] data => bytes;
         public string text => Encoding.UTF8.GetString(bytes);
         internal virtual void Receive(byte[] data) { bytes = data; }
@@ -177,7 +180,7 @@ namespace UnityEngine
     }
 
     /// <summary>Old-style request: starts at once (GET, or POST with a form); yield it in a coroutine until isDone.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         byte[] _bytes = new byte[0];
         Texture2D _texture;
@@ -201,5 +204,7 @@ namespace UnityEngine
         }
 
         public static string EscapeURL(string s) => System.Net.WebUtility.UrlEncode(s ?? "");
+        /// <summary>Lets go of the answer.</summary>
+        public void Dispose() { _bytes = new byte[0]; }
     }
 }
