@@ -15,7 +15,7 @@ namespace GameTests
     /// </summary>
     public class SocialTests : GameTest, IDisposable
     {
-        static readonly string[] Settings = { "GPG_USER", "GPG_USER_ID", "FB_USER", "FB_USER_ID", "FB_FRIENDS" };
+        static readonly string[] Settings = { "GPG_USER", "GPG_USER_ID", "FB_USER", "FB_USER_ID", "FB_FRIENDS", "FB_FAIL" };
 
         readonly string run = Guid.NewGuid().ToString("N").Substring(0, 8);
         readonly string aliceFb, bobFb;
@@ -58,6 +58,30 @@ namespace GameTests
         }
 
         [Fact]
+        public void FacebookLinkEndsWhenFacebookFails()
+        {
+            bob = Returning("Bob", "gb" + run, bobFb);
+            Facebook.Unity.FB.LogOut();
+            LoginWithGoogle();
+            // Signed out of Facebook, the friend list is refused, and the caller hears so.
+            bool? friends = null;
+            FbScript.fbController.FbFriendList(ok => friends = ok);
+            Until(() => friends == false);
+
+            // A failed sign-in ends the wait and links nothing.
+            Environment.SetEnvironmentVariable("FB_FAIL", "login");
+            Do("click ScreenFactory/MainMenuScreen/friendListBtn");
+            Do("click PopupFactory/FacebookConfirmationPopup/okButton");
+            Until(() => !Shows("popup LoadingPanelPopup") && !Shows("popup FacebookConfirmationPopup"));
+            Assert.NotEqual(1, PlayerPrefs.GetInt("isFacebookUser"));
+
+            // A failed picture still links the account and sends the friends.
+            Environment.SetEnvironmentVariable("FB_FAIL", "picture");
+            LinkFacebook();
+            Until(() => Rest("user.getFriendList", Bob()).Contains("\"name\":\"Alice\""));
+        }
+
+        [Fact]
         public void FriendsListShowsTheFriendsInvitesOneToTheClanAndTheLogoutRemovesThem()
         {
             bob = Returning("Bob", "gb" + run, bobFb);
@@ -78,6 +102,16 @@ namespace GameTests
             Until(() => Shows("Invite to clan succesfully!!"));
             Assert.False(Shows("friendlistPrefab(Clone)/inviteBtn"));
             Assert.Contains("invited you to join the clan Clan " + run, BobsNotifications());
+            Do("click PopupFactory/FriendsListPopup/backButton");
+
+            // With Carol too, the rows stand one under the other wherever the list stands.
+            var carol = Returning("Carol", "gk" + run);
+            Rest("user.addFriend", ("user_id", carol.id.ToString()), ("access_token", carol.token), ("facebook_id_list", aliceFb));
+            var list = Engine.Find("PopupFactory/FriendsListPopup/ParentPanel").transform;
+            list.position = new Vector3(0f, 400f, 0f);
+            Do("click ScreenFactory/MainMenuScreen/friendListBtn");
+            Until(() => Shows("_name: \"Carol\""));
+            Assert.Equal(new[] { 1f, 2f }, list.GetComponentsInChildren<friendListPrefabHandler>().Select(row => row.transform.localPosition.y));
 
             Do("click PopupFactory/FriendsListPopup/backButton");
             Do("click ScreenFactory/MainMenuScreen/logOutButton");
