@@ -1,7 +1,8 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity): sign-in succeeds with the user from env FB_USER
 // (default "Test User", id "1000"; FB_USER_ID sets the id), friends from env FB_FRIENDS ("id:name,id:name"), blank pictures;
 // the Graph API calls the game makes are answered locally and every callback runs on the main loop. A "/me" query
-// with no one signed in answers with the Graph error, as Facebook does; env FB_FAIL ("login", "picture", or both,
+// with no one signed in answers with the Graph error, as Facebook does, and the sign-in is kept on the device (in
+// PlayerPrefs) for the next start, as the SDK keeps its token; env FB_FAIL ("login", "picture", or both,
 // comma-separated) makes that call answer with an SDK error.
 using System;
 using System.Collections.Generic;
@@ -70,6 +71,7 @@ namespace Facebook.Unity
 
         static string UserName { get { return Environment.GetEnvironmentVariable("FB_USER") ?? "Test User"; } }
         static string UserId { get { return Environment.GetEnvironmentVariable("FB_USER_ID") ?? "1000"; } }
+        const string SignedInKey = "facebook.standin.userId";
         static bool Fails(string call) { return (Environment.GetEnvironmentVariable("FB_FAIL") ?? "").Split(',').Contains(call); }
 
         static FacebookResult Failed(string message)
@@ -80,6 +82,9 @@ namespace Facebook.Unity
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
         {
             IsInitialized = true;
+            string kept = PlayerPrefs.GetString(SignedInKey);
+            if (AccessToken.CurrentAccessToken == null && kept != "")
+                AccessToken.CurrentAccessToken = new AccessToken { TokenString = "fb-token-" + kept, UserId = kept };
             Engine.Post(() => { if (onInitComplete != null) onInitComplete(); });
         }
 
@@ -95,6 +100,7 @@ namespace Facebook.Unity
             }
             var token = new AccessToken { TokenString = "fb-token-" + UserId, UserId = UserId };
             AccessToken.CurrentAccessToken = token;
+            PlayerPrefs.SetString(SignedInKey, token.UserId);
             var result = new FacebookResult(new Dictionary<string, object>
             {
                 { "access_token", token.TokenString },
@@ -106,6 +112,7 @@ namespace Facebook.Unity
 
         public static void LogOut()
         {
+            PlayerPrefs.DeleteKey(SignedInKey);
             AccessToken.CurrentAccessToken = null;
         }
 
