@@ -18,6 +18,7 @@ public class RoomInviteFriendListPrefab : MonoBehaviour
     [SerializeField] private Button inviteBtn;
     [SerializeField] private Text _name;
     [SerializeField] private Image profilePic;
+    private Sprite _loadedPic;
 
     [HideInInspector]
     public string friendId;
@@ -91,8 +92,15 @@ public class RoomInviteFriendListPrefab : MonoBehaviour
         else
         {
             Texture2D tex = DownloadHandlerTexture.GetContent(www);
-            profilePic.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0), 128);
+            // The picture this row loaded before, with its texture, is released.
+            if (_loadedPic != null)
+            {
+                Destroy(_loadedPic.texture);
+                Destroy(_loadedPic);
+            }
+            profilePic.sprite = _loadedPic = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0), 128);
         }
+        www.Dispose();
     }
 
 
