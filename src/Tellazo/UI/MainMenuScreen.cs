@@ -651,6 +651,19 @@ namespace Tellazo.UI
         }
 
         /// <summary>
+        /// A request refused with no answer is taken as a login from another device: back to the
+        /// login screen with the message, as OnClanBtnClick and m_GetDailyRewards do.
+        /// </summary>
+        private void m_OnAnotherLogin()
+        {
+            ScreenFactory.Instance.Deactivate<LoadingScreen>();
+            ScreenFactory.Instance.Activate<LoginScreen>();
+            ScreenFactory.Instance.Deactivate<MainMenuScreen>();
+            PopupFactory.Instance.Activate<ClanInvitedPopup>();
+            ClanInvitedPopup._instance.DisplayMsg("Another login detected, please try to login via different account", false);
+        }
+
+        /// <summary>
         /// The back key on the main menu asks to quit rather than go back.
         /// </summary>
         public override void OnBackKeyPressed()
@@ -875,11 +888,7 @@ namespace Tellazo.UI
                 // A null response is treated as a login from another device, as in OnClanBtnClick.
                 if (response == null)
                 {
-                    ScreenFactory.Instance.Deactivate<LoadingScreen>();
-                    ScreenFactory.Instance.Activate<LoginScreen>();
-                    ScreenFactory.Instance.Deactivate<MainMenuScreen>();
-                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
-                    ClanInvitedPopup._instance.DisplayMsg("Another login detected, please try to login via different account", false);
+                    m_OnAnotherLogin();
                     return;
                 }
                 RoomManager.Main.OnJoinRoom(response.room_id, response.room_team_player_id.ToString(), response.team_id);
@@ -1025,11 +1034,7 @@ namespace Tellazo.UI
                 }
                 else
                 {
-                    ScreenFactory.Instance.Deactivate<LoadingScreen>();
-                    ScreenFactory.Instance.Activate<LoginScreen>();
-                    ScreenFactory.Instance.Deactivate<MainMenuScreen>();
-                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
-                    ClanInvitedPopup._instance.DisplayMsg("Another login detected, please try to login via different account", false);
+                    m_OnAnotherLogin();
                 }
 
             });
@@ -1094,11 +1099,7 @@ namespace Tellazo.UI
                 {
                     if (getRoomDetailResponse == null)
                     {
-                        ScreenFactory.Instance.Deactivate<LoadingScreen>();
-                        ScreenFactory.Instance.Activate<LoginScreen>();
-                        ScreenFactory.Instance.Deactivate<MainMenuScreen>();
-                        PopupFactory.Instance.Activate<ClanInvitedPopup>();
-                        ClanInvitedPopup._instance.DisplayMsg("Another login detected, please try to login via different account", false);
+                        m_OnAnotherLogin();
                         return;
                     }
                     roomDetailResponse = getRoomDetailResponse;
@@ -1242,10 +1243,7 @@ namespace Tellazo.UI
                 // A null response is treated as a login from another device, as in m_GetDailyRewards.
                 if (detailResponse == null)
                 {
-                    ScreenFactory.Instance.Activate<LoginScreen>();
-                    ScreenFactory.Instance.Deactivate<MainMenuScreen>();
-                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
-                    ClanInvitedPopup._instance.DisplayMsg("Another login detected, please try to login via different account", false);
+                    m_OnAnotherLogin();
                     return;
                 }
                 GameManager.Main.shareLink = detailResponse.share_link;
