@@ -81,8 +81,7 @@ namespace Tellazo.UI
             {
                 if (loginResponse == null)
                 {
-                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
-                    ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+                    m_OnLoginRefused();
                     return;
                 }
                 LoginManager.Main.OnLogin(loginResponse.user_id, loginResponse.access_token);
@@ -93,8 +92,7 @@ namespace Tellazo.UI
                 {
                     if (detailResponse == null)
                     {
-                        PopupFactory.Instance.Activate<ClanInvitedPopup>();
-                        ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+                        m_OnLoginRefused();
                         return;
                     }
                     //detail get success
@@ -210,9 +208,7 @@ namespace Tellazo.UI
                                 }
                                 else
                                 {
-                                    PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
-                                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
-                                    ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+                                    m_OnLoginRefused();
                                 }
 
                             });
@@ -239,6 +235,17 @@ namespace Tellazo.UI
 
         #region PrivateApi
 
+        /// <summary>
+        /// A login or detail request answered with nothing is shown as a login already active on
+        /// another device, as GoogleSigin does for the login.
+        /// </summary>
+        private void m_OnLoginRefused()
+        {
+            PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
+            PopupFactory.Instance.Activate<ClanInvitedPopup>();
+            ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+        }
+
         private void OnGoogleBtnClick()
         {
             FindObjectOfType<AudioManager>().PlaySound("PopupButton");
@@ -259,9 +266,7 @@ namespace Tellazo.UI
                 // A null response (here or for the details) is shown as in GoogleSigin.
                 if (loginResponse == null)
                 {
-                    PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
-                    PopupFactory.Instance.Activate<ClanInvitedPopup>();
-                    ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+                    m_OnLoginRefused();
                     return;
                 }
                 LoginManager.Main.OnLogin(loginResponse.user_id, loginResponse.access_token);
@@ -269,9 +274,7 @@ namespace Tellazo.UI
                 {
                     if (detailResponse == null)
                     {
-                        PopupFactory.Instance.Deactivate<LoadingPanelPopup>();
-                        PopupFactory.Instance.Activate<ClanInvitedPopup>();
-                        ClanInvitedPopup._instance.DisplayMsg("You have already logged in on other device", true);
+                        m_OnLoginRefused();
                         return;
                     }
                     //detail get success
