@@ -12,7 +12,7 @@ public interface ResultCallback<R>
 
     // Signatures
     // (Lcom/google/android/gms/common/api/ResultCallback;Lcom/google/android/gms/common/api/Result;)V              onResult(R){@com.google.android.gms.common.api.ResponseCallback<R>}
-    void onResult(R arg_Result_1);
+    void onResult(R result);
 }
 
 }
