@@ -8,6 +8,6 @@ public interface Stats {
 
     // Signatures
     // (Lcom/google/android/gms/common/api/GoogleApiClient;Z)Lcom/google/android/gms/common/api/PendingResult<Lcom/google/android/gms/games/stats/Stats$LoadPlayerStatsResult;>;        loadPlayerStats(com.google.android.gms.common.api.GoogleApiClient, boolean)  ;
-    Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+    Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient apiClient, bool forceReload);
 }
 }
