@@ -149,7 +149,7 @@ namespace Tellazo.Communication.Server
             RESTApiConnector.GetConnector.SendRequest<UserLoginResponse>(webUrl, formData, FacebookLoginCallBack);
         }
 
-        public void GoogleLogin(int type, string googleId,string devToken, int forceLogin ,string userName,string androidToken, Action<UserLoginResponse> FacebookLoginCallBack)
+        public void GoogleLogin(int type, string googleId,string devToken, int forceLogin ,string userName,string androidToken, Action<UserLoginResponse> GoogleLoginCallBack)
         {
             string webUrl = "https://api.game-backend.example/TELLAZO/API/V1/PHP/rest.php?user.login";
             Dictionary<string, string> formData = new Dictionary<string, string>();
@@ -163,7 +163,7 @@ namespace Tellazo.Communication.Server
             formData.Add("android_token", androidToken);
             formData.Add("methodName", "user.login");
 
-            RESTApiConnector.GetConnector.SendRequest<UserLoginResponse>(webUrl, formData, FacebookLoginCallBack);
+            RESTApiConnector.GetConnector.SendRequest<UserLoginResponse>(webUrl, formData, GoogleLoginCallBack);
         }
 
         public void LoginGetDetails(int uId, string accToken, Action<UserDetailResponse> UserDetailCallBack)
