@@ -22,7 +22,7 @@ public class ExitConfirmationPopup : PopupBase
     [SerializeField]
     private Text messageText;
 
-    int value;
+    int exitType;
 
     public static ExitConfirmationPopup _instance;
 
@@ -79,19 +79,19 @@ public class ExitConfirmationPopup : PopupBase
     }
 
     /// <summary>
-    /// A temp of 0 means quit or leave the match, and any other value means log out.
+    /// A pExitType of 0 means quit or leave the match, and any other value means log out.
     /// </summary>
-    public void DisplayMessage(string msg,int temp)
+    public void DisplayMessage(string msg,int pExitType)
     {
         messageText.text = msg;
-        value =temp;
+        exitType =pExitType;
     }
 
     private void OnOkayBtnClick()
     {
         GameObject.FindObjectOfType<AudioManager>().PlaySound("PopupButton");
 
-        if (value==0)
+        if (exitType==0)
         {
             if(SceneManager.GetActiveScene().name=="Splash")
             {
