@@ -14,7 +14,7 @@ public class WarningPopup : PopupBase
     [SerializeField] private Text changeableText;
     [SerializeField] private Image BlurImage;
 
-    private bool _value;
+    private bool _isOkayButton;
     public static WarningPopup _warning;
     private static System.Action<GetConfigResponse> so;
 
@@ -46,11 +46,11 @@ public class WarningPopup : PopupBase
     }
 
 
-    public void DisplayErrorMsg(string warningMsg, bool pValue)
+    public void DisplayErrorMsg(string warningMsg, bool pIsOkayButton)
     {
-        _value = pValue;
+        _isOkayButton = pIsOkayButton;
 
-        if (pValue == true)
+        if (pIsOkayButton == true)
         {
             _warningMsg.text = warningMsg;
             changeableText.text = "Okay";
@@ -65,7 +65,7 @@ public class WarningPopup : PopupBase
     }
     void OnBtnClick()
     {
-        if (_value == true)
+        if (_isOkayButton == true)
         {
             FindObjectOfType<AudioManager>().PlaySound("PopupButton");
             PopupFactory.Instance.Deactivate<WarningPopup>();
