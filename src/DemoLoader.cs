@@ -20,11 +20,11 @@ public class DemoLoader : MonoBehaviour
         Debug.Log(ResourceConfig.Main.GetAssetPath("Player1"));
 
         //---------------RANGE ASSETS---------------
-        List<string> temp = new List<string>();
+        List<string> assetPaths = new List<string>();
         // The cast holds because GetAssetPathAtRange builds a List. Each path lines up by index
         // with assetList.
-        temp = (List<string>)ResourceConfig.Main.GetAssetPathAtRange(assetList);
-        foreach (var entity in temp)
+        assetPaths = (List<string>)ResourceConfig.Main.GetAssetPathAtRange(assetList);
+        foreach (var entity in assetPaths)
         {
             Debug.Log(entity);
         }
@@ -32,10 +32,10 @@ public class DemoLoader : MonoBehaviour
         //---------------PREPARING LOADED DICTONARY TO BE PASSED AS DEMO-------------
 
         Dictionary<string, string> dataDict = new Dictionary<string, string>();
-        for(int i = 0; i < temp.Count; i++)
+        for(int i = 0; i < assetPaths.Count; i++)
         {
             // Duplicate names in assetList throw here. Unknown names map to an empty path.
-            dataDict.Add(assetList[i],temp[i]);
+            dataDict.Add(assetList[i],assetPaths[i]);
         }
 
         // dataDict is never null here, so the load always starts.
@@ -51,12 +51,12 @@ public class DemoLoader : MonoBehaviour
     /// <summary>
     /// Instantiate the loaded dictonary gObj prefabs
     /// </summary>
-    /// <param name="callBack"></param>
-    private void m_InstantiateLoadedObjects(Dictionary<string, GameObject> callBack)
+    /// <param name="loadedObjects"></param>
+    private void m_InstantiateLoadedObjects(Dictionary<string, GameObject> loadedObjects)
     {
-        if (callBack != null)
+        if (loadedObjects != null)
         {
-            foreach (KeyValuePair<string, GameObject> entry in callBack)
+            foreach (KeyValuePair<string, GameObject> entry in loadedObjects)
             {
                 // gObjList must be assigned in the inspector. A prefab that failed to load comes
                 // in as null, and Instantiate throws on it.
