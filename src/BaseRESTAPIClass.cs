@@ -23,9 +23,9 @@ public class BaseRESTAPIClass
 
         return new Promise<JSONNode>((resolve, reject) => {
             MakePostCall(resolve, reject, data);
-        }).Catch((System.Exception ExceptionMsg) => {
-            Debug.Log("RESTAPI ERROR: Request to server Failed: " + ExceptionMsg);
-            throw ExceptionMsg;
+        }).Catch((System.Exception exception) => {
+            Debug.Log("RESTAPI ERROR: Request to server Failed: " + exception);
+            throw exception;
         });
     }
 
