@@ -117,31 +117,31 @@ public class RoomManager : MonoBehaviour
             }
             else
             {
-                bool check = false;
+                bool teamFound = false;
                 if (_sessionInitData.opponentTeam == null)
                 {
                     _sessionInitData.opponentTeam = new List<InitModelBase>();
                 }
                 // The cast in the foreach assumes every opponentTeam entry is a TeamInitInfo;
                 // anything else added there throws InvalidCastException.
-                foreach (TeamInitInfo newInfo in _sessionInitData.opponentTeam)
+                foreach (TeamInitInfo team in _sessionInitData.opponentTeam)
                 {
-                    if (newInfo.TeamId == item.team_id)
+                    if (team.TeamId == item.team_id)
                     {
                         var tempinfo = new TeamPlayerInfo();
                         tempinfo.playerId = item.player_id;
                         tempinfo.playerName = item.user_name;
                         tempinfo.controllebleGangsterNames = new List<string>(item.coin_control);
 
-                        newInfo.Teammates.Add(tempinfo);
-                        check = true;
+                        team.Teammates.Add(tempinfo);
+                        teamFound = true;
                         playerCount++;
                         break;
                     }
                 }
                 // No opponent team with this id yet, so a new one is created with this player as
                 // its first member.
-                if (!check)
+                if (!teamFound)
                 {
                     var tempInfo = new TeamInitInfo();
                     tempInfo.TeamId = item.team_id;
@@ -200,14 +200,14 @@ public class RoomManager : MonoBehaviour
             }
             else
             {
-                bool check = false;
+                bool teamFound = false;
                 if (_sessionInitData.opponentTeam == null)
                 {
                     _sessionInitData.opponentTeam = new List<InitModelBase>();
                 }
-                foreach (TeamInitInfo newInfo in _sessionInitData.opponentTeam)
+                foreach (TeamInitInfo team in _sessionInitData.opponentTeam)
                 {
-                    if (newInfo.TeamId == item.team_id)
+                    if (team.TeamId == item.team_id)
                     {
                         var tempinfo = new TeamPlayerInfo();
                         tempinfo.playerId = item.player_id;
@@ -216,12 +216,12 @@ public class RoomManager : MonoBehaviour
 
                         playerCount++;
 
-                        newInfo.Teammates.Add(tempinfo);
-                        check = true;
+                        team.Teammates.Add(tempinfo);
+                        teamFound = true;
                         break;
                     }
                 }
-                if (!check)
+                if (!teamFound)
                 {
                     var tempInfo = new TeamInitInfo();
                     tempInfo.TeamId = item.team_id;
