@@ -42,8 +42,8 @@ public class DebugGUI : MonoBehaviour
 	{
 		this.scrollPosition = GUILayout.BeginScrollView(this.scrollPosition, new GUILayoutOption[]
 		{
-			GUILayout.Width((float)(Screen.width - 10)),
-			GUILayout.Height((float)(Screen.height - 10))
+			GUILayout.Width(Screen.width - 10),
+			GUILayout.Height(Screen.height - 10)
 		});
 		GUILayout.Label(DebugGUI.myLog, new GUILayoutOption[0]);
 		GUILayout.EndScrollView();

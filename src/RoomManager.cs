@@ -151,7 +151,7 @@ public class RoomManager : MonoBehaviour
                     playerinfo.playerName = item.user_name;
                     playerinfo.controllebleGangsterNames = new List<string>(item.coin_control);
                     tempInfo.Teammates.Add(playerinfo);
-                    _sessionInitData.opponentTeam.Add((InitModelBase)tempInfo);
+                    _sessionInitData.opponentTeam.Add(tempInfo);
                     playerCount++;
                 }
             }
@@ -232,7 +232,7 @@ public class RoomManager : MonoBehaviour
                     playerinfo.controllebleGangsterNames = new List<string>(item.coin_control);
                     playerCount++;
                     tempInfo.Teammates.Add(playerinfo);
-                    _sessionInitData.opponentTeam.Add((InitModelBase)tempInfo);
+                    _sessionInitData.opponentTeam.Add(tempInfo);
                 }
             }
         }
