@@ -19,7 +19,7 @@ public class RoomTransition : MonoBehaviour
         // The Animator must sit on the same GameObject, or the clicks and OnDisable throw.
         _sliderAnimator = this.gameObject.GetComponent<Animator>();
         moveNextBtn.onClick.AddListener(() => { OnMoveNextBtnClick(); });
-        movePreviousBtn.onClick.AddListener(() => { OnPreviousNextBtnClick(); });
+        movePreviousBtn.onClick.AddListener(() => { OnMovePreviousBtnClick(); });
     }
 
     private void OnEnable()
@@ -40,7 +40,7 @@ public class RoomTransition : MonoBehaviour
 
     }
 
-    void OnPreviousNextBtnClick()
+    void OnMovePreviousBtnClick()
     {
         FindObjectOfType<AudioManager>().PlaySound("PopupButton");
         _sliderAnimator.SetBool("SlidePrevious", true);
