@@ -877,13 +877,13 @@ namespace Tellazo.UI
                 ActivePlayerProfile.Main.PlayerLoginType = true;
                 RoomManager.Main.GameDetails(GameManager.Main.gameType, GameManager.Main.gameMode);
 
-            int SingleMultiple = 0;
+            int tutorialMode = 0;
             if (GameManager.Main.IsTutorialMode)
             {
-                SingleMultiple = 1;
+                tutorialMode = 1;
             }
 
-            ServerCommunicator.Main.JoinRoom(userId, accessToken, roomId, (int)GameManager.Main.gameMode, (int)GameManager.Main.gameType, 0,SingleMultiple, response =>
+            ServerCommunicator.Main.JoinRoom(userId, accessToken, roomId, (int)GameManager.Main.gameMode, (int)GameManager.Main.gameType, 0,tutorialMode, response =>
             {
                 // A null response is treated as a login from another device, as in OnClanBtnClick.
                 if (response == null)
@@ -1018,12 +1018,12 @@ namespace Tellazo.UI
             GameManager.Main.friendlyBattleType = FriendlyBattleType.None;
             ActivePlayerProfile.Main.PlayerLoginType = true;
             RoomManager.Main.GameDetails(GameManager.Main.gameType, GameManager.Main.gameMode);
-            int SingleMultiple = 0;
+            int tutorialMode = 0;
             if (GameManager.Main.IsTutorialMode)
             {
-                SingleMultiple = 1;
+                tutorialMode = 1;
             }
-            ServerCommunicator.Main.JoinRoom(userId, accessToken, roomId, (int)GameManager.Main.gameMode, (int)GameManager.Main.gameType, 0,SingleMultiple, response =>
+            ServerCommunicator.Main.JoinRoom(userId, accessToken, roomId, (int)GameManager.Main.gameMode, (int)GameManager.Main.gameType, 0,tutorialMode, response =>
             {
                 if (response != null)
                 {
