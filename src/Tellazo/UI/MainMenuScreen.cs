@@ -1126,14 +1126,14 @@ namespace Tellazo.UI
 
                         // Only the local player's entry is read; it maps each opponent's player id
                         // to their board position index, and the loop stops at the first match.
-                        foreach (BoardTwoData playerIndex in roomDetailResponse.board_type_two_data)
+                        foreach (BoardTwoData boardData in roomDetailResponse.board_type_two_data)
                         {
-                            if (playerIndex.player_id == RoomManager.Main.SessionInitData.PlayerId)
+                            if (boardData.player_id == RoomManager.Main.SessionInitData.PlayerId)
                             {
                                 RoomManager.Main.SessionInitData.opponentTeamPositionIndex = new System.Collections.Generic.Dictionary<string, int>();
-                                foreach (OpponentIndex opponents in playerIndex.opponentList)
+                                foreach (OpponentIndex opponent in boardData.opponentList)
                                 {
-                                    RoomManager.Main.SessionInitData.opponentTeamPositionIndex.Add(opponents.player_id, opponents.position_index);
+                                    RoomManager.Main.SessionInitData.opponentTeamPositionIndex.Add(opponent.player_id, opponent.position_index);
                                 }
                                 break;
                             }
