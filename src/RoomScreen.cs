@@ -184,7 +184,6 @@ public class RoomScreen : VelvoMex.ScreenBase
             GameManager.Main.diamonds = (int)Diamonds.novice;
             GameType myGameType = GameManager.Main.gameType;
             GameMode myGameMode = GameManager.Main.gameMode;
-            BattleType myBattleType = GameManager.Main.battleType;
             Debug.Log("gametype +++> " + myGameType + "gamemode ===>> " + myGameMode);
             GameManager.Main.roomType = "Novice";
             // Order matters: GangWars clan matches must start a clan before the last branch, which
@@ -214,7 +213,6 @@ public class RoomScreen : VelvoMex.ScreenBase
             GameManager.Main.diamonds = (int)Diamonds.semiPro;
             GameType myGameType = GameManager.Main.gameType;
             GameMode myGameMode = GameManager.Main.gameMode;
-            BattleType myBattleType = GameManager.Main.battleType;
             GameManager.Main.roomType = "SemiPro";
             if (myGameMode == GameMode.GangWars && myGameType == GameType.PlayerVsPlayer)
             {
@@ -240,7 +238,6 @@ public class RoomScreen : VelvoMex.ScreenBase
             GameManager.Main.diamonds = (int)Diamonds.professional;
             GameType myGameType = GameManager.Main.gameType;
             GameMode myGameMode = GameManager.Main.gameMode;
-            BattleType myBattleType = GameManager.Main.battleType;
             GameManager.Main.roomType = "Professional";
             if (myGameMode == GameMode.GangWars && myGameType == GameType.PlayerVsPlayer)
             {
@@ -266,7 +263,6 @@ public class RoomScreen : VelvoMex.ScreenBase
             GameManager.Main.diamonds = (int)Diamonds.worldClass;
             GameType myGameType = GameManager.Main.gameType;
             GameMode myGameMode = GameManager.Main.gameMode;
-            BattleType myBattleType = GameManager.Main.battleType;
             GameManager.Main.roomType = "WorldClass";
             if (myGameMode == GameMode.GangWars && myGameType == GameType.PlayerVsPlayer)
             {
@@ -292,7 +288,6 @@ public class RoomScreen : VelvoMex.ScreenBase
             GameManager.Main.diamonds = (int)Diamonds.legendary;
             GameType myGameType = GameManager.Main.gameType;
             GameMode myGameMode = GameManager.Main.gameMode;
-            BattleType myBattleType = GameManager.Main.battleType;
             GameManager.Main.roomType = "Legendary";
             if (myGameMode == GameMode.GangWars && myGameType == GameType.PlayerVsPlayer)
             {

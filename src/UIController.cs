@@ -185,10 +185,10 @@ public class UIController : MonoBehaviour
 			ActivePlayerProfile.Main.PlayerDiamond = detailResponse.diamond;
 			// The XP and level are copied into GameManager as the "previous" values, which later
 			// gains are compared against.
-			int xp = (ActivePlayerProfile.Main.PlayerXP = detailResponse.xp);
-			GameManager.Main.PreviousXp = xp;
-			int level = (ActivePlayerProfile.Main.PlayerLevel = detailResponse.level);
-			GameManager.Main.PreviousLevel = level;
+			ActivePlayerProfile.Main.PlayerXP = detailResponse.xp;
+			GameManager.Main.PreviousXp = detailResponse.xp;
+			ActivePlayerProfile.Main.PlayerLevel = detailResponse.level;
+			GameManager.Main.PreviousLevel = detailResponse.level;
 			ActivePlayerProfile.Main.PlayerName = detailResponse.user_name;
 			ActivePlayerProfile.Main.PlayerLoginType = true;
 			// A value of 1 means the tutorial has been played. Any other value puts the player

@@ -248,9 +248,6 @@ namespace Tellazo.UI
             PopupFactory.Instance.Activate<CommonPopup>();
             CommonPopup.Instance.OnPopupShown("Reward", "You are rewarded with 50 diamonds", 0f, true);
 
-            int userId = PlayerPrefs.GetInt("userId");
-            string accessToken = PlayerPrefs.GetString("accessToken");
-            int diamonds = ActivePlayerProfile.Main.PlayerDiamond + 50;
             PlayerPrefs.SetString("LastOpenedTime", System.DateTime.Now.ToBinary().ToString());
         }
 
@@ -1157,7 +1154,6 @@ namespace Tellazo.UI
             yield return new WaitForSeconds(3.0f);
             int notificationCount = 0;
             int lastNotificationId = 0;
-            int lastClanMatchNotificatioId = 0;
             if (PlayerPrefs.HasKey("LastNotificationId"))
             {
                 lastNotificationId = PlayerPrefs.GetInt("LastNotificationId");
@@ -1195,7 +1191,6 @@ namespace Tellazo.UI
                             }
                             else if (_response.content[index].notification_type == 5)//Clan Match End
                             {
-                                var content = _response.content[index] as InviteContent;
                                 notificationCount++;
                             }
 
