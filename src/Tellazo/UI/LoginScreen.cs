@@ -77,7 +77,7 @@ namespace Tellazo.UI
 
             // The leading 2 marks a Google login; guest login sends 3, and the same values are
             // kept as "LoginType" and "PreviousLoginType".
-            ServerCommunicator.Main.GoogleLogin(2, userId, deviceToken, _forceLogin, userName, PlayerPrefs.GetString("FCMToken"), (UserLoginResponse loginResponse) =>
+            ServerCommunicator.Main.GoogleLogin((int)LoginType.GoogleLogin, userId, deviceToken, _forceLogin, userName, PlayerPrefs.GetString("FCMToken"), (UserLoginResponse loginResponse) =>
             {
                 if (loginResponse == null)
                 {
@@ -96,13 +96,13 @@ namespace Tellazo.UI
                         return;
                     }
                     //detail get success
-                    PlayerPrefs.SetInt("LoginType", 2);
+                    PlayerPrefs.SetInt("LoginType", (int)LoginType.GoogleLogin);
                     PlayerPrefs.SetInt("Sfx", detailResponse.sfx);
                     PlayerPrefs.SetInt("Music", detailResponse.music);
                     // Played after Sfx and Music are written, so the stored sound settings are in
                     // place first.
                     FindObjectOfType<AudioManager>().PlaySound("MainAudio");
-                    PlayerPrefs.SetInt("PreviousLoginType", 2);
+                    PlayerPrefs.SetInt("PreviousLoginType", (int)LoginType.GoogleLogin);
                     ActivePlayerProfile.Main.ClanId = detailResponse.clan_id;
                     UIController.controller.ClanAdminDetails();
                     ActivePlayerProfile.Main.PlayerDiamond = detailResponse.diamond;
@@ -166,7 +166,7 @@ namespace Tellazo.UI
                     string userId = Social.localUser.id; //fetch user's id
                     string userName = Social.localUser.userName; // fetch user's name
 
-                    ServerCommunicator.Main.GoogleLogin(2, userId, deviceToken, _forceLogin, userName, PlayerPrefs.GetString("FCMToken"), (UserLoginResponse loginResponse) =>
+                    ServerCommunicator.Main.GoogleLogin((int)LoginType.GoogleLogin, userId, deviceToken, _forceLogin, userName, PlayerPrefs.GetString("FCMToken"), (UserLoginResponse loginResponse) =>
                     {
                         // A null login response is shown as a login already active on another
                         // device.
@@ -182,11 +182,11 @@ namespace Tellazo.UI
                                 if (detailResponse != null)
                                 {
                                     //detail get success
-                                    PlayerPrefs.SetInt("LoginType", 2);
+                                    PlayerPrefs.SetInt("LoginType", (int)LoginType.GoogleLogin);
                                     PlayerPrefs.SetInt("Sfx", detailResponse.sfx);
                                     PlayerPrefs.SetInt("Music", detailResponse.music);
                                     FindObjectOfType<AudioManager>().PlaySound("MainAudio");
-                                    PlayerPrefs.SetInt("PreviousLoginType", 2);
+                                    PlayerPrefs.SetInt("PreviousLoginType", (int)LoginType.GoogleLogin);
                                     ActivePlayerProfile.Main.ClanId = detailResponse.clan_id;
                                     UIController.controller.ClanAdminDetails();
                                     ActivePlayerProfile.Main.PlayerDiamond = detailResponse.diamond;
@@ -261,7 +261,7 @@ namespace Tellazo.UI
             PopupFactory.Instance.Activate<LoadingPanelPopup>();
             string deviceToken = SystemInfo.deviceUniqueIdentifier;
             string userName = "Guest User";
-            ServerCommunicator.Main.GuestLogin(3, deviceToken, userName, PlayerPrefs.GetString("FCMToken"), (UserLoginResponse loginResponse) =>
+            ServerCommunicator.Main.GuestLogin((int)LoginType.GuestLogin, deviceToken, userName, PlayerPrefs.GetString("FCMToken"), (UserLoginResponse loginResponse) =>
             {
                 // A null response (here or for the details) is shown as in GoogleSigin.
                 if (loginResponse == null)
@@ -278,11 +278,11 @@ namespace Tellazo.UI
                         return;
                     }
                     //detail get success
-                    PlayerPrefs.SetInt("LoginType", 3);
+                    PlayerPrefs.SetInt("LoginType", (int)LoginType.GuestLogin);
                     PlayerPrefs.SetInt("Sfx", detailResponse.sfx);
                     PlayerPrefs.SetInt("Music", detailResponse.music);
                     FindObjectOfType<AudioManager>().PlaySound("MainAudio");
-                    PlayerPrefs.SetInt("PreviousLoginType", 3);
+                    PlayerPrefs.SetInt("PreviousLoginType", (int)LoginType.GuestLogin);
                     ActivePlayerProfile.Main.ClanId = detailResponse.clan_id;
                     UIController.controller.ClanAdminDetails();
                     ActivePlayerProfile.Main.PlayerDiamond = detailResponse.diamond;

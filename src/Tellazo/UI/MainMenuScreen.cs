@@ -425,7 +425,7 @@ namespace Tellazo.UI
 
             // Login type 3 shows "Login" instead of "Logout"; the same value selects the login
             // prompt in OnLogOutBtnCLick.
-            if (PlayerPrefs.GetInt("LoginType") == 3)
+            if (PlayerPrefs.GetInt("LoginType") == (int)LoginType.GuestLogin)
             {
                 logoutText.text = "Login";
             }
@@ -522,7 +522,7 @@ namespace Tellazo.UI
         /// </summary>
         private void CheckAchievement()
         {
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
                 int userId = PlayerPrefs.GetInt("userId");
                 string accessToken = PlayerPrefs.GetString("accessToken");
@@ -700,7 +700,7 @@ namespace Tellazo.UI
         private void OnLeaderboardBtnClick()
         {
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
                 PopupFactory.Instance.Activate<LeaderBoardPopup>();
             }
@@ -792,7 +792,7 @@ namespace Tellazo.UI
         {
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
 
-            if (PlayerPrefs.GetInt("LoginType") == 3)
+            if (PlayerPrefs.GetInt("LoginType") == (int)LoginType.GuestLogin)
             {
                 PopupFactory.Instance.Activate<ExitConfirmationPopup>();
                 ExitConfirmationPopup._instance.DisplayMessage("Would you like to login?",1);
@@ -807,7 +807,7 @@ namespace Tellazo.UI
         private void OnNotificationBtnClick()
         {
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
                 notificationCountPanel.SetActive(false);
                 _notificationCount = 0;
@@ -823,7 +823,7 @@ namespace Tellazo.UI
         private void ShowAchievementUI()
         {
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
                 GoogleManager._instance.GoogleSigin((success) =>
                 {
@@ -901,7 +901,7 @@ namespace Tellazo.UI
             if(!isTutorial)
             {
                 FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-                if (PlayerPrefs.GetInt("LoginType", 0) == 2 || PlayerPrefs.GetInt("LoginType", 0) == 3)
+                if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin || PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GuestLogin)
                 {
                     GameManager.Main.gameType = GameType.PlayerVsPlayer;
                     GameManager.Main.gameMode = GameMode.GangWars;
@@ -924,7 +924,7 @@ namespace Tellazo.UI
             if(!isTutorial)
             {
                 FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-                if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+                if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
                 {
 
                     // Clan id 0 means the player has no clan.
@@ -955,7 +955,7 @@ namespace Tellazo.UI
         private void OnClanBtnClick()
         {           
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
 
                 // The clan id is refreshed from the server before choosing a popup. A null
@@ -1042,7 +1042,7 @@ namespace Tellazo.UI
             if (!isTutorial)
             {
                 FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-                if (PlayerPrefs.GetInt("LoginType", 0) == 2 || PlayerPrefs.GetInt("LoginType", 0) == 3)
+                if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin || PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GuestLogin)
                 {
                     GameManager.Main.gameType = GameType.PlayerVsPlayer;
                     GameManager.Main.gameMode = GameMode.Battle4Way;
@@ -1065,7 +1065,7 @@ namespace Tellazo.UI
             if (!isTutorial)
             {
                 FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-                if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+                if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
                 {
                     GameManager.Main.gameType = GameType.Clan_Tag;
                     GameManager.Main.gameMode = GameMode.Battle4Way;

@@ -276,7 +276,7 @@ namespace Tellazo.UI
 
                                         // LoginType 2 also authenticates the platform social user.
                                         // The result is ignored.
-                                        if (PlayerPrefs.GetInt("LoginType") == 2)
+                                        if (PlayerPrefs.GetInt("LoginType") == (int)LoginType.GoogleLogin)
                                         {
                                             Social.localUser.Authenticate(success =>
                                             {
