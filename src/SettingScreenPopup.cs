@@ -47,13 +47,13 @@ public class SettingScreenPopup : PopupBase
         base.Activate();
 
         // An unset key reads as 0, so sound effects default to on for a new install.
-        if(PlayerPrefs.GetInt("Sfx") == 0)
+        if(PlayerPrefs.GetInt("Sfx") == (int)SoundStatus.SoundOn)
             sfxButton.isOn = true;
         else
             sfxButton.isOn = false;
 
         // Same inverted convention as Sfx: 0 means music is on.
-        if (PlayerPrefs.GetInt("Music") == 0)
+        if (PlayerPrefs.GetInt("Music") == (int)SoundStatus.SoundOn)
             musicBtn.isOn = true;
         else
             musicBtn.isOn = false;
@@ -105,9 +105,9 @@ public class SettingScreenPopup : PopupBase
     {
         FindObjectOfType<AudioManager>().PlaySound("PopupButton");
         if (isOn)
-            PlayerPrefs.SetInt("Sfx", 0);
+            PlayerPrefs.SetInt("Sfx", (int)SoundStatus.SoundOn);
         else
-            PlayerPrefs.SetInt("Sfx", 1);
+            PlayerPrefs.SetInt("Sfx", (int)SoundStatus.SoundOff);
 
 
         // Both values are read back from PlayerPrefs so the server always gets the pair, not just
@@ -122,12 +122,12 @@ public class SettingScreenPopup : PopupBase
         // Music is resumed or paused right away, not on the next scene load.
         if (isOn)
         {
-            PlayerPrefs.SetInt("Music", 0);
+            PlayerPrefs.SetInt("Music", (int)SoundStatus.SoundOn);
             FindObjectOfType<AudioManager>().PlaySound("MainAudio");
         }
         else
         {
-            PlayerPrefs.SetInt("Music", 1);
+            PlayerPrefs.SetInt("Music", (int)SoundStatus.SoundOff);
             FindObjectOfType<AudioManager>().PauseSound("MainAudio");
         }
         ServerCommunicator.Main.UserUpdateSound(PlayerPrefs.GetInt("userId"), PlayerPrefs.GetString("accessToken"), PlayerPrefs.GetInt("Sfx"), PlayerPrefs.GetInt("Music"),

@@ -42,8 +42,8 @@ public class UIController : MonoBehaviour
 	{
 		if (!PlayerPrefs.HasKey("Sfx") || !PlayerPrefs.HasKey("Music"))
 		{
-			PlayerPrefs.SetInt("Sfx", 1);
-			PlayerPrefs.SetInt("Music", 1);
+			PlayerPrefs.SetInt("Sfx", (int)SoundStatus.SoundOff);
+			PlayerPrefs.SetInt("Music", (int)SoundStatus.SoundOff);
 		}
 		// IsInternetConnection is only set by a kConnected status event. If that event has not
 		// come by Start, the profile load is deferred to that handler.
