@@ -86,9 +86,9 @@ public class SettingScreenPopup : PopupBase
         int tUserId = PlayerPrefs.GetInt("userId");
         string tAccessToken = PlayerPrefs.GetString("accessToken");
         // REPLAY_TUTORIAL (0) is the tutorial mode value sent to the server.
-        ServerCommunicator.Main.UserUpdateTutorialMode(tUserId, tAccessToken, REPLAY_TUTORIAL, (obj) =>
+        ServerCommunicator.Main.UserUpdateTutorialMode(tUserId, tAccessToken, REPLAY_TUTORIAL, (response) =>
         {
-            if (obj != null)
+            if (response != null)
             {
                 GameManager.Main.IsTutorialMode = true;
                 PopupFactory.Instance.Deactivate<SettingScreenPopup>();

@@ -72,11 +72,11 @@ public class WarningPopup : PopupBase
         }
         else
         {
-            ServerCommunicator.Main.GetConfig(delegate (GetConfigResponse obj)
+            ServerCommunicator.Main.GetConfig(delegate (GetConfigResponse configResponse)
             {
-                if (obj != null)
+                if (configResponse != null)
                 {
-                        Application.OpenURL(obj.config_list[1].config_value);
+                        Application.OpenURL(configResponse.config_list[1].config_value);
                 }
             });
         }

@@ -197,13 +197,13 @@ namespace Tellazo.UI
         /// </summary>
         void WaitForSec()
         {
-            ServerCommunicator.Main.GetConfig(delegate (GetConfigResponse obj)
+            ServerCommunicator.Main.GetConfig(delegate (GetConfigResponse configResponse)
             {
-                if (obj != null)
+                if (configResponse != null)
                 {
                     // This assumes config_list has at least one entry. An empty list would throw
                     // here.
-                    if (obj.config_list[0].config_value == "v0.0.2")
+                    if (configResponse.config_list[0].config_value == "v0.0.2")
                     {
                         if (IsInternetConnected)
                         {
