@@ -248,9 +248,6 @@ namespace Tellazo.UI
             PopupFactory.Instance.Activate<CommonPopup>();
             CommonPopup.Instance.OnPopupShown("Reward", "You are rewarded with 50 diamonds", 0f, true);
 
-            int userId = PlayerPrefs.GetInt("userId");
-            string accessToken = PlayerPrefs.GetString("accessToken");
-            int diamonds = ActivePlayerProfile.Main.PlayerDiamond + 50;
             PlayerPrefs.SetString("LastOpenedTime", System.DateTime.Now.ToBinary().ToString());
         }
 
@@ -428,7 +425,7 @@ namespace Tellazo.UI
 
             // Login type 3 shows "Login" instead of "Logout"; the same value selects the login
             // prompt in OnLogOutBtnCLick.
-            if (PlayerPrefs.GetInt("LoginType") == 3)
+            if (PlayerPrefs.GetInt("LoginType") == (int)LoginType.GuestLogin)
             {
                 logoutText.text = "Login";
             }
@@ -525,7 +522,7 @@ namespace Tellazo.UI
         /// </summary>
         private void CheckAchievement()
         {
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
                 int userId = PlayerPrefs.GetInt("userId");
                 string accessToken = PlayerPrefs.GetString("accessToken");
@@ -703,7 +700,7 @@ namespace Tellazo.UI
         private void OnLeaderboardBtnClick()
         {
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
                 PopupFactory.Instance.Activate<LeaderBoardPopup>();
             }
@@ -795,7 +792,7 @@ namespace Tellazo.UI
         {
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
 
-            if (PlayerPrefs.GetInt("LoginType") == 3)
+            if (PlayerPrefs.GetInt("LoginType") == (int)LoginType.GuestLogin)
             {
                 PopupFactory.Instance.Activate<ExitConfirmationPopup>();
                 ExitConfirmationPopup._instance.DisplayMessage("Would you like to login?",1);
@@ -810,7 +807,7 @@ namespace Tellazo.UI
         private void OnNotificationBtnClick()
         {
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
                 notificationCountPanel.SetActive(false);
                 _notificationCount = 0;
@@ -826,7 +823,7 @@ namespace Tellazo.UI
         private void ShowAchievementUI()
         {
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
                 GoogleManager._instance.GoogleSigin((success) =>
                 {
@@ -877,13 +874,13 @@ namespace Tellazo.UI
                 ActivePlayerProfile.Main.PlayerLoginType = true;
                 RoomManager.Main.GameDetails(GameManager.Main.gameType, GameManager.Main.gameMode);
 
-            int SingleMultiple = 0;
+            int tutorialMode = 0;
             if (GameManager.Main.IsTutorialMode)
             {
-                SingleMultiple = 1;
+                tutorialMode = 1;
             }
 
-            ServerCommunicator.Main.JoinRoom(userId, accessToken, roomId, (int)GameManager.Main.gameMode, (int)GameManager.Main.gameType, 0,SingleMultiple, response =>
+            ServerCommunicator.Main.JoinRoom(userId, accessToken, roomId, (int)GameManager.Main.gameMode, (int)GameManager.Main.gameType, 0,tutorialMode, response =>
             {
                 // A null response is treated as a login from another device, as in OnClanBtnClick.
                 if (response == null)
@@ -904,7 +901,7 @@ namespace Tellazo.UI
             if(!isTutorial)
             {
                 FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-                if (PlayerPrefs.GetInt("LoginType", 0) == 2 || PlayerPrefs.GetInt("LoginType", 0) == 3)
+                if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin || PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GuestLogin)
                 {
                     GameManager.Main.gameType = GameType.PlayerVsPlayer;
                     GameManager.Main.gameMode = GameMode.GangWars;
@@ -927,7 +924,7 @@ namespace Tellazo.UI
             if(!isTutorial)
             {
                 FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-                if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+                if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
                 {
 
                     // Clan id 0 means the player has no clan.
@@ -958,7 +955,7 @@ namespace Tellazo.UI
         private void OnClanBtnClick()
         {           
             FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-            if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+            if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
             {
 
                 // The clan id is refreshed from the server before choosing a popup. A null
@@ -1018,12 +1015,12 @@ namespace Tellazo.UI
             GameManager.Main.friendlyBattleType = FriendlyBattleType.None;
             ActivePlayerProfile.Main.PlayerLoginType = true;
             RoomManager.Main.GameDetails(GameManager.Main.gameType, GameManager.Main.gameMode);
-            int SingleMultiple = 0;
+            int tutorialMode = 0;
             if (GameManager.Main.IsTutorialMode)
             {
-                SingleMultiple = 1;
+                tutorialMode = 1;
             }
-            ServerCommunicator.Main.JoinRoom(userId, accessToken, roomId, (int)GameManager.Main.gameMode, (int)GameManager.Main.gameType, 0,SingleMultiple, response =>
+            ServerCommunicator.Main.JoinRoom(userId, accessToken, roomId, (int)GameManager.Main.gameMode, (int)GameManager.Main.gameType, 0,tutorialMode, response =>
             {
                 if (response != null)
                 {
@@ -1045,7 +1042,7 @@ namespace Tellazo.UI
             if (!isTutorial)
             {
                 FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-                if (PlayerPrefs.GetInt("LoginType", 0) == 2 || PlayerPrefs.GetInt("LoginType", 0) == 3)
+                if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin || PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GuestLogin)
                 {
                     GameManager.Main.gameType = GameType.PlayerVsPlayer;
                     GameManager.Main.gameMode = GameMode.Battle4Way;
@@ -1068,7 +1065,7 @@ namespace Tellazo.UI
             if (!isTutorial)
             {
                 FindObjectOfType<AudioManager>().PlaySound("MainMenuButton");
-                if (PlayerPrefs.GetInt("LoginType", 0) == 2)
+                if (PlayerPrefs.GetInt("LoginType", 0) == (int)LoginType.GoogleLogin)
                 {
                     GameManager.Main.gameType = GameType.Clan_Tag;
                     GameManager.Main.gameMode = GameMode.Battle4Way;
@@ -1126,14 +1123,14 @@ namespace Tellazo.UI
 
                         // Only the local player's entry is read; it maps each opponent's player id
                         // to their board position index, and the loop stops at the first match.
-                        foreach (BoardTwoData playerIndex in roomDetailResponse.board_type_two_data)
+                        foreach (BoardTwoData boardData in roomDetailResponse.board_type_two_data)
                         {
-                            if (playerIndex.player_id == RoomManager.Main.SessionInitData.PlayerId)
+                            if (boardData.player_id == RoomManager.Main.SessionInitData.PlayerId)
                             {
                                 RoomManager.Main.SessionInitData.opponentTeamPositionIndex = new System.Collections.Generic.Dictionary<string, int>();
-                                foreach (OpponentIndex opponents in playerIndex.opponentList)
+                                foreach (OpponentIndex opponent in boardData.opponentList)
                                 {
-                                    RoomManager.Main.SessionInitData.opponentTeamPositionIndex.Add(opponents.player_id, opponents.position_index);
+                                    RoomManager.Main.SessionInitData.opponentTeamPositionIndex.Add(opponent.player_id, opponent.position_index);
                                 }
                                 break;
                             }
@@ -1157,7 +1154,6 @@ namespace Tellazo.UI
             yield return new WaitForSeconds(3.0f);
             int notificationCount = 0;
             int lastNotificationId = 0;
-            int lastClanMatchNotificatioId = 0;
             if (PlayerPrefs.HasKey("LastNotificationId"))
             {
                 lastNotificationId = PlayerPrefs.GetInt("LastNotificationId");
@@ -1195,7 +1191,6 @@ namespace Tellazo.UI
                             }
                             else if (_response.content[index].notification_type == 5)//Clan Match End
                             {
-                                var content = _response.content[index] as InviteContent;
                                 notificationCount++;
                             }
 

@@ -197,13 +197,13 @@ namespace Tellazo.UI
         /// </summary>
         void WaitForSec()
         {
-            ServerCommunicator.Main.GetConfig(delegate (GetConfigResponse obj)
+            ServerCommunicator.Main.GetConfig(delegate (GetConfigResponse configResponse)
             {
-                if (obj != null)
+                if (configResponse != null)
                 {
                     // This assumes config_list has at least one entry. An empty list would throw
                     // here.
-                    if (obj.config_list[0].config_value == "v0.0.2")
+                    if (configResponse.config_list[0].config_value == "v0.0.2")
                     {
                         if (IsInternetConnected)
                         {
@@ -276,7 +276,7 @@ namespace Tellazo.UI
 
                                         // LoginType 2 also authenticates the platform social user.
                                         // The result is ignored.
-                                        if (PlayerPrefs.GetInt("LoginType") == 2)
+                                        if (PlayerPrefs.GetInt("LoginType") == (int)LoginType.GoogleLogin)
                                         {
                                             Social.localUser.Authenticate(success =>
                                             {
