@@ -111,23 +111,23 @@ public class FriendsListPopup : PopupBase
 						{
                             // Each row is placed one unit above the previous one, starting from
                             // the origin, because no layout group arranges them.
-                            GameObject scrollBar = Instantiate(friendlistPrefab, lastPosition + offsetVector, Quaternion.identity) as GameObject;
+                            GameObject friendRow = Instantiate(friendlistPrefab, lastPosition + offsetVector, Quaternion.identity);
 
                             // Passing false keeps the prefab's local values rather than its world
                             // position.
-                            scrollBar.transform.SetParent(ParentPanel.transform, false);
-                            scrollBar.transform.localScale = new Vector3(1f, 1f, 1f);
+                            friendRow.transform.SetParent(ParentPanel.transform, false);
+                            friendRow.transform.localScale = new Vector3(1f, 1f, 1f);
 
 
-                            scrollBar.GetComponent<friendListPrefabHandler>().FriendList(response.friend_list[i].friend_user_id, response.friend_list[i].name, response.friend_list[i].win, response.friend_list[i].level, response.friend_list[i].profile_picture, response.friend_list[i].invite_status);
-                            FriendGOList.Add(scrollBar);
+                            friendRow.GetComponent<friendListPrefabHandler>().FriendList(response.friend_list[i].friend_user_id, response.friend_list[i].name, response.friend_list[i].win, response.friend_list[i].level, response.friend_list[i].profile_picture, response.friend_list[i].invite_status);
+                            FriendGOList.Add(friendRow);
 
 
                             // Set only inside the loop, so an empty list leaves shownOnce false
                             // and the next Activate fetches again.
                             shownOnce = true;
 
-                            lastPosition = scrollBar.transform.localPosition; // for spawning next buttons at diff location other wise all will be ontop of one another but we have not use layout groups
+                            lastPosition = friendRow.transform.localPosition; // for spawning next buttons at diff location other wise all will be ontop of one another but we have not use layout groups
 
 
                         }
