@@ -321,16 +321,16 @@ public class LeaderBoardPopup : PopupBase
                             if (leaderboardItemGO.Count - 1 < i)
                             {
                                 GameObject itemGO = Instantiate(leaderBoardItemPrefab, position);
-                                LeaderBoardPrefabHandler command = itemGO.GetComponent<LeaderBoardPrefabHandler>();
-                                command.UpdateDetails(detailResponse.leaderboard[i].user_id, detailResponse.leaderboard[i].smart_rank, detailResponse.leaderboard[i].name,
+                                LeaderBoardPrefabHandler row = itemGO.GetComponent<LeaderBoardPrefabHandler>();
+                                row.UpdateDetails(detailResponse.leaderboard[i].user_id, detailResponse.leaderboard[i].smart_rank, detailResponse.leaderboard[i].name,
                                    detailResponse.leaderboard[i].total_win, detailResponse.leaderboard[i].total_lose, detailResponse.leaderboard[i].win_ratio, detailResponse.leaderboard[i].profile_picture);
                                 leaderboardItemGO.Add(itemGO);
                             }
                             else
                             {
                                 leaderboardItemGO[i].SetActive(true);
-                                LeaderBoardPrefabHandler command = leaderboardItemGO[i].GetComponent<LeaderBoardPrefabHandler>();
-                                command.UpdateDetails(detailResponse.leaderboard[i].user_id, detailResponse.leaderboard[i].smart_rank, detailResponse.leaderboard[i].name,
+                                LeaderBoardPrefabHandler row = leaderboardItemGO[i].GetComponent<LeaderBoardPrefabHandler>();
+                                row.UpdateDetails(detailResponse.leaderboard[i].user_id, detailResponse.leaderboard[i].smart_rank, detailResponse.leaderboard[i].name,
                                 detailResponse.leaderboard[i].total_win, detailResponse.leaderboard[i].total_lose, detailResponse.leaderboard[i].win_ratio, detailResponse.leaderboard[i].profile_picture);
                             }
 
@@ -385,16 +385,16 @@ public class LeaderBoardPopup : PopupBase
                 if (leaderboardItemGO.Count - 1 < i)
                 {
                     GameObject itemGO = Instantiate(leaderBoardItemPrefab, position);
-                    LeaderBoardPrefabHandler command = itemGO.GetComponent<LeaderBoardPrefabHandler>();
-                    command.UpdateDetails(pitems[i].userId, pitems[i].rank, pitems[i].playerName,
+                    LeaderBoardPrefabHandler row = itemGO.GetComponent<LeaderBoardPrefabHandler>();
+                    row.UpdateDetails(pitems[i].userId, pitems[i].rank, pitems[i].playerName,
                        pitems[i].wins, pitems[i].lose, pitems[i].ratios, pitems[i].profilePicUrl);
                     leaderboardItemGO.Add(itemGO);
                 }
                 else
                 {
                     leaderboardItemGO[i].SetActive(true);
-                    LeaderBoardPrefabHandler command = leaderboardItemGO[i].GetComponent<LeaderBoardPrefabHandler>();
-                    command.UpdateDetails(pitems[i].userId, pitems[i].rank, pitems[i].playerName,
+                    LeaderBoardPrefabHandler row = leaderboardItemGO[i].GetComponent<LeaderBoardPrefabHandler>();
+                    row.UpdateDetails(pitems[i].userId, pitems[i].rank, pitems[i].playerName,
                     pitems[i].wins, pitems[i].lose, pitems[i].ratios, pitems[i].profilePicUrl);
                 }
             }

@@ -112,9 +112,9 @@ public class LeaderBoardPrefabHandler : MonoBehaviour
         }
         else
         {
-            Texture2D _temp = ((DownloadHandlerTexture)www.downloadHandler).texture;
+            Texture2D tex = ((DownloadHandlerTexture)www.downloadHandler).texture;
 
-            _profilePic.sprite = _loadedPic = Sprite.Create(_temp, new Rect(0, 0, _temp.width, _temp.height), new Vector2(0, 0), 128.0f);
+            _profilePic.sprite = _loadedPic = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0), 128.0f);
 
             IsCoroutineRunnning = false;
         }
