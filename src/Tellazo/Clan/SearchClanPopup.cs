@@ -58,7 +58,7 @@ namespace Tellazo.Clan
         private void Awake()
         {
             // Fires on every character typed, so each keystroke sends a new request.
-            _clanName.onValueChange.AddListener((string a) =>
+            _clanName.onValueChange.AddListener((string text) =>
             {
                 OnSearchBtnCLick(_clanName.text);
             });

@@ -66,11 +66,11 @@ namespace Tellazo.Clan
                         for (int i = 0; i < count; i++)
                         {
                             displayText.text = string.Empty;
-                            GameObject obj = Instantiate(ClanListPrefab);
-                            obj.transform.SetParent(ParentPanel.transform, false);
-                            obj.transform.localScale = new Vector3(1f, 1f, 1f);
-                            obj.GetComponent<ClanListPrefabHandler>().ClanTopList(_response.clan_list[i].title, _response.clan_list[i].member_count, _response.clan_list[i].clan_id);
-                            TopClanGOList.Add(obj);
+                            GameObject clanRow = Instantiate(ClanListPrefab);
+                            clanRow.transform.SetParent(ParentPanel.transform, false);
+                            clanRow.transform.localScale = new Vector3(1f, 1f, 1f);
+                            clanRow.GetComponent<ClanListPrefabHandler>().ClanTopList(_response.clan_list[i].title, _response.clan_list[i].member_count, _response.clan_list[i].clan_id);
+                            TopClanGOList.Add(clanRow);
                             shownOnce = true;
                         }
                     }                    
