@@ -19,7 +19,7 @@ namespace Tellazo.Pvp
         [SerializeField] private Button leaveGame;
         bool shownOnce = false;
         bool _leaving;
-        private bool _timerShown;
+        private bool _timerPending;
 
         [SerializeField] public GameObject friendlistPrefab;
         [SerializeField] public GameObject ParentPanel;
@@ -40,7 +40,7 @@ namespace Tellazo.Pvp
             base.Activate();
             _leaving = false;
             m_GetDetail();
-            _timerShown = true;
+            _timerPending = true;
             _scrollBar.value = 1f;
             FriendListDisplay();
         }
@@ -49,9 +49,9 @@ namespace Tellazo.Pvp
         {
             base.Deactivate();
             StopCoroutine("m_RoomGetDetails");
-            foreach(GameObject gameObject1 in FriendGOList)
+            foreach(GameObject friendRow in FriendGOList)
             {
-                Destroy(gameObject1);
+                Destroy(friendRow);
             }
             FriendGOList.Clear();
             _playerUserId.Clear();
@@ -152,11 +152,11 @@ namespace Tellazo.Pvp
             {
                 ServerCommunicator.Main.RoomGetDetails(userId, accessToken, roomId, delegate (RoomDetailResponse getRoomDetailResponse)
                 {
-                    if (_timerShown)
+                    if (_timerPending)
                     {
                         timer = ParseTime(getRoomDetailResponse.room_detail.time_remaining.ToString());
                         if (timer > 0)
-                            _timerShown = false;
+                            _timerPending = false;
                     }
                     _roomDetailsResponse = getRoomDetailResponse;
 
@@ -176,12 +176,12 @@ namespace Tellazo.Pvp
                                 if (_playerUserId.Count == 0)
                                 {
                                     _playerUserId.Add(getRoomDetailResponse.room_players[i].user_id);
-                                    GetFriendList(getRoomDetailResponse.room_players[i].user_id);
+                                    HideFriendInRoom(getRoomDetailResponse.room_players[i].user_id);
                                 }
                                 else if(!_playerUserId.Contains(getRoomDetailResponse.room_players[i].user_id))
                                 {
                                     _playerUserId.Add(getRoomDetailResponse.room_players[i].user_id);
-                                    GetFriendList(getRoomDetailResponse.room_players[i].user_id);
+                                    HideFriendInRoom(getRoomDetailResponse.room_players[i].user_id);
                                 }
                             }
                         }
@@ -261,7 +261,7 @@ namespace Tellazo.Pvp
                                     shownOnce = true;
                                     lastPosition = roomInviteFriendListObject.transform.position;
                                 }
-                                _playerUserId.ForEach(GetFriendList);
+                                _playerUserId.ForEach(HideFriendInRoom);
                             }
                         }
                     }
@@ -273,15 +273,15 @@ namespace Tellazo.Pvp
             }
         }
 
-        private void GetFriendList(int pUserId)
+        private void HideFriendInRoom(int pUserId)
         {
-            foreach (GameObject gameObject in FriendGOList)
+            foreach (GameObject friendRow in FriendGOList)
             {
-                var roomInviteFriendList = gameObject.GetComponent<RoomInviteFriendListPrefab>();
-                int i = Convert.ToInt32(roomInviteFriendList.friendId);
-                if (i == pUserId)
+                var roomInviteFriendList = friendRow.GetComponent<RoomInviteFriendListPrefab>();
+                int friendUserId = Convert.ToInt32(roomInviteFriendList.friendId);
+                if (friendUserId == pUserId)
                 {
-                    gameObject.SetActive(false);
+                    friendRow.SetActive(false);
                 }
             }
         }

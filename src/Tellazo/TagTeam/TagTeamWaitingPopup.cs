@@ -16,7 +16,7 @@ namespace Tellazo.TagTeam
         [SerializeField] private Text timerText;
         [SerializeField] private Text _messageText;
         [SerializeField] private Button leaveGame;
-        private bool _timerShown;
+        private bool _timerPending;
         bool shownOnce = false;
         bool _leaving;
         [SerializeField] public GameObject friendlistPrefab;
@@ -38,7 +38,7 @@ namespace Tellazo.TagTeam
             base.Activate();
             _leaving = false;
             m_GetDetail();
-            _timerShown = true;
+            _timerPending = true;
             _scrollBar.value = 1;
             team3Text.gameObject.SetActive(GameManager.Main.gameType != GameType.Clan_Tag);
             team4Text.gameObject.SetActive(GameManager.Main.gameType != GameType.Clan_Tag);
@@ -50,9 +50,9 @@ namespace Tellazo.TagTeam
         {
             base.Deactivate();
 
-            foreach (GameObject gameObject1 in FriendGOList)
+            foreach (GameObject friendRow in FriendGOList)
             {
-                Destroy(gameObject1);
+                Destroy(friendRow);
             }
             FriendGOList.Clear();
             _playerUserId.Clear();
@@ -157,11 +157,11 @@ namespace Tellazo.TagTeam
             {
                 ServerCommunicator.Main.RoomGetDetails(userId, accessToken, roomId, delegate (RoomDetailResponse getRoomDetailResponse)
                 {
-                    if (_timerShown)
+                    if (_timerPending)
                     {
                         timer = ParseTime(getRoomDetailResponse.room_detail.time_remaining.ToString());
                         if (timer > 0)
-                            _timerShown = false;
+                            _timerPending = false;
                     }
                     _roomDetailsResponse = getRoomDetailResponse;
 
@@ -181,12 +181,12 @@ namespace Tellazo.TagTeam
                                 if (_playerUserId.Count == 0)
                                 {
                                     _playerUserId.Add(getRoomDetailResponse.room_players[i].user_id);
-                                    GetFriendList(getRoomDetailResponse.room_players[i].user_id);
+                                    HideFriendInRoom(getRoomDetailResponse.room_players[i].user_id);
                                 }
                                 else if (!_playerUserId.Contains(getRoomDetailResponse.room_players[i].user_id))
                                 {
                                     _playerUserId.Add(getRoomDetailResponse.room_players[i].user_id);
-                                    GetFriendList(getRoomDetailResponse.room_players[i].user_id);
+                                    HideFriendInRoom(getRoomDetailResponse.room_players[i].user_id);
                                 }
                             }
                         }
@@ -279,7 +279,7 @@ namespace Tellazo.TagTeam
                                     shownOnce = true;
                                     lastPosition = roomInviteFriendListObject.transform.position;
                                 }
-                                _playerUserId.ForEach(GetFriendList);
+                                _playerUserId.ForEach(HideFriendInRoom);
                             }
                         }
                     }
@@ -291,15 +291,15 @@ namespace Tellazo.TagTeam
             }
         }
 
-        private void GetFriendList(int pUserId)
+        private void HideFriendInRoom(int pUserId)
         {
-            foreach (GameObject gameObject in FriendGOList)
+            foreach (GameObject friendRow in FriendGOList)
             {
-                var roomInviteFriendList = gameObject.GetComponent<RoomInviteFriendListPrefab>();
-                int i = Convert.ToInt32(roomInviteFriendList.friendId);
-                if (i == pUserId)
+                var roomInviteFriendList = friendRow.GetComponent<RoomInviteFriendListPrefab>();
+                int friendUserId = Convert.ToInt32(roomInviteFriendList.friendId);
+                if (friendUserId == pUserId)
                 {
-                    gameObject.SetActive(false);
+                    friendRow.SetActive(false);
                 }
             }
         }
