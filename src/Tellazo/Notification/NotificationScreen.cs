@@ -84,7 +84,7 @@ namespace Tellazo.Notification
         {
             int userId = PlayerPrefs.GetInt("userId");
             string accessToken = PlayerPrefs.GetString("accessToken");
-            GetNotification(userId, accessToken, 0);
+            GetNotification(userId, accessToken, NOTIFICATION_ID);
         }
 
         /// <summary>
@@ -138,10 +138,6 @@ namespace Tellazo.Notification
                                     _notificationGO.transform.SetParent(ParentPanel, false);
                                     _notificationGO.transform.localScale = new Vector3(1, 1f, 1f);
 
-                                    Button _notifiactionBtn = _notificationGO.GetComponent<Button>();
-
-                                    int notificationIndex = i;
-
                                     NotificationHandler _notificationHandler = _notificationGO.GetComponent<NotificationHandler>();
 
                                     _notificationHandler.Message = _notification.message;
@@ -173,10 +169,6 @@ namespace Tellazo.Notification
                                     _notificationGO.transform.SetParent(ParentPanel, false);
                                     _notificationGO.transform.localScale = new Vector3(1, 1f, 1f);
 
-                                    Button _notifiactionBtn = _notificationGO.GetComponent<Button>();
-
-                                    int notificationIndex = i;
-
                                     NotificationHandler _notificationHandler = _notificationGO.GetComponent<NotificationHandler>();
 
                                     _notificationHandler.Message = _notification.message;
@@ -204,10 +196,6 @@ namespace Tellazo.Notification
                                     _notificationGO.transform.SetParent(ParentPanel, false);
                                     _notificationGO.transform.localScale = new Vector3(1, 1f, 1f);
 
-                                    Button _notifiactionBtn = _notificationGO.GetComponent<Button>();
-
-                                    int notificationIndex = i;
-
                                     NotificationHandler _notificationHandler = _notificationGO.GetComponent<NotificationHandler>();
 
                                     _notificationHandler.Message = _notification.message;
@@ -234,10 +222,6 @@ namespace Tellazo.Notification
 
                                     _notificationGO.transform.SetParent(ParentPanel, false);
                                     _notificationGO.transform.localScale = new Vector3(1, 1f, 1f);
-
-                                    Button _notifiactionBtn = _notificationGO.GetComponent<Button>();
-
-                                    int notificationIndex = i;
 
                                     NotificationHandler _notificationHandler = _notificationGO.GetComponent<NotificationHandler>();
 
