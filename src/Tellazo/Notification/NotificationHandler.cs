@@ -121,8 +121,6 @@ namespace Tellazo.Notification
                         {
                             if (_response != null)
                             {
-                                int _diamond = 6;
-                                
                                 GameManager.Main.roomType=m_GetRoomName(diamond);
                                 // A clan match is always started as Clan_Tag whatever game_type
                                 // the notification carried, yet GameDetails below still receives
@@ -234,7 +232,7 @@ namespace Tellazo.Notification
             string Text = string.Empty;
             // The age is measured against the device clock, so it is only right if the device and
             // server clocks agree.
-            DateTime currentServerTime = DateTime.Now;
+            DateTime currentTime = DateTime.Now;
             DateTime parseTime=DateTime.Now;
             System.Globalization.CultureInfo provider = System.Globalization.CultureInfo.InvariantCulture;
             try
@@ -242,7 +240,7 @@ namespace Tellazo.Notification
                 parseTime = System.DateTime.ParseExact (pTime, format, provider);
                 // TimeSpan.Days counts whole 24-hour spans, so 30 hours ago shows "Yesterday" and
                 // 47 hours ago still shows "Yesterday".
-                TimeSpan t = currentServerTime.Subtract(parseTime);
+                TimeSpan t = currentTime.Subtract(parseTime);
                 if (t.Days == 0)
                 {
                     // The suffix takes the second-to-last character of the input and appends "M".
