@@ -219,7 +219,7 @@ namespace Tellazo.Notification
         public void ShowMessage()
         {
             message.text = Message;
-            time.text = m_FormatTime(Time.ToString());
+            time.text = m_FormatTime(Time);
         }
 
         /// <summary>

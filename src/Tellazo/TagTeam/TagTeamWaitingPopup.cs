@@ -159,7 +159,7 @@ namespace Tellazo.TagTeam
                 {
                     if (_timerPending)
                     {
-                        timer = ParseTime(getRoomDetailResponse.room_detail.time_remaining.ToString());
+                        timer = ParseTime(getRoomDetailResponse.room_detail.time_remaining);
                         if (timer > 0)
                             _timerPending = false;
                     }
