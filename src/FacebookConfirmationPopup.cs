@@ -28,7 +28,7 @@ public class FacebookConfirmationPopup : PopupBase
     [SerializeField]
     private Text confirmationText;
 
-    private int _value;
+    private int _loginChoice;
 
     public static FacebookConfirmationPopup _instance;
 
@@ -88,15 +88,15 @@ public class FacebookConfirmationPopup : PopupBase
         cancelButton.onClick.RemoveAllListeners();
     }
 
-    public void DisplayMsg(string msg, int pValue)
+    public void DisplayMsg(string msg, int pLoginChoice)
     {
-        _value = pValue;
+        _loginChoice = pLoginChoice;
 
         displayText.text = msg;
 
-        if (_value == 0)
+        if (_loginChoice == 0)
         {
-            // A _value of 0 chooses Facebook, and any other value chooses Google.
+            // A _loginChoice of 0 chooses Facebook, and any other value chooses Google.
             confirmationText.text = " You need to sign-in through Facebook \n\n Would you like to login?";
         }
         else
@@ -111,7 +111,7 @@ public class FacebookConfirmationPopup : PopupBase
 
         GameObject.FindObjectOfType<AudioManager>().PlaySound("PopupButton");
 
-        if (_value == 0)
+        if (_loginChoice == 0)
         {
             PopupFactory.Instance.Activate<LoadingPanelPopup>();
 
@@ -164,7 +164,7 @@ public class FacebookConfirmationPopup : PopupBase
 
                               Debug.Log("AAATTRAACTIVVEE MESSAGGGEEE FFRIIENND  COOUNNTT  " + data.Count);
 
-                              string temp = string.Empty;
+                              string friendIds = string.Empty;
 
                               // Builds a comma separated list of friend ids with no trailing
                               // comma, for example ids 5 and 9 give "5,9". No friends gives an
@@ -173,11 +173,11 @@ public class FacebookConfirmationPopup : PopupBase
                               {
                                   if (i == data.Count - 1)
                                   {
-                                      temp = temp + data[i].FBFriendId;
+                                      friendIds = friendIds + data[i].FBFriendId;
                                   }
                                   else
                                   {
-                                      temp = temp = temp + data[i].FBFriendId + ",";
+                                      friendIds = friendIds + data[i].FBFriendId + ",";
                                   }
                               }
 
@@ -194,7 +194,7 @@ public class FacebookConfirmationPopup : PopupBase
 
                                         // AddFriend runs alongside the upload, and its result does
                                         // not affect closing the popup.
-                                        ServerCommunicator.Main.AddFriend(PlayerPrefs.GetInt("userId"), PlayerPrefs.GetString("accessToken"), temp, (_response =>
+                                        ServerCommunicator.Main.AddFriend(PlayerPrefs.GetInt("userId"), PlayerPrefs.GetString("accessToken"), friendIds, (_response =>
                                         {
                                             if (_response != null)
                                             {
