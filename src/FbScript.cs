@@ -12,7 +12,7 @@ public class FbScript : MonoBehaviour
     public static FbScript fbController;
     public FBFriendsData fbFriendsData;
     public string playerName;
-    System.Action<bool> _localCallBack;
+    System.Action<bool> _loginCallBack;
     System.Action<bool> _FbFriendCallBack;
     public byte[] profilePic;
     void Awake()
@@ -63,7 +63,7 @@ public class FbScript : MonoBehaviour
 
     public void FbLogin(System.Action<bool> fbCall)
     {
-        _localCallBack = fbCall;
+        _loginCallBack = fbCall;
         FB.LogInWithReadPermissions(new List<string>() { "public_profile", "user_friends" }, AuthCallBack);
     }
 
@@ -78,7 +78,7 @@ public class FbScript : MonoBehaviour
         if (result.Error != null)
         {
             Debug.Log(result.Error);
-            _localCallBack.Invoke(false);
+            _loginCallBack.Invoke(false);
         }
         else
         {
@@ -105,7 +105,7 @@ public class FbScript : MonoBehaviour
                     // the callback, exactly once.
                     if (callBackCounts == 2)
                     {
-                        _localCallBack.Invoke(true);
+                        _loginCallBack.Invoke(true);
                     }
                 });
 
@@ -120,13 +120,13 @@ public class FbScript : MonoBehaviour
                     callBackCounts++;
                     if (callBackCounts == 2)
                     {
-                        _localCallBack.Invoke(true);
+                        _loginCallBack.Invoke(true);
                     }
                 });
             }
             else
             {
-                _localCallBack.Invoke(false);
+                _loginCallBack.Invoke(false);
             }
         }
 
