@@ -150,10 +150,6 @@ namespace Tellazo.Clan
                         Destroy(ChatMessages[0]);
                         ChatMessages.Remove(ChatMessages[0]);
                     }
-                    if (IsMatchRequested)
-                    {
-                        ChatMessageBase temp = (ChatMessageBase)chatMsgTxt;
-                    }
                     // Posting your own request locks leaving, managing, going back and the match
                     // buttons until that request is removed (type 3).
                     DisableButtons();
@@ -173,8 +169,8 @@ namespace Tellazo.Clan
                     // turned off.
                     if (IsMatchRequested)
                     {
-                        ChatMessageBase temp = (ChatMessageBase)chatMsgTxt;
-                        temp.AcceptCancelButton.interactable = false;
+                        ChatMessageBase request = (ChatMessageBase)chatMsgTxt;
+                        request.AcceptCancelButton.interactable = false;
                     }
                     ChatMessages.Add(chatObject);
                 }
