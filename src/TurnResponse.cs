@@ -60,7 +60,7 @@ public class TurnResponse : AbstractSocketResponse
 		List<System.Object> parsedPlayerRankList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, "rankList");
 		// The rank list is read on every turn for total points, and read again for rank, home
 		// points and kill points once there is a winner.
-		playerTotalPoint = m_ParsePlayerRanks (parsedPlayerRankList);
+		playerTotalPoint = m_ParsePlayerPoints (parsedPlayerRankList);
 
 		List<System.Object> parsedOccupiedSafeZoneList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, "occupiedSafeZoneList");
 		occupiedSafeZoneList = m_ParseOccupiedSafeZoneList (parsedOccupiedSafeZoneList);
@@ -105,17 +105,17 @@ public class TurnResponse : AbstractSocketResponse
 	/// The result goes into playerTotalPoint: each player's "point", keyed by player id. A repeated
 	/// player id throws.
 	/// </summary>
-	private Dictionary<string,double> m_ParsePlayerRanks(List<System.Object> pPlayerRank)
+	private Dictionary<string,double> m_ParsePlayerPoints(List<System.Object> pPlayerPoints)
 	{
-		Dictionary<string,double> allPlayerRanks = new Dictionary<string, double> ();
-		foreach(Dictionary<string,System.Object> playerPoint in pPlayerRank)
+		Dictionary<string,double> allPlayerPoints = new Dictionary<string, double> ();
+		foreach(Dictionary<string,System.Object> playerPoint in pPlayerPoints)
 		{
 			String player = TellazoUtility.GetInstance.DoesExist<String>(playerPoint, "playerId");
 			double point = TellazoUtility.GetInstance.DoesExist<System.Double>(playerPoint,"point");
-			allPlayerRanks.Add (player, point);
+			allPlayerPoints.Add (player, point);
 		}
 
-		return allPlayerRanks;
+		return allPlayerPoints;
 	}
 
 	/// <summary>
@@ -178,7 +178,7 @@ public class TurnResponse : AbstractSocketResponse
 	}
 
 	/// <summary>
-	/// Reads "killingPoint". The local name homePoints is reused from the method above.
+	/// Reads "killingPoint".
 	/// </summary>
 	private Dictionary<string,double> m_ParsePlayerKillPoints(List<System.Object> pPlayerPoints)
 	{
@@ -186,8 +186,8 @@ public class TurnResponse : AbstractSocketResponse
 		foreach(Dictionary<string,System.Object> player in pPlayerPoints)
 		{
 			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, "playerId");
-			double homePoints = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"killingPoint");
-			allPlayerKillPoints.Add (playerId, homePoints);
+			double killPoints = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"killingPoint");
+			allPlayerKillPoints.Add (playerId, killPoints);
 		}
 
 		return allPlayerKillPoints;
@@ -203,8 +203,8 @@ public class TurnResponse : AbstractSocketResponse
 		foreach(Dictionary<string,System.Object> player in pPlayerPoints)
 		{
 			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, "playerId");
-			double homePoints = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"rank");
-			allPlayerRank.Add (playerId, homePoints);
+			double rank = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"rank");
+			allPlayerRank.Add (playerId, rank);
 		}
 
 		return allPlayerRank;
@@ -240,8 +240,8 @@ public class TurnResponse : AbstractSocketResponse
 	private List<string> m_ParseWinnerList(List<System.Object> pWinnerList)
 	{
 		List<string> winnerList = new List<string> ();
-		foreach (System.Object gangsterId in pWinnerList) {
-			winnerList.Add(Convert.ToString(gangsterId));
+		foreach (System.Object winnerId in pWinnerList) {
+			winnerList.Add(Convert.ToString(winnerId));
 		}
 
 		return winnerList;
@@ -291,9 +291,9 @@ public class TurnResponse : AbstractSocketResponse
 		Debug.Log("OccupiedSafeZoneList : "+occupiedSafeZoneListstr);
 
 		string playerRankStr = string.Empty;
-		foreach(KeyValuePair<string,double> playerRank in playerTotalPoint)
+		foreach(KeyValuePair<string,double> playerPoint in playerTotalPoint)
 		{
-			playerRankStr = playerRankStr + "[ " + playerRank + " ]";
+			playerRankStr = playerRankStr + "[ " + playerPoint + " ]";
 		}
 		Debug.Log("PlayerRank : "+playerRankStr);
 
