@@ -290,8 +290,8 @@ namespace Tellazo.Session
             // those that would pass the castle, and are compared with the number of those pieces.
             if (movableControllableGangsters.Count == 0)
             {
-                int IncreasedHeadCount = 0;
-                int IncreasedHeadCountFlag = 0;
+                int onOccupiedSafeZoneCount = 0;
+                int pastCastleCount = 0;
                 List<IGangster> tempAllGangsters = m_GetAllGangstersOnBoard();
                 foreach (IGangster gangster in tempAllGangsters)
                 {
@@ -299,21 +299,21 @@ namespace Tellazo.Session
                     {
                         if (gangster.CurrentTileID + pShellValue == _occypiedTileId)
                         {
-                            IncreasedHeadCount++;
+                            onOccupiedSafeZoneCount++;
                         }
                     }
                     if (gangster.CurrentTileID + pShellValue > _boardSession.GetTotalTileCount())
                     {
-                        IncreasedHeadCountFlag++;
+                        pastCastleCount++;
                     }
                 }
 
                 PopupFactory.Instance.Activate<WarningSmallPopup>();
-                if (IncreasedHeadCount == m_GetAllGangstersOnBoard().Count)
+                if (onOccupiedSafeZoneCount == m_GetAllGangstersOnBoard().Count)
                 {
                     WarningSmallPopup.Instance.ShowWarning("Oops!! The opponent already occupied the safe zone");
                 }
-                else if (IncreasedHeadCountFlag == m_GetAllGangstersOnBoard().Count)
+                else if (pastCastleCount == m_GetAllGangstersOnBoard().Count)
                 {
                     WarningSmallPopup.Instance.ShowWarning("Cannot make a move -  Number exceeded");
                 }
@@ -462,7 +462,7 @@ namespace Tellazo.Session
             if (pplayerTurn != _roomSession.LocalPlayerId)
             {
                 string playerReplacedNames = string.Empty;
-                bool IsTrue = false;
+                bool isOtherPlayerReplaced = false;
 
                 if (_allPlayerType.Count == 0)
                 {
@@ -480,7 +480,7 @@ namespace Tellazo.Session
                                 // both the baseline and the names map. An unknown id throws
                                 // KeyNotFoundException.
                                 playerReplacedNames += _teamSession.AllPlayersName[playerId];
-                                IsTrue = true;
+                                isOtherPlayerReplaced = true;
                             }
                             else if(playerId == _roomSession.LocalPlayerId)
                             {
@@ -492,7 +492,7 @@ namespace Tellazo.Session
                             playerReplacedNames += " ";
                         }
                     }
-                    if (IsTrue)
+                    if (isOtherPlayerReplaced)
                     {
                         _allPlayerType = _turnResponse.playerTypes;
                         if (_roomSession.GameMode == GameMode.GangWars && _roomSession.GameType == GameType.Clan_Tag)
