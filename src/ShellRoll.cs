@@ -50,7 +50,7 @@ public class ShellRoll : MonoBehaviour
     /// The second argument is true when the value came from the server through RollTheShell, not
     /// from a local tap.
     /// </summary>
-    public delegate void OnRollAnimationDone(int shellVallue, bool IsLocalShellRoll);
+    public delegate void OnRollAnimationDone(int shellVallue, bool IsOtherPlayerShellRoll);
     public event OnRollAnimationDone OnRollDone;
 
     #region SINGLETON PATTERN
