@@ -38,17 +38,17 @@ public sealed class Team:MonoBehaviour
 		
 		teamPlayers = new List<TeamPlayer>();
 
-		foreach(var team in teamInitInfo.Teammates)
+		foreach(var teammate in teamInitInfo.Teammates)
 		{
-			Players newTeamInfo = new Players();
-			GameObject playerGO = new GameObject(team.playerId);
+			Players newPlayerInfo = new Players();
+			GameObject playerGO = new GameObject(teammate.playerId);
 			playerGO.AddComponent<TeamPlayer>();
 			TeamPlayer teamPlayer = playerGO.GetComponent<TeamPlayer>();
-			teamPlayer.PlayerId = team.playerId;
-			teamPlayer.Name = team.playerName;
-			newTeamInfo.playerTeam = teamInitInfo.TeamId;
-			newTeamInfo.playerID = team.playerId;
-			newTeamInfo.playerName = team.playerName;
+			teamPlayer.PlayerId = teammate.playerId;
+			teamPlayer.Name = teammate.playerName;
+			newPlayerInfo.playerTeam = teamInitInfo.TeamId;
+			newPlayerInfo.playerID = teammate.playerId;
+			newPlayerInfo.playerName = teammate.playerName;
 			teamSession.AllPlayersName[teamPlayer.PlayerId] = teamPlayer.Name;
 			if(teamPlayer.PlayerId.Equals(roomSession.LocalPlayerId))
 			{
@@ -56,10 +56,10 @@ public sealed class Team:MonoBehaviour
 			}
 
 			//make deepcopy here
-			teamPlayer.initialGangsterNames = new List<string>(team.controllebleGangsterNames);
+			teamPlayer.initialGangsterNames = new List<string>(teammate.controllebleGangsterNames);
 
 			teamPlayers.Add(teamPlayer);
-			teamSession.Allplayers.Add(newTeamInfo);
+			teamSession.Allplayers.Add(newPlayerInfo);
 			_teamplayersGO.Add (playerGO);
 		}
 
@@ -159,9 +159,9 @@ public sealed class Team:MonoBehaviour
 		// These counters are shared across all players of the team through ref. Each new gangster
 		// takes the next spawn slot, and generation stops further creation once it reaches 5.
 		int posindex = 0;
-		foreach(var players in teamPlayers)
+		foreach(var player in teamPlayers)
 		{
-			players.GenerateGangsters(teamID, players.initialGangsterNames, gangsterGenerateInfo, ref posindex, ref tileIndex, ref generation,isClan,IsLocalTeam);
+			player.GenerateGangsters(teamID, player.initialGangsterNames, gangsterGenerateInfo, ref posindex, ref tileIndex, ref generation,isClan,IsLocalTeam);
 		}
 	}
 
