@@ -37,7 +37,7 @@ public class TeamPlayer : MonoBehaviour{
 	/// GangsterPosition and picks the prefab, and generatedGangsters blocks any new call once it is
 	/// 5 or more. The check happens only on entry, so one call can still go past 5.
 	/// </summary>
-	public void GenerateGangsters(string pTeamId, List<string> pControllebleGangsters, GangsterGenerateInfo pGangster, ref int gangsterPosRef,  ref int tileIDRef,  ref int generatedGangsters,bool isClan,bool isLocalTeam)
+	public void GenerateGangsters(string pTeamId, List<string> pControllebleGangsters, GangsterGenerateInfo pGenerateInfo, ref int gangsterPosRef,  ref int tileIDRef,  ref int generatedGangsters,bool isClan,bool isLocalTeam)
 	{
 		TeamSession teamSession = (TeamSession)SessionsManager.Main.GetSessionType<TeamSession>();
 		RoomSession roomSession = (RoomSession)SessionsManager.Main.GetSessionType<RoomSession>();
@@ -63,8 +63,8 @@ public class TeamPlayer : MonoBehaviour{
 				if(pControllebleGangsters[i] == "AK" || pControllebleGangsters[i] == "BK" || pControllebleGangsters[i] == "CK" || pControllebleGangsters[i] =="DK")
 				{
 					GameObject boss = UnityEngine.Object.Instantiate(
-						pGangster.BossPrefab,
-						pGangster.GangsterPosition[gangsterPosRef].position,
+						pGenerateInfo.BossPrefab,
+						pGenerateInfo.GangsterPosition[gangsterPosRef].position,
 						Quaternion.identity
 						);
 
@@ -77,8 +77,8 @@ public class TeamPlayer : MonoBehaviour{
 
 
 					boss_script.GangsterID = pControllebleGangsters[i];
-					boss_script.InitialTileID = pGangster.InitTileId;
-					boss_script.CurrentTileID = pGangster.InitTileId;
+					boss_script.InitialTileID = pGenerateInfo.InitTileId;
+					boss_script.CurrentTileID = pGenerateInfo.InitTileId;
 
 					if(isLocalTeam)
 					{
@@ -129,8 +129,8 @@ public class TeamPlayer : MonoBehaviour{
 						boss_script.OwnerID = PlayerId;
 						boss_script.OwnerName = Name;
 					}
-					boss_script.IsEnenmy=pGangster.IsEnemyGangster;
-					boss_script.InitialPosition = pGangster.GangsterPosition[gangsterPosRef].position;
+					boss_script.IsEnenmy=pGenerateInfo.IsEnemyGangster;
+					boss_script.InitialPosition = pGenerateInfo.GangsterPosition[gangsterPosRef].position;
 
 					teamSession.allGangsters.Add(boss_script);
 					Gangsters.Add(boss_script);
@@ -159,8 +159,8 @@ public class TeamPlayer : MonoBehaviour{
 				else
 				{
 					GameObject gangster = UnityEngine.Object.Instantiate(
-						pGangster.GangsterPrefab[gangsterPosRef % 2],
-						pGangster.GangsterPosition[gangsterPosRef].position,
+						pGenerateInfo.GangsterPrefab[gangsterPosRef % 2],
+						pGenerateInfo.GangsterPosition[gangsterPosRef].position,
 						Quaternion.identity
 					);
 					gangster.name = "Ganster" + pControllebleGangsters[i];
@@ -168,10 +168,10 @@ public class TeamPlayer : MonoBehaviour{
 					GangsterBase gangster_script = gangster.GetComponent<GangsterBase>();
 
 					gangster_script.GangsterID = pControllebleGangsters[i];
-					gangster_script.InitialTileID = pGangster.InitTileId;
-					gangster_script.CurrentTileID = pGangster.InitTileId;
+					gangster_script.InitialTileID = pGenerateInfo.InitTileId;
+					gangster_script.CurrentTileID = pGenerateInfo.InitTileId;
 					// Overwritten below by the local or enemy position index.
-					gangster_script.PositionIndex = pGangster.TeamPathIndex;
+					gangster_script.PositionIndex = pGenerateInfo.TeamPathIndex;
 
 
 
@@ -204,8 +204,8 @@ public class TeamPlayer : MonoBehaviour{
 						}
 					}
 
-					gangster_script.IsEnenmy=pGangster.IsEnemyGangster;
-					gangster_script.InitialPosition = pGangster.GangsterPosition[gangsterPosRef].position;
+					gangster_script.IsEnenmy=pGenerateInfo.IsEnemyGangster;
+					gangster_script.InitialPosition = pGenerateInfo.GangsterPosition[gangsterPosRef].position;
 					teamSession.allGangsters.Add(gangster_script);
 					Gangsters.Add(gangster_script);
 
