@@ -65,11 +65,11 @@ public class AIReplacedPlayerPopup : PopupBase
     }
 
 
-    public void UpdateReplacedMsg(string pMsg, bool isOn)
+    public void UpdateReplacedMsg(string pPlayerNames, bool isOn)
     {
 
-        // pMsg is put into the sentence as the player's name.
-        _msg.text = "Player " + pMsg + " has been disconnected from the game";
+        // pPlayerNames is put into the sentence as the player's name.
+        _msg.text = "Player " + pPlayerNames + " has been disconnected from the game";
         // isOn only toggles the extra text object; the message label is set either way.
         aIReplacedTextGO.SetActive(isOn);
 
