@@ -847,8 +847,7 @@ public abstract class GangsterBase : MonoBehaviour, IGangster
 
     public float GetDieAnimLength()
     {
-        float _dieAnimLength = GetDieAnimationLength(GetGangsterController.GetDirectionXValue(), GetGangsterController.GetDirectionYValue());
-        return _dieAnimLength;
+        return GetDieAnimationLength(GetGangsterController.GetDirectionXValue(), GetGangsterController.GetDirectionYValue());
     }
     public string GangsterID { get => _gangsterId; set => _gangsterId = value; }
     public bool IsEnenmy { get => IsEnemyGangster; set => IsEnemyGangster = value; }

@@ -32,16 +32,12 @@ public class GangsterController : MonoBehaviour
 
     public float GetDirectionXValue()
     {
-        var dirX = _animator.GetFloat("DirectionX");
-
-        return dirX;
+        return _animator.GetFloat("DirectionX");
     }
 
     public float GetDirectionYValue()
     {
-        var dirY = _animator.GetFloat("DirectionY");
-
-        return dirY;
+        return _animator.GetFloat("DirectionY");
 
     }
 

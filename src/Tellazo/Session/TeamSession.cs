@@ -38,8 +38,7 @@ namespace Tellazo.Session
             _roomSession = (RoomSession) SessionsManager.Main.GetSessionType<RoomSession>();
             _receivedData = pSessionInitData;
            
-            GameObject myTeam = new GameObject("MyTeamHolder");
-            _myTeamHolder= myTeam;
+            _myTeamHolder= new GameObject("MyTeamHolder");
             _myTeamHolder.transform.SetParent(transform);
             _myTeamHolder.transform.localPosition = Vector3.zero;
             _myTeamHolder.AddComponent<Team>();
