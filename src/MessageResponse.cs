@@ -12,11 +12,11 @@ public class MessageResponse : AbstractSocketResponse
 
     public override void Parse(Dictionary<string, object> pResponseData)
     {
-        playerId = TellazoUtility.GetInstance.DoesExist<string>(pResponseData, "playerId");
-        teamId = TellazoUtility.GetInstance.DoesExist<string>(pResponseData, "teamId");
+        playerId = TellazoUtility.GetInstance.DoesExist<string>(pResponseData, SocketServerConstants.PLAYER_ID);
+        teamId = TellazoUtility.GetInstance.DoesExist<string>(pResponseData, SocketServerConstants.TEAM_ID);
         // Socket.IO JSON numbers arrive as double, so the value is read as double and then cast to
         // int.
-        msgIndex = (int)TellazoUtility.GetInstance.DoesExist<double>(pResponseData, "messageIndex");
+        msgIndex = (int)TellazoUtility.GetInstance.DoesExist<double>(pResponseData, SocketServerConstants.MESSAGE_INDEX);
         Debug.Log("Message response playerid" + playerId);
         Debug.Log("Message response teamId" + teamId);
         Debug.Log("Message response msgIndex" + msgIndex);

@@ -66,28 +66,28 @@ public class SocketServerManager : MonoBehaviour
         // WebSocket only, with no polling fallback.
         socketOption.ConnectWith = TransportTypes.WebSocket;
 
-        socketManager = new SocketManager(new Uri("https://api.gameserver.example:3007/socket.io/"),socketOption);
+        socketManager = new SocketManager(new Uri(SocketServerConstants.SOCKET_URI),socketOption);
         if (pSocketType == ConnectSocketType.GamePlay)
         {
-            socketManager.Socket.On("connect", m_OnConnected);
-            socketManager.Socket.On("disconnect", m_OnDisconnectGamePlay);
+            socketManager.Socket.On(SocketServerConstants.CONNECT, m_OnConnected);
+            socketManager.Socket.On(SocketServerConstants.DISCONNECT, m_OnDisconnectGamePlay);
 
-            socketManager.Socket.On("reconnecting", m_OnReconnecting);
-            socketManager.Socket.On("reconnect_failed", m_OnReconnectionFailed);
-            socketManager.Socket.On("reconnect", m_OnReconnect);
+            socketManager.Socket.On(SocketServerConstants.RECONNECTING, m_OnReconnecting);
+            socketManager.Socket.On(SocketServerConstants.RECONNECTION_FAILED, m_OnReconnectionFailed);
+            socketManager.Socket.On(SocketServerConstants.RECONNECT, m_OnReconnect);
 
 
-            socketManager.Socket.On("turn", m_OnTurn);
-            socketManager.Socket.On("messageBroadcast", m_onMessage);
+            socketManager.Socket.On(SocketServerConstants.TURN, m_OnTurn);
+            socketManager.Socket.On(SocketServerConstants.MESSAGE_BOARDCAST, m_onMessage);
         }
         else if (pSocketType == ConnectSocketType.Chat)
         {
             socketNamespace = socketManager.GetSocket("/chat-Room");
-            socketNamespace.On("connect", m_OnConnected);
+            socketNamespace.On(SocketServerConstants.CONNECT, m_OnConnected);
             // The chat disconnect handler is on the root socket, not the namespace.
-            socketManager.Socket.On("disconnect", m_OnDisconnectChat);
+            socketManager.Socket.On(SocketServerConstants.DISCONNECT, m_OnDisconnectChat);
 
-            socketNamespace.On("new_message", m_OnChatMessageRecieved);
+            socketNamespace.On(SocketServerConstants.NEW_MESSAGE, m_OnChatMessageRecieved);
         }
     }
 
@@ -237,7 +237,7 @@ public class SocketServerManager : MonoBehaviour
         string jsonify = "{ " + userId + ", " + accessKey + ", " + roomId + ", " + playerId + ", " + cId + ", "
         + dice + " }";
 
-        socketManager.Socket.Emit("player_decision", jsonify);
+        socketManager.Socket.Emit(SocketServerConstants.PLAYER_DECISION, jsonify);
     }
 
     public void EmitJoinEvent(int pRoomId)
@@ -246,7 +246,7 @@ public class SocketServerManager : MonoBehaviour
         string accessKey = "\"accessToken\" : " + "\"" + PlayerPrefs.GetString("accessToken") + "\"";
         string roomId = "\"roomId\" : " + pRoomId;
         string jsonify = "{ " + userId + ", " + accessKey + ", " + roomId + " }";
-        socketManager.Socket.Emit("joinroom", jsonify);
+        socketManager.Socket.Emit(SocketServerConstants.JOIN_ROOM, jsonify);
     }
 
     public void EmitTutorialOver(int pRoomId)
@@ -255,7 +255,7 @@ public class SocketServerManager : MonoBehaviour
         string accessKey = "\"accessToken\" : " + "\"" + PlayerPrefs.GetString("accessToken") + "\"";
         string roomId = "\"roomId\" : " + pRoomId;
         string jsonify = "{ " + userId + ", " + accessKey + ", " + roomId + " }";
-        socketManager.Socket.Emit("tutorial_over", jsonify);
+        socketManager.Socket.Emit(SocketServerConstants.TUTORIAL_OVER, jsonify);
     }
 
     public void EmitTutorialMode(int pRoomId, string pGangsterId, string pPhase, int pDiceValue)
@@ -270,7 +270,7 @@ public class SocketServerManager : MonoBehaviour
         string jsonify = "{ " + userId + ", " + accessKey + ", " + roomId + ", " + gId + ", " + phase
                             + ", " + dice + " }";
 
-        socketManager.Socket.Emit("tutorial_mode", jsonify);
+        socketManager.Socket.Emit(SocketServerConstants.TUTORIAL_MODE, jsonify);
     }
 
     /// <summary>
@@ -289,7 +289,7 @@ public class SocketServerManager : MonoBehaviour
         string jsonify = "{ " + userId + ", " + accessKey + ", " + roomId + ", " + playerId + ", "
         + messageIndex + " }";
 
-        socketManager.Socket.Emit("message", jsonify);
+        socketManager.Socket.Emit(SocketServerConstants.MESSAGE, jsonify);
     }
     #endregion
 
@@ -321,7 +321,7 @@ public class SocketServerManager : MonoBehaviour
         // This JSON is built but not sent; only the bare clan id is emitted.
         string jsonify = "{ " + userId + ", " + accessKey + ", " + clanId + " }";
 
-        socketNamespace.Emit("joinChatRoom", pClanId);
+        socketNamespace.Emit(SocketServerConstants.JOIN_CHAT_ROOM, pClanId);
     }
 
     public void EmitNewMessage(int pClanId, int pUserId, string pUserName, string pMessage)
@@ -337,7 +337,7 @@ public class SocketServerManager : MonoBehaviour
         string jsonify = "{ " + userId + ", " + accessKey + ", " + clanId + ", " + userIdRecp + ", "
         + userName + ", " + message + " }";
 
-        socketNamespace.Emit("chat_message", jsonify);
+        socketNamespace.Emit(SocketServerConstants.CHAT_MESSAGE, jsonify);
     }
 
     private void m_OnDisconnectChat(Socket socket, Packet packet, params object[] args)

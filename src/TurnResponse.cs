@@ -39,39 +39,39 @@ public class TurnResponse : AbstractSocketResponse
 	/// </summary>
 	public override void Parse (Dictionary<string, object> pResponseData)
 	{
-		roomId = TellazoUtility.GetInstance.DoesExist<double> (pResponseData, "roomId");
-		playerTurn = TellazoUtility.GetInstance.DoesExist<string> (pResponseData, "turn");
-		lastPlayerTurn = TellazoUtility.GetInstance.DoesExist<string> (pResponseData, "lastTurn");
-		diceValue = TellazoUtility.GetInstance.DoesExist<double> (pResponseData, "diceValue");
+		roomId = TellazoUtility.GetInstance.DoesExist<double> (pResponseData, SocketServerConstants.ROOM_ID);
+		playerTurn = TellazoUtility.GetInstance.DoesExist<string> (pResponseData, SocketServerConstants.TURN);
+		lastPlayerTurn = TellazoUtility.GetInstance.DoesExist<string> (pResponseData, SocketServerConstants.LAST_PLAYER_TURN);
+		diceValue = TellazoUtility.GetInstance.DoesExist<double> (pResponseData, SocketServerConstants.DICE_VALUE);
 
-		lastMovedGangsterId = TellazoUtility.GetInstance.DoesExist<string> (pResponseData, "movedCoinId");
+		lastMovedGangsterId = TellazoUtility.GetInstance.DoesExist<string> (pResponseData, SocketServerConstants.LAST_MOVED_GANGSTER_ID);
 
 		// Each list below is passed straight to a helper that enumerates it, so a missing key in
 		// the response throws here rather than giving an empty map.
-		List<System.Object> parsedPosition = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, "position");
+		List<System.Object> parsedPosition = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, SocketServerConstants.POSITION);
 		gangstersPositions = m_ParseEachGangsterPosition (parsedPosition);
 
-		List<System.Object> parsedPlayerTypes = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, "playerList");
+		List<System.Object> parsedPlayerTypes = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, SocketServerConstants.PLAYER_LIST);
 		playerTypes = m_ParsePlayerTypes (parsedPlayerTypes);
 
-		List<System.Object> parsedKilledGangsterIds = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, "coinsKilled");
+		List<System.Object> parsedKilledGangsterIds = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, SocketServerConstants.GANGSTER_KILLED);
 		killedGangstersIds = m_ParseKilledGangsterIds (parsedKilledGangsterIds);
 
-		List<System.Object> parsedPlayerRankList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, "rankList");
+		List<System.Object> parsedPlayerRankList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, SocketServerConstants.RANK_LIST);
 		// The rank list is read on every turn for total points, and read again for rank, home
 		// points and kill points once there is a winner.
 		playerTotalPoint = m_ParsePlayerPoints (parsedPlayerRankList);
 
-		List<System.Object> parsedOccupiedSafeZoneList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, "occupiedSafeZoneList");
+		List<System.Object> parsedOccupiedSafeZoneList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, SocketServerConstants.SAFEZONE_OCCUPIED_LIST);
 		occupiedSafeZoneList = m_ParseOccupiedSafeZoneList (parsedOccupiedSafeZoneList);
 
-		List<System.Object> parseWinnerIdList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, "winner");
+		List<System.Object> parseWinnerIdList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, SocketServerConstants.WINNER);
 		winners = m_ParseWinnerList (parseWinnerIdList);
 		// Count is read before the null test, so the null test cannot guard anything.
 		// m_ParseWinnerList always returns a new list, though, so winners is never null here.
 		if(winners.Count != 0 && winners != null)
 		{
-			List<System.Object> parsePlayerRewardList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, "rewardList");
+			List<System.Object> parsePlayerRewardList = TellazoUtility.GetInstance.DoesExist<List<System.Object>> (pResponseData, SocketServerConstants.REWARDLIST);
 			playerUpdatedXp = m_ParsePlayerXPValue (parsePlayerRewardList);
 			playerUpdatedDiamonds = m_ParsePlayerDiamondValue (parsePlayerRewardList);
 
@@ -93,8 +93,8 @@ public class TurnResponse : AbstractSocketResponse
 		// the foreach.
 		foreach(Dictionary<string,System.Object> position in pPositionList)
 		{
-			String gangsterId = TellazoUtility.GetInstance.DoesExist<String>(position, "gangsterId");
-			double gangsterPosition = TellazoUtility.GetInstance.DoesExist<System.Double>(position,"gangsterPosition");
+			String gangsterId = TellazoUtility.GetInstance.DoesExist<String>(position, SocketServerConstants.GANGSTER_ID);
+			double gangsterPosition = TellazoUtility.GetInstance.DoesExist<System.Double>(position,SocketServerConstants.GANGSTER_POSITION);
 			allPositions.Add (gangsterId, gangsterPosition);
 		}
 
@@ -110,8 +110,8 @@ public class TurnResponse : AbstractSocketResponse
 		Dictionary<string,double> allPlayerPoints = new Dictionary<string, double> ();
 		foreach(Dictionary<string,System.Object> playerPoint in pPlayerPoints)
 		{
-			String player = TellazoUtility.GetInstance.DoesExist<String>(playerPoint, "playerId");
-			double point = TellazoUtility.GetInstance.DoesExist<System.Double>(playerPoint,"point");
+			String player = TellazoUtility.GetInstance.DoesExist<String>(playerPoint, SocketServerConstants.PLAYER_ID);
+			double point = TellazoUtility.GetInstance.DoesExist<System.Double>(playerPoint,SocketServerConstants.POINT);
 			allPlayerPoints.Add (player, point);
 		}
 
@@ -127,8 +127,8 @@ public class TurnResponse : AbstractSocketResponse
 		Dictionary<string,int> allPlayerTypes = new Dictionary<string, int> ();
 		foreach(Dictionary<string,System.Object> player in pPlayerList)
 		{
-			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, "playerId");
-			double playerType = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"playerType");
+			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, SocketServerConstants.PLAYER_ID);
+			double playerType = TellazoUtility.GetInstance.DoesExist<System.Double>(player,SocketServerConstants.PLAYER_TYPE);
 			allPlayerTypes.Add (playerId, Convert.ToInt32(playerType));
 		}
 
@@ -143,8 +143,8 @@ public class TurnResponse : AbstractSocketResponse
 		Dictionary<string,double> allPlayerXP = new Dictionary<string, double> ();
 		foreach(Dictionary<string,System.Object> player in pPlayerRewards)
 		{
-			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, "playerId");
-			double xp = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"xp");
+			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, SocketServerConstants.PLAYER_ID);
+			double xp = TellazoUtility.GetInstance.DoesExist<System.Double>(player,SocketServerConstants.XP);
 			allPlayerXP.Add (playerId, xp);
 		}
 
@@ -156,8 +156,8 @@ public class TurnResponse : AbstractSocketResponse
 		Dictionary<string,double> allPlayerDiamonds = new Dictionary<string, double> ();
 		foreach(Dictionary<string,System.Object> player in pPlayerRewards)
 		{
-			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, "playerId");
-			double diamond = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"diamond");
+			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, SocketServerConstants.PLAYER_ID);
+			double diamond = TellazoUtility.GetInstance.DoesExist<System.Double>(player,SocketServerConstants.DIAMOND);
 			allPlayerDiamonds.Add (playerId, diamond);
 		}
 
@@ -169,8 +169,8 @@ public class TurnResponse : AbstractSocketResponse
 		Dictionary<string,double> allPlayerHomePoints = new Dictionary<string,double> ();
 		foreach(Dictionary<string,System.Object> player in pPlayerPoints)
 		{
-			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, "playerId");
-			double homePoints = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"homePoint");
+			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, SocketServerConstants.PLAYER_ID);
+			double homePoints = TellazoUtility.GetInstance.DoesExist<System.Double>(player,SocketServerConstants.HOME_POINTS);
 			allPlayerHomePoints.Add (playerId, homePoints);
 		}
 
@@ -185,8 +185,8 @@ public class TurnResponse : AbstractSocketResponse
 		Dictionary<string,double> allPlayerKillPoints = new Dictionary<string,double> ();
 		foreach(Dictionary<string,System.Object> player in pPlayerPoints)
 		{
-			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, "playerId");
-			double killPoints = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"killingPoint");
+			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, SocketServerConstants.PLAYER_ID);
+			double killPoints = TellazoUtility.GetInstance.DoesExist<System.Double>(player,SocketServerConstants.KIll_POINTS);
 			allPlayerKillPoints.Add (playerId, killPoints);
 		}
 
@@ -202,8 +202,8 @@ public class TurnResponse : AbstractSocketResponse
 		Dictionary<string,double> allPlayerRank = new Dictionary<string,double> ();
 		foreach(Dictionary<string,System.Object> player in pPlayerPoints)
 		{
-			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, "playerId");
-			double rank = TellazoUtility.GetInstance.DoesExist<System.Double>(player,"rank");
+			String playerId = TellazoUtility.GetInstance.DoesExist<String>(player, SocketServerConstants.PLAYER_ID);
+			double rank = TellazoUtility.GetInstance.DoesExist<System.Double>(player,SocketServerConstants.RANK);
 			allPlayerRank.Add (playerId, rank);
 		}
 
