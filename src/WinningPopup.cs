@@ -150,7 +150,7 @@ public class WinningPopup : PopupBase
         {
             _result.sprite = _congratulationSprite;
             // With LoginType 3, sharing is hidden even on a win.
-            if (PlayerPrefs.GetInt("LoginType") == 3)
+            if (PlayerPrefs.GetInt("LoginType") == (int)LoginType.GuestLogin)
             {
                 _fbShareButton.gameObject.SetActive(false);
                 _twitterShareButton.gameObject.SetActive(false);
