@@ -158,9 +158,9 @@ public class GangsterSelectionPopup : PopupBase
 		int userId = PlayerPrefs.GetInt("userId");
 		string accessToken = PlayerPrefs.GetString("accessToken");
 		// The value 1 here matches the tutorial_played value that UIController reads as finished.
-		ServerCommunicator.Main.UserUpdateTutorialMode(userId, accessToken, 1, delegate(UserUpdateResponse obj)
+		ServerCommunicator.Main.UserUpdateTutorialMode(userId, accessToken, 1, delegate(UserUpdateResponse response)
 		{
-			if (obj != null)
+			if (response != null)
 			{
 				PopupFactory.Instance.Activate<CommonPopup>();
 				CommonPopup.Instance.OnPopupShown("Well Done !!", "You have completed the tutorial,Now you can continue with the gameplay", 2f, false);
