@@ -67,9 +67,9 @@ namespace Tellazo.Session
 
             // Every session gets the same SessionInitData instance. All InitSession calls finish
             // before any LoadSession, and all loads finish before any start.
-            foreach (ISession itr in sessionControllersDict.Values)
+            foreach (ISession session in sessionControllersDict.Values)
             {
-                itr.InitSession(roomInitData);
+                session.InitSession(roomInitData);
             }
 
             LoadSessions();
@@ -79,17 +79,17 @@ namespace Tellazo.Session
 
         public void LoadSessions()
         {
-            foreach (ISession itr in sessionControllersDict.Values)
+            foreach (ISession session in sessionControllersDict.Values)
             {
-                itr.LoadSession();
+                session.LoadSession();
             }
         }
 
         public void StartSessions()
         {
-            foreach (ISession itr in sessionControllersDict.Values)
+            foreach (ISession session in sessionControllersDict.Values)
             {
-                itr.StartSession();
+                session.StartSession();
             }
         }
 
@@ -113,17 +113,17 @@ namespace Tellazo.Session
 
         public void ResumeSessions()
         {
-            foreach (ISession itr in sessionControllersDict.Values)
+            foreach (ISession session in sessionControllersDict.Values)
             {
-                itr.ResumeSession();
+                session.ResumeSession();
             }
         }
 
         public void UnloadSessions()
         {
-            foreach (ISession itr in sessionControllersDict.Values)
+            foreach (ISession session in sessionControllersDict.Values)
             {
-                itr.UnloadSession();
+                session.UnloadSession();
             }
         }
 
@@ -141,9 +141,9 @@ namespace Tellazo.Session
 
         public void TerminateSessions()
         {
-            foreach (ISession itr in sessionControllersDict.Values)
+            foreach (ISession session in sessionControllersDict.Values)
             {
-                itr.TerminateSession();
+                session.TerminateSession();
             }
 
             // The dictionary entry is removed at once, but Destroy only takes effect at the end of
@@ -165,9 +165,9 @@ namespace Tellazo.Session
         {
             SessionResult sessionResult = new SessionResult();
             sessionResult.resultType = pResultType;
-            foreach (ISession itr in sessionControllersDict.Values)
+            foreach (ISession session in sessionControllersDict.Values)
             {
-                itr.OnGameOver(sessionResult);
+                session.OnGameOver(sessionResult);
             }
         }
 

@@ -84,14 +84,14 @@ namespace Tellazo.Session
                 int count = 0;
                 foreach (string key in _roomSession.BattleWayTeamPositionIndex.Keys)
                 {
-                    foreach (TeamInitInfo val in pSessionInitData.opponentTeam)
+                    foreach (TeamInitInfo opponentInfo in pSessionInitData.opponentTeam)
                     {
                         // Each entry needs at least one teammate; an empty Teammates list throws
                         // here.
-                        if (key == val.Teammates[0].playerId)
+                        if (key == opponentInfo.Teammates[0].playerId)
                         {
                             _opponentTeam[count].IsLocalTeam = false;
-                            _opponentTeam[count].CreatePlayers(val);
+                            _opponentTeam[count].CreatePlayers(opponentInfo);
                         }
                     }
 
