@@ -21,9 +21,9 @@ namespace Tellazo.Demo
 		get {
 			if (_instance == null)
 			{
-				GameObject temp = new GameObject("TeamController");
-				temp.AddComponent<TeamController>();
-				_instance=temp.GetComponent<TeamController>();
+				GameObject teamControllerObject = new GameObject("TeamController");
+				teamControllerObject.AddComponent<TeamController>();
+				_instance=teamControllerObject.GetComponent<TeamController>();
 			}
 			return _instance;
 		}
