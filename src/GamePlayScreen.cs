@@ -274,9 +274,9 @@ public class GamePlayScreen : ScreenBase
     {
         // Clears every marker, then lights only the one whose id matches; an unknown id leaves no
         // marker lit.
-        foreach (GameObject p in playersIndiGO)
+        foreach (GameObject indicatorGO in playersIndiGO)
         {
-            PlayerIndicator _playerIndicator = p.GetComponent<PlayerIndicator>();
+            PlayerIndicator _playerIndicator = indicatorGO.GetComponent<PlayerIndicator>();
             _playerIndicator.Reset();
 
             if (_playerIndicator._playerId == pPLayerId)
@@ -411,9 +411,9 @@ public class GamePlayScreen : ScreenBase
         //Cleanup
         if (playersIndiGO != null)
         {
-            foreach (GameObject p in playersIndiGO)
+            foreach (GameObject indicatorGO in playersIndiGO)
             {
-                Destroy(p);
+                Destroy(indicatorGO);
             }
         }
         chatButton.onClick.RemoveAllListeners();

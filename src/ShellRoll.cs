@@ -318,17 +318,17 @@ public class ShellRoll : MonoBehaviour
     /// <returns></returns>
     private List<int> m_GenerateUniqueNumbers()
     {
-        List<int> tempList = new List<int>();
+        List<int> uniqueNumbers = new List<int>();
         for (int i = 0; i < _shellCount; i++)
         {
             var val = UnityEngine.Random.Range(0, _shells.Count);
-            while (tempList.Contains(val))
+            while (uniqueNumbers.Contains(val))
             {
                 val = UnityEngine.Random.Range(0, _shells.Count);
             }
-            tempList.Add(val);
+            uniqueNumbers.Add(val);
         }
 
-        return tempList;
+        return uniqueNumbers;
     }
 }

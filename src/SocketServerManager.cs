@@ -22,13 +22,13 @@ public class SocketServerManager : MonoBehaviour
         {
             // Also finds inactive and non-scene instances. Keeps the first and destroys the rest
             // on every access, then creates one only if none exists.
-            SocketServerManager[] ssm = Resources.FindObjectsOfTypeAll<SocketServerManager>();
-            if (ssm != null && ssm.Length >= 1)
+            SocketServerManager[] managers = Resources.FindObjectsOfTypeAll<SocketServerManager>();
+            if (managers != null && managers.Length >= 1)
             {
-                _instance=ssm[0];
-                for(int i=1;i<ssm.Length;i++)
+                _instance=managers[0];
+                for(int i=1;i<managers.Length;i++)
                 {
-                    Destroy(ssm[i]);
+                    Destroy(managers[i]);
                 }
             }
 
