@@ -38,8 +38,7 @@ namespace Tellazo.Session
             _roomSession = (RoomSession) SessionsManager.Main.GetSessionType<RoomSession>();
             _receivedData = pSessionInitData;
            
-            GameObject myTeam = new GameObject("MyTeamHolder");
-            _myTeamHolder= myTeam;
+            _myTeamHolder= new GameObject("MyTeamHolder");
             _myTeamHolder.transform.SetParent(transform);
             _myTeamHolder.transform.localPosition = Vector3.zero;
             _myTeamHolder.AddComponent<Team>();
@@ -85,14 +84,14 @@ namespace Tellazo.Session
                 int count = 0;
                 foreach (string key in _roomSession.BattleWayTeamPositionIndex.Keys)
                 {
-                    foreach (TeamInitInfo val in pSessionInitData.opponentTeam)
+                    foreach (TeamInitInfo opponentInfo in pSessionInitData.opponentTeam)
                     {
                         // Each entry needs at least one teammate; an empty Teammates list throws
                         // here.
-                        if (key == val.Teammates[0].playerId)
+                        if (key == opponentInfo.Teammates[0].playerId)
                         {
                             _opponentTeam[count].IsLocalTeam = false;
-                            _opponentTeam[count].CreatePlayers(val);
+                            _opponentTeam[count].CreatePlayers(opponentInfo);
                         }
                     }
 
