@@ -60,7 +60,7 @@ public class friendListPrefabHandler : MonoBehaviour
     {
 
 
-        if (PlayerPrefs.GetInt("LoginType") == 2)
+        if (PlayerPrefs.GetInt("LoginType") == (int)LoginType.GoogleLogin)
         {
 
             _name.text = name;

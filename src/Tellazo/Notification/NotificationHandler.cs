@@ -63,7 +63,7 @@ namespace Tellazo.Notification
             FindObjectOfType<AudioManager>().PlaySound("Popupbutton");
             int userId = PlayerPrefs.GetInt("userId");
             string accessToken = PlayerPrefs.GetString("accessToken");
-            if (PlayerPrefs.GetInt("LoginType") == 2)
+            if (PlayerPrefs.GetInt("LoginType") == (int)LoginType.GoogleLogin)
             {
                 
                 // The diamond check runs on every type, including clan invites, which never set
